@@ -5,6 +5,7 @@ namespace Dbasic
     using Microsoft.VisualBasic;
     using System.Windows.Forms;
     using System.Drawing;
+    using Dbasic.EnhancedControls;
 
     public partial class b4p
     {
@@ -105,7 +106,7 @@ namespace Dbasic
                 _dtpcharttimeto.CustomFormat = "MM/dd/yy";
                 _dtpcharttimeto.ShowUpDown = bool.Parse("false".ToLower(cul));
                 htControls.Remove("_tabtest");
-                _tabtest = new TabControl.TabControl(CEnhancedObject.GetControlStringOrRef("frmTest"), 2, 2, 232, 230);
+                _tabtest = new global::TabControl.TabControl(CEnhancedObject.GetControlStringOrRef("frmTest"), 2, 2, 232, 230);
                 htControls.Add("_tabtest", _tabtest);
                 if (!CEnhancedObject.htShemotAzamim.Contains(_tabtest))
                     CEnhancedObject.htShemotAzamim.Add(_tabtest, "_tabtest");

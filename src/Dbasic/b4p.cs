@@ -241,6 +241,8 @@ namespace Dbasic
 		{
 			try
 			{
+				// Every number and date of the program is read and written in the invariant culture.
+				cul = CultureInfo.InvariantCulture;
 				var_args = args;
 				CEnhancedObject = new Dbasic.EnhancedControls.CEnhancedObject(this);
 				this.Other = new Dbasic.Other(this);

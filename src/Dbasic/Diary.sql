@@ -1,0 +1,17 @@
+-- The diary database: the build makes Diary.s3db beside DiabeticDiary.exe from this file.
+-- Columns stand in the order in which the program reads them by position after SELECT *.
+CREATE TABLE DIARY (ID INTEGER PRIMARY KEY, TestDateTime TEXT, Result REAL, Notes TEXT, TestType INTEGER);
+CREATE TABLE MEDICATIONS (ID INTEGER PRIMARY KEY, Name TEXT, UsualDose REAL, Deleted INTEGER);
+CREATE TABLE MEDSTAKEN (ID INTEGER PRIMARY KEY, DIARYID INTEGER, MEDID INTEGER, DOSE REAL);
+CREATE TABLE TESTTYPES (TestID INTEGER PRIMARY KEY, TestName TEXT, TimeFrom TEXT, TimeTo TEXT);
+CREATE TABLE PREFS (DIARYREVERSE INTEGER, DIARYPERIOD INTEGER, CHARTSTARTDATE REAL, CHARTENDDATE REAL, CHARTTESTTYPE INTEGER, CHARTCHARTTYPE INTEGER, TARGETFROM REAL, TARGETTO REAL, SHOWEMPTYTESTSONCHART INTEGER);
+-- The program renames and re-times test types but never adds one. TestID is the index of the
+-- type in the combos, which list the types in TimeFrom order.
+INSERT INTO TESTTYPES VALUES (0, 'Night', '00:00:00', '06:00:00');
+INSERT INTO TESTTYPES VALUES (1, 'Before Breakfast', '06:00:00', '08:00:00');
+INSERT INTO TESTTYPES VALUES (2, 'After Breakfast', '08:00:00', '11:00:00');
+INSERT INTO TESTTYPES VALUES (3, 'Before Lunch', '11:00:00', '13:00:00');
+INSERT INTO TESTTYPES VALUES (4, 'After Lunch', '13:00:00', '16:00:00');
+INSERT INTO TESTTYPES VALUES (5, 'Before Dinner', '16:00:00', '18:00:00');
+INSERT INTO TESTTYPES VALUES (6, 'After Dinner', '18:00:00', '21:00:00');
+INSERT INTO TESTTYPES VALUES (7, 'Bedtime', '21:00:00', '23:59:59');

@@ -1,0 +1,39 @@
+// Stand-in for HardKeys, the handheld's hardware keys library. On this machine the keyboard's
+// arrow keys and Enter, pressed in any form of the program, are the hardware keys.
+using System;
+using System.Windows.Forms;
+
+public class HardKeys : IMessageFilter
+{
+	private const int WM_KEYDOWN = 0x100;
+
+	public int KeyPressed;
+	public int KeyUp = (int)Keys.Up;
+	public int KeyDown = (int)Keys.Down;
+	public int KeyLeft = (int)Keys.Left;
+	public int KeyRight = (int)Keys.Right;
+	public int KeyEnter = (int)Keys.Enter;
+
+	public event EventHandler HardKeyPressed;
+
+	public HardKeys(Form form, bool b1, bool b2, bool b3)
+	{
+		Application.AddMessageFilter(this);
+	}
+
+	/// <summary>
+	/// Raises HardKeyPressed for the arrow keys and Enter. A button or a table does not handle
+	/// such a key a second time; text boxes and the other controls keep their keys.
+	/// </summary>
+	public bool PreFilterMessage(ref Message m)
+	{
+		int key = (int)m.WParam;
+		if (m.Msg != WM_KEYDOWN || (key != KeyUp && key != KeyDown && key != KeyLeft && key != KeyRight && key != KeyEnter))
+			return false;
+		KeyPressed = key;
+		if (HardKeyPressed != null)
+			HardKeyPressed(new object[] { this, "HardKeyPressed" }, null);
+		Control focused = Control.FromHandle(m.HWnd);
+		return focused is ButtonBase || focused is DataGrid;
+	}
+}
