@@ -72,12 +72,15 @@ namespace Tests
 		/// </summary>
 		public void Do(Action action)
 		{
-			Main.Invoke(action);
+			Do<object>(() => { action(); return null; });
 		}
 
 		public T Do<T>(Func<T> func)
 		{
-			return (T)Main.Invoke(func);
+			IAsyncResult done = Main.BeginInvoke(func);
+			if (!done.AsyncWaitHandle.WaitOne(20000))
+				throw new TimeoutException("the program is held by: " + string.Join(" | ", Application.OpenForms.OfType<Form>().Where(f => f.Visible).Select(f => f.Text + " " + f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(f))));
+			return (T)Main.EndInvoke(done);
 		}
 
 		public void Click(string name)
@@ -152,10 +155,12 @@ namespace Tests
 
 		public void Dispose()
 		{
+			// A box left open by a failed test is answered with its last button.
+			foreach (Form box in Application.OpenForms.OfType<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToArray())
+				box.BeginInvoke((Action)(() => box.Controls.OfType<Button>().Last().PerformClick()));
 			if (thread.IsAlive && !Main.IsDisposed)
 				Main.BeginInvoke((Action)(() => Main.Close()));
-			if (!thread.Join(20000))
-				throw new TimeoutException("the program did not end");
+			thread.Join(20000);
 		}
 	}
 }

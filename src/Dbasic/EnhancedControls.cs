@@ -401,6 +401,8 @@ namespace Dbasic.EnhancedControls
 		private b4p program;
 		public string name;
 		public DataTable dataTable;
+		// The cell whose selection last ran the sub; a grid starts on the first cell.
+		private DataGridCell selected = new DataGridCell(0, 0);
 
 		public CEnhancedTable(b4p program, string tableName)
 		{
@@ -446,6 +448,9 @@ namespace Dbasic.EnhancedControls
 		{
 			CurrentCellChanged += delegate
 			{
+				if (CurrentCell.Equals(selected))
+					return;
+				selected = CurrentCell;
 				program.CEnhancedObject.RunEvent(name, "selectionchanged", CurrentCell.ColumnNumber.ToString(b4p.cul), CurrentCell.RowNumber.ToString(b4p.cul));
 			};
 		}

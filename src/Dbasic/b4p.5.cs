@@ -716,7 +716,6 @@ namespace Dbasic
         private string _guesstesttype()
         {
             string var_sholder1 = "";
-            string var_iholder1 = "";
             string var_thetime1 = "";
             string var_sholder2 = "";
             string var_iholder2 = "";
@@ -729,7 +728,6 @@ namespace Dbasic
                 // it can be compared with the From/To values parsed the same way.
                 var_sholder1 = new System.DateTime((long)_dtptest.Value).ToString(timeFormat, cul);
                 var_thetime1 = this.Other.DateTimeParse((String)var_sholder1, timeFormat).ToString(cul);
-                var_iholder1 = this.Other.DateTimeParse((String)var_thetime1, timeFormat).ToString(cul);
                 _cmddiary.CommandText = "Select * from TestTypes order by datetime(TimeFrom) asc";
                 _rdrdiary.Value = _cmddiary.ExecuteReader();
                 while (_rdrdiary.ReadNextRow().ToString(cul).ToLower(cul) == "true")

@@ -1,0 +1,47 @@
+using System;
+using System.Linq;
+using System.Windows.Forms;
+using Dbasic.EnhancedControls;
+using Xunit;
+
+namespace Tests
+{
+	public class TestFormTests
+	{
+		[Fact]
+		public void NewTestIsCheckedAndSavedWithItsDoses()
+		{
+			using (Diary diary = new Diary())
+			{
+				Diary.Sql("INSERT INTO MEDICATIONS (ID, NAME, USUALDOSE) VALUES (7, 'Novorapid', 10); INSERT INTO MEDICATIONS (ID, NAME, USUALDOSE) VALUES (9, 'Lantus', 22)");
+				diary.Click("_btnnewtest");
+				CEnhancedForm test = diary.Get<CEnhancedForm>("_frmtest");
+				CEnhancedCombo type = diary.Get<CEnhancedCombo>("_cbotesttesttype");
+				Assert.True(diary.Do(() => test.Visible));
+				Assert.Equal(8, type.Items.Count);
+				int hour = DateTime.Now.Hour;
+				Assert.Equal(hour < 6 ? 0 : hour < 8 ? 1 : hour < 11 ? 2 : hour < 13 ? 3 : hour < 16 ? 4 : hour < 18 ? 5 : hour < 21 ? 6 : 7, type.SelectedIndex);
+				Assert.Equal("Please enter a valid Test Result", diary.Answering(() => diary.Get<MenuItem>("_mnutestok").PerformClick()));
+				Assert.Equal(0, diary.Get<global::TabControl.TabControl>("_tabtest").SelectedIndex);
+
+				CEnhancedCombo med1 = diary.Get<CEnhancedCombo>("_cbotestmedtype1");
+				Assert.Equal(new[] { "", "Lantus", "Novorapid" }, med1.Items.Cast<string>().ToArray());
+				diary.Do(() =>
+				{
+					diary.Get<TextBox>("_txttestresult").Text = "5.5";
+					type.SelectedIndex = 3;
+					med1.SelectedIndex = 2;
+					diary.Get<TextBox>("_txttestdose2").Text = "18";
+					diary.Get<ComboBox>("_cbotestmedtype2").SelectedIndex = 1;
+				});
+				Assert.Equal("10", diary.Get<TextBox>("_txttestdose1").Text);
+				Assert.Equal("18", diary.Get<TextBox>("_txttestdose2").Text);
+				diary.Click("_mnutestok");
+				Assert.False(diary.Do(() => test.Visible));
+			}
+			Assert.Equal(5.5, Diary.Scalar("SELECT Result FROM DIARY"));
+			Assert.Equal(3L, Diary.Scalar("SELECT TestType FROM DIARY"));
+			Assert.Equal("7:10.0,9:18.0", Diary.Scalar("SELECT group_concat(MEDID || ':' || DOSE) FROM (SELECT * FROM MEDSTAKEN ORDER BY ID)"));
+		}
+	}
+}
