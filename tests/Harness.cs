@@ -75,7 +75,17 @@ namespace Tests
 			Do<object>(() => { action(); return null; });
 		}
 
+		/// <summary>
+		/// Runs the func on the program's UI thread, then waits for what it left queued there.
+		/// </summary>
 		public T Do<T>(Func<T> func)
+		{
+			T value = Run(func);
+			Run<object>(() => null);
+			return value;
+		}
+
+		private T Run<T>(Func<T> func)
 		{
 			IAsyncResult done = Main.BeginInvoke(func);
 			if (!done.AsyncWaitHandle.WaitOne(20000))

@@ -446,12 +446,19 @@ namespace Dbasic.EnhancedControls
 
 		public void AddEvents()
 		{
+			// The grid takes no new cell while it raises this event, so the sub, which may select
+			// one, runs once the event is over.
 			CurrentCellChanged += delegate
 			{
 				if (CurrentCell.Equals(selected))
 					return;
 				selected = CurrentCell;
-				program.CEnhancedObject.RunEvent(name, "selectionchanged", CurrentCell.ColumnNumber.ToString(b4p.cul), CurrentCell.RowNumber.ToString(b4p.cul));
+				program.mainForm.BeginInvoke((MethodInvoker)delegate
+				{
+					program.CEnhancedObject.RunEvent(name, "selectionchanged", selected.ColumnNumber.ToString(b4p.cul), selected.RowNumber.ToString(b4p.cul));
+					// A cell that the sub selects itself is no change of the user's.
+					selected = CurrentCell;
+				});
 			};
 		}
 
