@@ -19,11 +19,13 @@ public class HardKeys : IMessageFilter
 	public HardKeys(Form form, bool b1, bool b2, bool b3)
 	{
 		Application.AddMessageFilter(this);
+		form.Disposed += delegate { Application.RemoveMessageFilter(this); };
 	}
 
 	/// <summary>
-	/// Raises HardKeyPressed for the arrow keys and Enter. A button or a table does not handle
-	/// such a key a second time; text boxes and the other controls keep their keys.
+	/// Raises HardKeyPressed for the arrow keys and Enter. A button or a table, with the cell it
+	/// edits, does not handle such a key a second time; text boxes and the other controls keep
+	/// their keys.
 	/// </summary>
 	public bool PreFilterMessage(ref Message m)
 	{
@@ -33,7 +35,9 @@ public class HardKeys : IMessageFilter
 		KeyPressed = key;
 		if (HardKeyPressed != null)
 			HardKeyPressed(new object[] { this, "HardKeyPressed" }, null);
-		Control focused = Control.FromHandle(m.HWnd);
-		return focused is ButtonBase || focused is DataGrid;
+		for (Control c = Control.FromHandle(m.HWnd); c != null; c = c.Parent)
+			if (c is ButtonBase || c is DataGrid)
+				return true;
+		return false;
 	}
 }

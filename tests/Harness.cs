@@ -81,7 +81,8 @@ namespace Tests
 		public T Do<T>(Func<T> func)
 		{
 			T value = Run(func);
-			Run<object>(() => null);
+			if (!Main.IsDisposed)
+				Run<object>(() => null);
 			return value;
 		}
 
