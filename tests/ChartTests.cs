@@ -89,5 +89,28 @@ namespace Tests
 				Assert.Equal(Today.AddDays(-1).ToString("MM/dd/yyyy", CultureInfo.InvariantCulture) + ": 7.0", diary.Get<Label>("_lblchartpressedpoint").Text);
 			}
 		}
+
+		[Fact]
+		public void TappingAPointOfALaterPageNamesItsDay()
+		{
+			using (Diary diary = new Diary())
+			{
+				Diary.Sql("INSERT INTO DIARY (TestDateTime, Result, Notes, TestType) VALUES ('" + At(30, 10) + "', 6, '', 2), ('" + At(1, 10) + "', 8, '', 2); INSERT INTO PREFS VALUES (0, 0, 0, 0, 0, 0, 4, 10, 0)");
+			}
+			using (Diary diary = new Diary(false))
+			{
+				diary.Click("_btnstats");
+				diary.Click("_mnustatsok");
+				Assert.Equal("1/2", diary.Get<Label>("_lblchartpage").Text);
+				diary.Click("_bntchartnext");
+				Assert.Equal("2/2", diary.Get<Label>("_lblchartpage").Text);
+				// Day 29 is the second of page 2; the scale runs from 3.6 to 11.
+				double bottom = Screen.PrimaryScreen.Bounds.Height - 82;
+				Tap(diary, 30 + 6 + 3, (int)(bottom - bottom / (11 - 3.6) * (8 - 3.6)));
+				Assert.Equal(Today.AddDays(-1).ToString("MM/dd/yyyy", CultureInfo.InvariantCulture) + ": 8.0", diary.Get<Label>("_lblchartpressedpoint").Text);
+				diary.Click("_btnchartprev");
+				Assert.Equal("1/2", diary.Get<Label>("_lblchartpage").Text);
+			}
+		}
 	}
 }

@@ -26,7 +26,7 @@ namespace Tests
 		public CEnhancedForm Main;
 		private Thread thread;
 
-		public Diary(bool fresh = true)
+		public Diary(bool fresh = true, string culture = null)
 		{
 			if (fresh)
 			{
@@ -35,6 +35,8 @@ namespace Tests
 				Microsoft.Win32.Registry.CurrentUser.DeleteSubKeyTree(Key, false);
 			}
 			thread = new Thread(() => new b4p(new string[0]));
+			if (culture != null)
+				thread.CurrentCulture = new System.Globalization.CultureInfo(culture);
 			thread.SetApartmentState(ApartmentState.STA);
 			thread.IsBackground = true;
 			thread.Start();

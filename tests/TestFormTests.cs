@@ -43,5 +43,36 @@ namespace Tests
 			Assert.Equal(3L, Diary.Scalar("SELECT TestType FROM DIARY"));
 			Assert.Equal("7:10.0,9:18.0", Diary.Scalar("SELECT group_concat(MEDID || ':' || DOSE) FROM (SELECT * FROM MEDSTAKEN ORDER BY ID)"));
 		}
+
+		[Fact]
+		public void NumbersAreSavedTheSameInAnyCulture()
+		{
+			using (Diary diary = new Diary(true, "de-DE"))
+			{
+				diary.Click("_btnnewtest");
+				diary.Do(() => diary.Get<TextBox>("_txttestresult").Text = "5.5");
+				diary.Click("_mnutestok");
+			}
+			Assert.Equal(5.5, Diary.Scalar("SELECT Result FROM DIARY"));
+		}
+
+		[Fact]
+		public void TestWithADeletedMedicationOpensWithoutIt()
+		{
+			using (Diary diary = new Diary())
+			{
+				Diary.Sql("INSERT INTO MEDICATIONS (ID, NAME, USUALDOSE) VALUES (3, 'Lantus', 22), (4, 'Humalog', 6); INSERT INTO DIARY VALUES (1, '2026-01-02 08:00', 6.5, '', 1); INSERT INTO MEDSTAKEN (DIARYID, MEDID, DOSE) VALUES (1, 3, 20), (1, 4, 5); DELETE FROM MEDICATIONS WHERE ID = 3; INSERT INTO PREFS VALUES (0, 3, 0, 0, 0, 0, 4, 8, 0)");
+			}
+			using (Diary diary = new Diary(false))
+			{
+				diary.Click("_btnviewdiary");
+				diary.Do(() => diary.Get<CEnhancedTable>("_tbldiary").CurrentCell = new DataGridCell(0, 1));
+				diary.Click("_mnuedittest");
+				Assert.Equal(0, diary.Get<ComboBox>("_cbotestmedtype1").SelectedIndex);
+				Assert.Equal("", diary.Get<TextBox>("_txttestdose1").Text);
+				Assert.Equal("Humalog", diary.Get<ComboBox>("_cbotestmedtype2").Text);
+				Assert.Equal("5", diary.Get<TextBox>("_txttestdose2").Text);
+			}
+		}
 	}
 }

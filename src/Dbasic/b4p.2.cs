@@ -397,10 +397,9 @@ namespace Dbasic {
             string inumdaybackstofind = "";
             string sSearchFor = "";
             try { 
-                // This scans rows 0 to 100 of column 1 of var_amedtypes and returns the first
-                // matching row index as text, or "-1". The array needs at least 101 rows.
-                // Otherwise the out-of-range index throws and an empty string is returned.
-                for (inumdaybackstofind = "0"; (double.Parse(inumdaybackstofind, cul) <= 100); inumdaybackstofind = (double.Parse(inumdaybackstofind, cul) + 1).ToString(cul)) {
+                // This scans every row of column 1 of var_amedtypes and returns the first
+                // matching row index as text, or "-1".
+                for (inumdaybackstofind = "0"; (double.Parse(inumdaybackstofind, cul) <= ((string[,])var_amedtypes).GetUpperBound(0)); inumdaybackstofind = (double.Parse(inumdaybackstofind, cul) + 1).ToString(cul)) {
                     sSearchFor = ((string[,])var_amedtypes)[(inumdaybackstofind == "" ? 0 : (int)(double.Parse(inumdaybackstofind, cul))), 1];
                     if (CompareEqual(((object)(sSearchFor) == null ? "" : sSearchFor), var_iidtofind)) {
                         

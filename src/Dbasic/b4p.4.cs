@@ -296,8 +296,8 @@ namespace Dbasic
                             {
                                 _frmchart.line(_frmchart.graphics, (int)(double.Parse(varxvalue, cul) - 2), (int)((varyvalue == "" ? 0 : double.Parse(varyvalue, cul)) - 2), (int)(double.Parse(varxvalue, cul) + 2), (int)((varyvalue == "" ? 0 : double.Parse(varyvalue, cul)) + 2), Color.Red, true, true);
                             };
-                            ((string[,])var_pendowndata)[0, (int)(index - double.Parse(intalt, cul))] = varxvalue;
-                            ((string[,])var_pendowndata)[1, (int)(index - double.Parse(intalt, cul))] = varyvalue;
+                            ((string[,])var_pendowndata)[0, (int)index] = varxvalue;
+                            ((string[,])var_pendowndata)[1, (int)index] = varyvalue;
                             // A joining line is drawn only when both the previous remembered point
                             // and this one are real values. Neither may be "0" or the chart
                             // bottom, so empty series are never linked.
