@@ -57,6 +57,8 @@ namespace Tests
 				diary.Do(() => { types.SelectedIndex = 2; tests.SelectedIndex = 3; });
 				diary.Click("_mnustatsok");
 				Assert.Equal("2|3", Diary.Scalar("SELECT CHARTCHARTTYPE || '|' || CHARTTESTTYPE FROM PREFS"));
+				// Only the date that the user changed is kept.
+				Assert.Equal(new[] { 0.0, Today.Ticks }, new[] { (double)Diary.Scalar("SELECT CHARTSTARTDATE FROM PREFS"), (double)Diary.Scalar("SELECT CHARTENDDATE FROM PREFS") });
 				Assert.True(diary.Do(() => diary.Get<Form>("_frmchart").Visible));
 				diary.Do(() => diary.Get<Form>("_frmchart").Close());
 				Assert.True(diary.Do(() => diary.Get<Form>("_frmstats").Visible));
