@@ -23,19 +23,21 @@ public class HardKeys : IMessageFilter
 	}
 
 	/// <summary>
-	/// Raises HardKeyPressed for the arrow keys and Enter. A button or a table, with the cell it
-	/// edits, does not handle such a key a second time; text boxes and the other controls keep
-	/// their keys.
+	/// Raises HardKeyPressed for the arrow keys and Enter pressed in a form of the program; a
+	/// dialog such as a message box keeps its keys. A button or a table, with the cell it edits,
+	/// does not handle such a key a second time; text boxes and the other controls keep theirs.
 	/// </summary>
 	public bool PreFilterMessage(ref Message m)
 	{
 		int key = (int)m.WParam;
-		if (m.Msg != WM_KEYDOWN || (key != KeyUp && key != KeyDown && key != KeyLeft && key != KeyRight && key != KeyEnter))
+		Control target = Control.FromHandle(m.HWnd);
+		if (m.Msg != WM_KEYDOWN || (key != KeyUp && key != KeyDown && key != KeyLeft && key != KeyRight && key != KeyEnter)
+			|| target == null || target.FindForm() == null || target.FindForm().Modal)
 			return false;
 		KeyPressed = key;
 		if (HardKeyPressed != null)
 			HardKeyPressed(new object[] { this, "HardKeyPressed" }, null);
-		for (Control c = Control.FromHandle(m.HWnd); c != null; c = c.Parent)
+		for (Control c = target; c != null; c = c.Parent)
 			if (c is ButtonBase || c is DataGrid)
 				return true;
 		return false;

@@ -45,6 +45,12 @@ namespace Tests
 				Press(diary, "Return");
 				Assert.True(diary.Do(() => diary.Get<Form>("_frmtest").Visible));
 				Assert.Equal("7.5", diary.Get<TextBox>("_txttestresult").Text);
+				// A message box keeps its Enter.
+				diary.Do(() => diary.Get<TextBox>("_txttestresult").Text = "");
+				System.IAsyncResult done = diary.Begin(() => diary.Get<MenuItem>("_mnutestok").PerformClick());
+				Diary.Until(() => diary.Box);
+				Press(diary, "Return");
+				Diary.Until(() => done.IsCompleted);
 			}
 		}
 

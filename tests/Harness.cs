@@ -111,12 +111,20 @@ namespace Tests
 		}
 
 		/// <summary>
+		/// The message box that the program shows, or null.
+		/// </summary>
+		public Form Box
+		{
+			get { return Application.OpenForms.OfType<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm" && f.Visible); }
+		}
+
+		/// <summary>
 		/// Answers the message box that the program shows with the button of that text and gives
 		/// the box's message.
 		/// </summary>
 		public string Answer(string button = "OK")
 		{
-			Form box = Until(() => Application.OpenForms.OfType<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm" && f.Visible));
+			Form box = Until(() => Box);
 			string text = (string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box);
 			box.Invoke((Action)(() => box.Controls.OfType<Button>().First(b => b.Text == button).PerformClick()));
 			Until(() => !box.Visible || box.IsDisposed);
