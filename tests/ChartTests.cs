@@ -104,6 +104,8 @@ namespace Tests
 				diary.Click("_btnstats");
 				diary.Click("_mnustatsok");
 				Assert.Equal("1/2", diary.Get<Label>("_lblchartpage").Text);
+				// Days without results are left out.
+				Assert.Equal(diary.Get<Form>("_frmchart").BackColor.ToArgb(), Pixel(diary, 38, Screen.PrimaryScreen.Bounds.Height - 83).ToArgb());
 				diary.Click("_bntchartnext");
 				Assert.Equal("2/2", diary.Get<Label>("_lblchartpage").Text);
 				// Day 29 is the second of page 2; the scale runs from 3.6 to 11.

@@ -73,6 +73,11 @@ namespace Tests
 			{
 				diary.Click("_btnviewdiary");
 				Assert.Equal("6.1 Before Breakfast;7.2 After Breakfast;", Rows(diary));
+				diary.Click("_mnudiarynewtest");
+				diary.Do(() => { diary.Get<TextBox>("_txttestresult").Text = "5"; diary.Get<ComboBox>("_cbotesttesttype").SelectedIndex = 3; });
+				diary.Click("_mnutestok");
+				Assert.True(diary.Do(() => diary.Get<Form>("_frmdiary").Visible));
+				Assert.Equal("5 Before Lunch;6.1 Before Breakfast;7.2 After Breakfast;", Rows(diary));
 			}
 		}
 	}

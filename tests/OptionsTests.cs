@@ -98,7 +98,9 @@ namespace Tests
 			{
 				CEnhancedForm test = diary.Get<CEnhancedForm>("_frmtest");
 				diary.Click("_btnnewtest");
+				diary.Do(() => diary.Get<TextBox>("_txttestresult").Text = "6");
 				diary.Click("_mnutestcancel");
+				Assert.Equal(0L, Diary.Scalar("SELECT COUNT(*) FROM DIARY"));
 				diary.Click("_mnuexit");
 				Diary.Until(() => !diary.Running);
 				Assert.True(test.IsDisposed);

@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using Dbasic;
@@ -81,7 +82,7 @@ namespace Tests
 			DateTime start = DateTime.Today.AddDays(-9);
 			Func<int, int, string> at = (day, hour) => start.AddDays(day).AddHours(hour).ToString("yyyy-MM-dd HH:mm");
 			using (Diary diary = new Diary())
-				Diary.Sql("INSERT INTO DIARY (TestDateTime, Result, Notes, TestType) VALUES ('" + at(0, 8) + "', 5, '', 1), ('" + at(6, 8) + "', 7, '', 1), ('" + at(7, 8) + "', 9, '', 1), ('" + at(9, 8) + "', 15, '', 1), ('" + at(9, 9) + "', 0, '', 1); INSERT INTO PREFS VALUES (0, 0, 0, 0, 0, 0, 4, 10, 0)");
+				Diary.Sql("INSERT INTO DIARY (TestDateTime, Result, Notes, TestType) VALUES ('" + at(0, 8) + "', 5, '', 1), ('" + at(6, 8) + "', 7, '', 1), ('" + at(7, 8) + "', 9, '', 1), ('" + at(9, 8) + "', 15, '', 1), ('" + at(9, 9) + "', 0, '', 1); INSERT INTO PREFS VALUES (0, 0, 0, 0, 0, 0, 4, 10, 1)");
 			using (Diary diary = new Diary(false))
 			{
 				diary.Click("_btnstats");
@@ -101,6 +102,8 @@ namespace Tests
 				Assert.Equal(new[] { "15", "15", "2" }, new[] { data[0, 9], data[1, 9], data[2, 9] });
 				Assert.Null(data[2, 3]);
 				Assert.Equal(new[] { 16.5, 3.6 }, new[] { double.Parse((string)diary.Var("var_chartshighestval")), double.Parse((string)diary.Var("var_chartslowestval")) });
+				// The preferences chart days without results: day 3 stands at the bottom, in red.
+				Assert.Equal(Color.Red.ToArgb(), ChartTests.Pixel(diary, 50, Screen.PrimaryScreen.Bounds.Height - 83).ToArgb());
 			}
 		}
 	}
