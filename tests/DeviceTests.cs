@@ -13,7 +13,7 @@ namespace Tests
 		public static void Press(Diary diary, string key)
 		{
 			System.Diagnostics.Process.Start("xdotool", "key " + key).WaitForExit();
-			diary.Wait(200);
+			diary.Wait(300);
 		}
 
 		[Fact]
