@@ -92,7 +92,7 @@ namespace Tests
 		{
 			IAsyncResult done = Main.BeginInvoke(func);
 			if (!done.AsyncWaitHandle.WaitOne(20000))
-				throw new TimeoutException("the program is held by: " + string.Join(" | ", Application.OpenForms.OfType<Form>().Where(f => f.Visible).Select(f => f.Text + " " + f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(f))));
+				throw new TimeoutException("the program is held" + (Box == null ? "" : " by the message: " + Message(Box)));
 			return (T)Main.EndInvoke(done);
 		}
 
@@ -118,6 +118,11 @@ namespace Tests
 			get { return Application.OpenForms.OfType<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm" && f.Visible); }
 		}
 
+		private static string Message(Form box)
+		{
+			return (string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box);
+		}
+
 		/// <summary>
 		/// Answers the message box that the program shows with the button of that text and gives
 		/// the box's message.
@@ -125,7 +130,7 @@ namespace Tests
 		public string Answer(string button = "OK")
 		{
 			Form box = Until(() => Box);
-			string text = (string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box);
+			string text = Message(box);
 			box.Invoke((Action)(() => box.Controls.OfType<Button>().First(b => b.Text == button).PerformClick()));
 			Until(() => !box.Visible || box.IsDisposed);
 			return text;
@@ -177,7 +182,8 @@ namespace Tests
 		public void Dispose()
 		{
 			// A box left open by a failed test is answered with its last button.
-			foreach (Form box in Application.OpenForms.OfType<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToArray())
+			Form box = Box;
+			if (box != null)
 				box.BeginInvoke((Action)(() => box.Controls.OfType<Button>().Last().PerformClick()));
 			if (thread.IsAlive && !Main.IsDisposed)
 				Main.BeginInvoke((Action)(() => Main.Close()));

@@ -139,12 +139,13 @@ namespace Dbasic.EnhancedControls
 		public void line(Graphics g, int x1, int y1, int x2, int y2, Color color, bool box, bool fill)
 		{
 			using (Pen pen = new Pen(color))
+			using (SolidBrush brush = new SolidBrush(color))
 			{
 				Rectangle r = Rectangle.FromLTRB(Math.Min(x1, x2), Math.Min(y1, y2), Math.Max(x1, x2), Math.Max(y1, y2));
 				if (!box)
 					g.DrawLine(pen, x1, y1, x2, y2);
 				else if (fill)
-					g.FillRectangle(new SolidBrush(color), r);
+					g.FillRectangle(brush, r);
 				else
 					g.DrawRectangle(pen, r);
 			}
@@ -154,7 +155,8 @@ namespace Dbasic.EnhancedControls
 		public void drawString(Graphics g, string text, float size, int x1, int y1, int x2, int y2, Color color)
 		{
 			using (Font font = new Font(Font.Name, size))
-				g.DrawString(text, font, new SolidBrush(color), RectangleF.FromLTRB(x1, y1, x2, y2));
+			using (SolidBrush brush = new SolidBrush(color))
+				g.DrawString(text, font, brush, RectangleF.FromLTRB(x1, y1, x2, y2));
 			Invalidate();
 		}
 
