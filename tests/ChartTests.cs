@@ -57,13 +57,20 @@ namespace Tests
 				diary.Do(() => { types.SelectedIndex = 2; tests.SelectedIndex = 3; });
 				diary.Click("_mnustatsok");
 				Assert.Equal("2|3", Diary.Scalar("SELECT CHARTCHARTTYPE || '|' || CHARTTESTTYPE FROM PREFS"));
-				// Only the date that the user changed is kept.
-				Assert.Equal(new[] { 0.0, Today.Ticks }, new[] { (double)Diary.Scalar("SELECT CHARTSTARTDATE FROM PREFS"), (double)Diary.Scalar("SELECT CHARTENDDATE FROM PREFS") });
+				// Reset also forgets the date that the user changed before it.
+				Assert.Equal(new[] { 0.0, 0.0 }, new[] { (double)Diary.Scalar("SELECT CHARTSTARTDATE FROM PREFS"), (double)Diary.Scalar("SELECT CHARTENDDATE FROM PREFS") });
 				Assert.True(diary.Do(() => diary.Get<Form>("_frmchart").Visible));
 				diary.Do(() => diary.Get<Form>("_frmchart").Close());
 				Assert.True(diary.Do(() => diary.Get<Form>("_frmstats").Visible));
+				diary.Do(() => from.Value = Today.AddDays(-1).Ticks);
+				diary.Click("_mnustatsok");
+				// Only the date that the user changed is kept.
+				Assert.Equal(new[] { Today.AddDays(-1).Ticks, 0.0 }, new[] { (double)Diary.Scalar("SELECT CHARTSTARTDATE FROM PREFS"), (double)Diary.Scalar("SELECT CHARTENDDATE FROM PREFS") });
+				diary.Do(() => diary.Get<Form>("_frmchart").Close());
 				diary.Click("_mnustatscancel");
 				Assert.False(diary.Do(() => diary.Get<Form>("_frmstats").Visible));
+				diary.Click("_btnstats");
+				Assert.Equal(4, types.Items.Count);
 			}
 		}
 

@@ -23,7 +23,13 @@ namespace Tests
 				Diary.Sql("INSERT INTO DIARY (TestDateTime, Result, Notes, TestType) VALUES ('2026-01-02 08:00', 6.5, '', 1), ('2026-01-03 08:00', 7.5, '', 1), ('2026-01-04 08:00', 8.5, '', 1); INSERT INTO PREFS VALUES (0, 3, 0, 0, 0, 0, 4, 8, 0)");
 			using (Diary diary = new Diary(false))
 			{
-				Press(diary, "Right");
+				// Enter presses the button that was tapped last; Down from Prefs goes to Medications.
+				diary.Click("_btnprefs");
+				diary.Click("_mnuprefsok");
+				Press(diary, "Return");
+				Assert.True(diary.Do(() => diary.Get<Form>("_frmprefs").Visible));
+				diary.Click("_mnuprefsok");
+				Press(diary, "Down");
 				Assert.True(diary.Do(() => diary.Get<Button>("_btnmeds").Focused));
 				Press(diary, "Down");
 				Press(diary, "Down");

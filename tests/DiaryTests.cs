@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 using Dbasic.EnhancedControls;
 using Xunit;
@@ -56,9 +57,12 @@ namespace Tests
 				Assert.Equal("9.4 Night;8.8 Bedtime;7.2 After Breakfast;6.1 Before Breakfast;", Rows(diary));
 
 				diary.Do(() => table.CurrentCell = new DataGridCell(0, 1));
-				Assert.StartsWith("Confirm Deletion of Test on ", diary.Answering(() => diary.Get<MenuItem>("_mnudatadelete").PerformClick(), "Yes"));
+				string deleted = table.GetCell("Date/Time", 0, true);
+				Assert.StartsWith("Confirm Deletion of Test on " + deleted, diary.Answering(() => diary.Get<MenuItem>("_mnudatadelete").PerformClick(), "Yes"));
 				Assert.Equal(0L, Diary.Scalar("SELECT COUNT(*) FROM DIARY WHERE Result = 9.4"));
 				Assert.Equal("8.8 Bedtime;7.2 After Breakfast;6.1 Before Breakfast;", Rows(diary));
+				// The grid shows the table's rows: no cell editor is left with the deleted test.
+				Assert.DoesNotContain(deleted, diary.Do(() => table.Controls.OfType<TextBox>().Where(box => box.Visible).Select(box => box.Text).ToArray()));
 			}
 		}
 

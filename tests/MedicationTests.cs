@@ -29,6 +29,8 @@ namespace Tests
 				Assert.Equal("Metformin", name.Text);
 				diary.Do(() => { name.Text = "Metformin XR"; meds.Close(); });
 				Assert.Equal("Metformin XR", Diary.Scalar("SELECT NAME FROM MEDICATIONS WHERE USUALDOSE = 500"));
+				// The refilled list is no choice of the user's: no medication is being edited.
+				Assert.False(diary.Do(() => name.Visible));
 
 				diary.Click("_mnumededitnew");
 				diary.Click("_btnmedcancel");
@@ -37,7 +39,10 @@ namespace Tests
 				diary.Click("_btnmedcancel");
 				Assert.StartsWith("Confirm Deletion of Medication 'Insulin", diary.Answering(() => diary.Get<MenuItem>("_mnumededitdelete").PerformClick(), "Yes"));
 				Assert.Equal(1L, Diary.Scalar("SELECT COUNT(*) FROM MEDICATIONS"));
+				// A refused edit leaves the list out of editing.
+				Assert.Equal("Please select Medication to Delete", diary.Answering(() => table.CurrentCell = new DataGridCell(0, 1)));
 				diary.Do(() => meds.Close());
+				Assert.Equal("Metformin XR|500.0", Diary.Scalar("SELECT NAME || '|' || USUALDOSE FROM MEDICATIONS"));
 				Assert.False(diary.Do(() => meds.Visible));
 			}
 		}

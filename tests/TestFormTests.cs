@@ -72,6 +72,18 @@ namespace Tests
 				Assert.Equal("", diary.Get<TextBox>("_txttestdose1").Text);
 				Assert.Equal("Humalog", diary.Get<ComboBox>("_cbotestmedtype2").Text);
 				Assert.Equal("5", diary.Get<TextBox>("_txttestdose2").Text);
+
+				// A new test after the deleted newest one takes neither its id nor its doses.
+				diary.Click("_mnutestcancel");
+				diary.Do(() => diary.Get<CEnhancedTable>("_tbldiary").CurrentCell = new DataGridCell(0, 1));
+				diary.Answering(() => diary.Get<MenuItem>("_mnudatadelete").PerformClick(), "Yes");
+				diary.Click("_mnudiarynewtest");
+				diary.Do(() => diary.Get<TextBox>("_txttestresult").Text = "7");
+				diary.Click("_mnutestok");
+				diary.Do(() => diary.Get<CEnhancedTable>("_tbldiary").CurrentCell = new DataGridCell(0, 1));
+				diary.Click("_mnuedittest");
+				Assert.Equal("7", diary.Get<TextBox>("_txttestresult").Text);
+				Assert.Equal("", diary.Get<TextBox>("_txttestdose2").Text);
 			}
 		}
 	}

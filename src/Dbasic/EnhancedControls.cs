@@ -396,7 +396,9 @@ namespace Dbasic.EnhancedControls
 	}
 
 	/// <summary>
-	/// A table: a grid that shows dataTable, one column style for each of its columns.
+	/// A table: a grid that shows dataTable, one column style for each of its columns. As on the
+	/// handheld, a table with columns of the program's is a list that the user reads and taps: no
+	/// cell takes typing and there is no new-row line.
 	/// </summary>
 	public class CEnhancedTable : DataGrid, IEnhancedControl
 	{
@@ -405,6 +407,8 @@ namespace Dbasic.EnhancedControls
 		public DataTable dataTable;
 		// The cell whose selection last ran the sub; a grid starts on the first cell.
 		private DataGridCell selected = new DataGridCell(0, 0);
+		// Set while the program refills the table, which it starts by clearing it.
+		private bool refilling = false;
 
 		public CEnhancedTable(b4p program, string tableName)
 		{
@@ -415,6 +419,27 @@ namespace Dbasic.EnhancedControls
 			DataGridTableStyle style = new DataGridTableStyle();
 			style.MappingName = tableName;
 			TableStyles.Add(style);
+			// The cell that the grid moves to while the program refills the table is no choice of
+			// the user's; the refill is over once the program's sub is.
+			dataTable.TableClearing += delegate
+			{
+				refilling = true;
+				program.mainForm.BeginInvoke((MethodInvoker)delegate
+				{
+					refilling = false;
+					selected = CurrentCell;
+				});
+			};
+		}
+
+		/// <summary>
+		/// A column that shows its cells and opens no editor on them.
+		/// </summary>
+		private class ListColumn : DataGridTextBoxColumn
+		{
+			protected override void Edit(CurrencyManager source, int rowNum, Rectangle bounds, bool readOnly, string displayText, bool cellIsVisible)
+			{
+			}
 		}
 
 		public Color propColor
@@ -423,19 +448,44 @@ namespace Dbasic.EnhancedControls
 			set { BackgroundColor = value; }
 		}
 
+		/// <summary>
+		/// A table without rows has no cell to select, and takes none.
+		/// </summary>
+		public new DataGridCell CurrentCell
+		{
+			get { return base.CurrentCell; }
+			set
+			{
+				if (dataTable.DefaultView.Count > 0)
+					base.CurrentCell = value;
+			}
+		}
+
 		public void AddCol(Type type, string colName, int width, bool sortable)
 		{
 			dataTable.Columns.Add(colName, type);
-			DataGridTextBoxColumn column = new DataGridTextBoxColumn();
+			dataTable.DefaultView.AllowNew = false;
+			DataGridTextBoxColumn column = new ListColumn();
 			column.MappingName = colName;
 			column.HeaderText = colName;
 			column.Width = width;
 			TableStyles[0].GridColumnStyles.Add(column);
 		}
 
+		/// <summary>
+		/// Mono's grid takes no cell again once a row comes to it while it shows none, so a table
+		/// takes its first row unbound.
+		/// </summary>
 		public void AddRow(params object[] values)
 		{
-			dataTable.Rows.Add(values);
+			if (dataTable.DefaultView.Count == 0)
+			{
+				DataSource = null;
+				dataTable.Rows.Add(values);
+				DataSource = dataTable;
+			}
+			else
+				dataTable.Rows.Add(values);
 		}
 
 		/// <summary>
@@ -452,7 +502,7 @@ namespace Dbasic.EnhancedControls
 			// one, runs once the event is over.
 			CurrentCellChanged += delegate
 			{
-				if (CurrentCell.Equals(selected))
+				if (refilling || CurrentCell.Equals(selected))
 					return;
 				selected = CurrentCell;
 				program.mainForm.BeginInvoke((MethodInvoker)delegate

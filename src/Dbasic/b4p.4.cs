@@ -510,10 +510,12 @@ namespace Dbasic
         private string _btnstatsdatereset_click()
         {
             try {
-                // "0" is stored for both chart dates. The preferences are saved before the ranges
-                // are recomputed from them.
+                // "0" is stored for both chart dates, and the dates count as unchanged by the
+                // user. The preferences are saved before the ranges are recomputed from them.
                 var_prefchartstartdate = "0";
                 var_prefchartenddate = "0";
+                var_dchartstartdatechanged = "0";
+                var_dchartenddatechanged = "0";
                 _saveprefs();
                 _setchartdateranges();
                 return "";

@@ -471,6 +471,7 @@ namespace Dbasic
                 System.Windows.Forms.Cursor.Current = bool.Parse("true".ToLower(cul)) ? System.Windows.Forms.Cursors.WaitCursor : System.Windows.Forms.Cursors.Default;
                 _frmmain.Text = "";
                 _frmabout.Text = "DiabeticDiary";
+                var_currentform = "About";
                 _frmabout.show();
                 return "";
             }

@@ -553,14 +553,14 @@ namespace Dbasic
                         else
                         {
                             // Down moves two places and wraps to the top. 5 plus 2 gives 7, which
-                            // becomes 1. 6 plus 2 gives 8, which becomes 2.
+                            // becomes 1. 6 plus 2 gives 8 and 7 plus 2 gives 9, which become 2.
                             var_ifmcurcontrol = (((var_ifmcurcontrol == "") ? 0 : System.Double.Parse(var_ifmcurcontrol, cul)) + 2).ToString(cul);
                             if (CompareEqual(var_ifmcurcontrol, "7"))
                             {
                                 var_ifmcurcontrol = "1";
                             }
 
-                            else if (CompareEqual(var_ifmcurcontrol, "8"))
+                            else if (CompareEqual(var_ifmcurcontrol, "8") || CompareEqual(var_ifmcurcontrol, "9"))
                             {
                                 var_ifmcurcontrol = "2";
                             }
@@ -618,7 +618,6 @@ namespace Dbasic
         {
             try
             {
-                var_imedscreeneditmode = "1";
                 if (_tblmeds.dataTable.DefaultView.Count.ToString(cul) == "0")
                 {
                     ((int)MessageBox.Show("Please select Medication to Delete", "", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning, System.Windows.Forms.MessageBoxDefaultButton.Button1)).ToString(cul);

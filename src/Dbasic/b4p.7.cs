@@ -575,8 +575,8 @@ namespace Dbasic {
             try {
                 // The timer disables itself first, so the cell is selected only once per start.
                 this._tmrselcell.Enabled = bool.Parse("False".ToLower(cul));
-                // This selects row 0 in the "Hdn" column. It throws if the table has no rows or no
-                // such column; that is caught and shown.
+                // This selects row 0 in the "Hdn" column; a table without rows takes no cell. It
+                // throws if there is no such column; that is caught and shown.
                 this._tbldiary.CurrentCell = new System.Windows.Forms.DataGridCell(0, this._tbldiary.dataTable.Columns["Hdn"].Ordinal);
                 return "";
             }

@@ -550,6 +550,7 @@ namespace Dbasic
 				Cursor.Current = bool.Parse("true".ToLower(cul)) ? Cursors.WaitCursor : Cursors.Default;
 				((Control)_frmprefs).Text = "DiabeticDiary";
 				var_currentform = "Prefs";
+				var_ifmcurcontrol = "7";
 				
 				_frmprefs.show();
 				
@@ -622,9 +623,10 @@ namespace Dbasic
 		{
 			try
 			{
-				// Items are appended each time the form is shown; the chart-type preference below
-				// indexes this list by position, so the order of these four entries must stay
+				// The list is filled afresh each time the form is shown; the chart-type preference
+				// below indexes this list by position, so the order of these four entries must stay
 				// fixed.
+				_cbocharttypes.Items.Clear();
 				_cbocharttypes.Items.Add("Daily Average");
 				_cbocharttypes.Items.Add("Weekly Average");
 				_cbocharttypes.Items.Add("Daily Hi/Lo");
