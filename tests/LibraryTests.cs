@@ -15,17 +15,23 @@ namespace Tests
 			using (Form form = new Form())
 			{
 				Listview list = new Listview(form, 0, 0, 200, 100);
+				list.View = (int)View.Details;
 				list.AddColumnHeader("Name");
 				list.AddColumnHeader("Dose");
+				list.AddItemArray(new[] { "Novorapid", "10" });
 				list.AddItemArray(new[] { "Lantus", "22", "ignored" });
 				list.AddItemArray(new[] { "Humalog", "6" });
-				list.AddItemArray(new[] { "Novorapid", "10" });
 				list.SortItems(true, true);
 				Assert.Equal(new[] { "Humalog", "Lantus", "Novorapid" }, new[] { list.GetItem(0), list.GetItem(1), list.GetItem(2) });
 				Assert.Equal("22", list.GetSubItem(1, 0));
 				Assert.Equal(1, list.GetSubItemCount(1));
 				list.SortSubItems(0, false, false);
 				Assert.Equal(new[] { "Lantus", "Novorapid", "Humalog" }, new[] { list.GetItem(0), list.GetItem(1), list.GetItem(2) });
+				// The sorted list paints: each column of each item has its place.
+				form.Show();
+				foreach (ListViewItem item in list.ControlRef.Items)
+					foreach (ListViewItem.ListViewSubItem column in item.SubItems)
+						Assert.False(column.Bounds.IsEmpty);
 				Assert.Equal(1, list.IndexOfColumnHeader("Dose"));
 				Assert.Equal(-1, list.IndexOfItem("Metformin"));
 			}

@@ -17,8 +17,8 @@ class Program
 		list.AddItemArray(new[] { "Novorapid", "10" });
 		list.AddItemArray(new[] { "Lantus", "22" });
 		list.AddItemArray(new[] { "Humalog", "6" });
-		// The list keeps its default small icon view: Mono's details view cannot paint the items
-		// that a sort has put in place.
+		// The details view shows the column headers.
+		list.View = (int)View.Details;
 		list.SortItems(true, true);
 		for (int i = 0; i < list.ItemCount; i++)
 			Console.WriteLine("Listview item {0}: {1}, {2}", i, list.GetItem(i), list.GetSubItem(i, 0));

@@ -364,7 +364,7 @@ namespace ControlsExDevice
             Cursor oldcursor = Cursor.Current;
             Cursor.Current = Cursors.WaitCursor;
 
-            ListViewItem tempitem, startitem;
+            ListViewItem tempitem;
             int firstitem = 1;
             int seconditem = 2;
             int comp = 0;
@@ -392,13 +392,12 @@ namespace ControlsExDevice
                 }
                 else
                 {
-                    // Both items are cloned, and the clones are written back. After the swap the
-                    // two slots hold new item objects, so references held earlier to those items
-                    // no longer point into the list.
-                    tempitem = (ListViewItem)listv.Items[firstitem].Clone();
-                    startitem = (ListViewItem)listv.Items[firstitem - 1].Clone();
-                    listv.Items[firstitem] = startitem;
-                    listv.Items[firstitem - 1] = tempitem;
+                    // The later item is taken out and put back one place earlier, so the items
+                    // themselves change places and references held to them still point into the
+                    // list.
+                    tempitem = listv.Items[firstitem];
+                    listv.Items.RemoveAt(firstitem);
+                    listv.Items.Insert(firstitem - 1, tempitem);
                     firstitem--;
                     // Stepping back from slot 1 would compare slot -1. Returning to 1 restarts at
                     // the first pair.
@@ -429,7 +428,7 @@ namespace ControlsExDevice
             Cursor oldcursor = Cursor.Current;
             Cursor.Current = Cursors.WaitCursor;
 
-            ListViewItem tempitem, startitem;
+            ListViewItem tempitem;
             int firstitem = 1;
             int seconditem = 2;
             int comp = 0;
@@ -453,10 +452,9 @@ namespace ControlsExDevice
                 }
                 else
                 {
-                    tempitem = (ListViewItem)listv.Items[firstitem].Clone();
-                    startitem = (ListViewItem)listv.Items[firstitem - 1].Clone();
-                    listv.Items[firstitem] = startitem;
-                    listv.Items[firstitem - 1] = tempitem;
+                    tempitem = listv.Items[firstitem];
+                    listv.Items.RemoveAt(firstitem);
+                    listv.Items.Insert(firstitem - 1, tempitem);
                     firstitem--;
                     if (firstitem == 0)
                     {
