@@ -14,6 +14,7 @@ class Program
 		ControlsExDevice.Listview list = new ControlsExDevice.Listview(form, 5, 5, 225, 80);
 		list.AddColumnHeader("Medication");
 		list.AddColumnHeader("Dose");
+		list.SetColumnWidth(0, 120);
 		list.AddItemArray(new[] { "Novorapid", "10" });
 		list.AddItemArray(new[] { "Lantus", "22" });
 		list.AddItemArray(new[] { "Humalog", "6" });
@@ -32,6 +33,7 @@ class Program
 		Console.WriteLine("MonthCalendar selection: {0:d} to {1:d}", new DateTime((long)calendar.SelectionStart), new DateTime((long)calendar.SelectionEnd));
 
 		ControlsExDevice.DateTimePicker picker = new ControlsExDevice.DateTimePicker(form, 5, 260, 150);
+		picker.Format = (int)DateTimePickerFormat.Short;
 		picker.ValueChanged += (sender, e) => Console.WriteLine("DateTimePicker {0}: {1}", ((object[])sender)[1], new DateTime((long)picker.Value));
 		picker.Value = new DateTime(2026, 12, 13, 8, 30, 0).Ticks;
 		Console.WriteLine("DateTimePicker value: {0}", new DateTime((long)picker.Value));
