@@ -32,6 +32,16 @@ namespace Tests
 				foreach (ListViewItem item in list.ControlRef.Items)
 					foreach (ListViewItem.ListViewSubItem column in item.SubItems)
 						Assert.False(column.Bounds.IsEmpty);
+				// A numeric sort of a text that is no number fails, and the list goes on painting.
+				list.AddItemArray(new[] { "Gliclazide", "n/a" });
+				Cursor cursor = Cursor.Current;
+				foreach (Action sort in new Action[] { () => list.SortItems(true, false), () => list.SortSubItems(0, true, false) })
+				{
+					Assert.Throws<FormatException>(sort);
+					Assert.Same(cursor, Cursor.Current);
+					list.AddItemArray(new[] { "Lantus", "22" });
+					Assert.False(list.ControlRef.Items[list.ControlRef.Items.Count - 1].Bounds.IsEmpty);
+				}
 				Assert.Equal(1, list.IndexOfColumnHeader("Dose"));
 				Assert.Equal(-1, list.IndexOfItem("Metformin"));
 			}

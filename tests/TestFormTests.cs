@@ -36,10 +36,15 @@ namespace Tests
 				});
 				Assert.Equal("10", diary.Get<TextBox>("_txttestdose1").Text);
 				Assert.Equal("18", diary.Get<TextBox>("_txttestdose2").Text);
+				// A dose that is no number keeps the test open, and the mended test is saved once.
+				diary.Do(() => diary.Get<TextBox>("_txttestdose2").Text = "1..8");
+				Assert.StartsWith("An error occurred on sub _savetestrecord", diary.Answering(() => diary.Get<MenuItem>("_mnutestok").PerformClick(), "Yes"));
+				Assert.True(diary.Do(() => test.Visible));
+				diary.Do(() => diary.Get<TextBox>("_txttestdose2").Text = "18");
 				diary.Click("_mnutestok");
 				Assert.False(diary.Do(() => test.Visible));
 			}
-			Assert.Equal(5.5, Diary.Scalar("SELECT Result FROM DIARY"));
+			Assert.Equal("5.5", Diary.Scalar("SELECT group_concat(Result) FROM DIARY"));
 			Assert.Equal(3L, Diary.Scalar("SELECT TestType FROM DIARY"));
 			Assert.Equal("7:10.0,9:18.0", Diary.Scalar("SELECT group_concat(MEDID || ':' || DOSE) FROM (SELECT * FROM MEDSTAKEN ORDER BY ID)"));
 		}

@@ -154,6 +154,8 @@ namespace ControlsExDevice
          picker.GotFocus -= new System.EventHandler(GotFocusEvent);
          picker.LostFocus -= new System.EventHandler(LostFocusEvent);
          picker.ValueChanged -= new System.EventHandler(ValueChangedEvent);
+         // Disposing the picker also takes it off its form.
+         picker.Dispose();
       }
       public void Focus()
       {

@@ -364,51 +364,58 @@ namespace ControlsExDevice
             Cursor oldcursor = Cursor.Current;
             Cursor.Current = Cursors.WaitCursor;
 
-            ListViewItem tempitem;
-            int firstitem = 1;
-            int seconditem = 2;
-            int comp = 0;
-            bool check;
-            int countitems = listv.Items.Count;
-            do
+            try
             {
-                if (ascii)
+                ListViewItem tempitem;
+                int firstitem = 1;
+                int seconditem = 2;
+                int comp = 0;
+                bool check;
+                int countitems = listv.Items.Count;
+                do
                 {
-                    // string.Compare is culture-sensitive and treats null as less than any string.
-                    comp = string.Compare(listv.Items[firstitem - 1].Text, listv.Items[firstitem].Text);
-                    check = ((comp <= 0 && ascending) || (comp >= 0 && !ascending));
-                }
-                else
-                {
-                    // With ascii false, every item text must parse as a Double under the current
-                    // culture. Otherwise Double.Parse throws out of the method partway through the
-                    // sort.
-                    check = ascending ? (Double.Parse(listv.Items[firstitem - 1].Text) <= Double.Parse(listv.Items[firstitem].Text)) : (Double.Parse(listv.Items[firstitem - 1].Text) >= Double.Parse(listv.Items[firstitem].Text));
-                }
-                if (check)
-                {
-                    firstitem = seconditem;
-                    seconditem++;
-                }
-                else
-                {
-                    // The later item is taken out and put back one place earlier, so the items
-                    // themselves change places and references held to them still point into the
-                    // list.
-                    tempitem = listv.Items[firstitem];
-                    listv.Items.RemoveAt(firstitem);
-                    listv.Items.Insert(firstitem - 1, tempitem);
-                    firstitem--;
-                    // Stepping back from slot 1 would compare slot -1. Returning to 1 restarts at
-                    // the first pair.
-                    if (firstitem == 0)
+                    if (ascii)
                     {
-                        firstitem = 1;
+                        // string.Compare is culture-sensitive and treats null as less than any
+                        // string.
+                        comp = string.Compare(listv.Items[firstitem - 1].Text, listv.Items[firstitem].Text);
+                        check = ((comp <= 0 && ascending) || (comp >= 0 && !ascending));
                     }
-                }
-            } while (firstitem < countitems);
-            Cursor.Current = oldcursor;
-            listv.EndUpdate(); //complete the update and repaint the screen
+                    else
+                    {
+                        // With ascii false, every item text must parse as a Double under the
+                        // current culture. Otherwise Double.Parse throws out of the method partway
+                        // through the sort.
+                        check = ascending ? (Double.Parse(listv.Items[firstitem - 1].Text) <= Double.Parse(listv.Items[firstitem].Text)) : (Double.Parse(listv.Items[firstitem - 1].Text) >= Double.Parse(listv.Items[firstitem].Text));
+                    }
+                    if (check)
+                    {
+                        firstitem = seconditem;
+                        seconditem++;
+                    }
+                    else
+                    {
+                        // The later item is taken out and put back one place earlier, so the
+                        // items themselves change places and references held to them still point
+                        // into the list.
+                        tempitem = listv.Items[firstitem];
+                        listv.Items.RemoveAt(firstitem);
+                        listv.Items.Insert(firstitem - 1, tempitem);
+                        firstitem--;
+                        // Stepping back from slot 1 would compare slot -1. Returning to 1 restarts
+                        // at the first pair.
+                        if (firstitem == 0)
+                        {
+                            firstitem = 1;
+                        }
+                    }
+                } while (firstitem < countitems);
+            }
+            finally
+            {
+                Cursor.Current = oldcursor;
+                listv.EndUpdate(); //complete the update and repaint the screen
+            }
         }
 
         /// <summary>
@@ -428,42 +435,48 @@ namespace ControlsExDevice
             Cursor oldcursor = Cursor.Current;
             Cursor.Current = Cursors.WaitCursor;
 
-            ListViewItem tempitem;
-            int firstitem = 1;
-            int seconditem = 2;
-            int comp = 0;
-            bool check;
-            int countitems = listv.Items.Count;
-            do
+            try
             {
-                if (ascii)
+                ListViewItem tempitem;
+                int firstitem = 1;
+                int seconditem = 2;
+                int comp = 0;
+                bool check;
+                int countitems = listv.Items.Count;
+                do
                 {
-                    comp = string.Compare(listv.Items[firstitem - 1].SubItems[index].Text, listv.Items[firstitem].SubItems[index].Text);
-                    check = ((comp <= 0 && ascending) || (comp >= 0 && !ascending));
-                }
-                else
-                {
-                    check = ascending ? (Double.Parse(listv.Items[firstitem - 1].SubItems[index].Text) <= Double.Parse(listv.Items[firstitem].SubItems[index].Text)) : (Double.Parse(listv.Items[firstitem - 1].SubItems[index].Text) >= Double.Parse(listv.Items[firstitem].SubItems[index].Text));
-                }
-                if (check)
-                {
-                    firstitem = seconditem;
-                    seconditem++;
-                }
-                else
-                {
-                    tempitem = listv.Items[firstitem];
-                    listv.Items.RemoveAt(firstitem);
-                    listv.Items.Insert(firstitem - 1, tempitem);
-                    firstitem--;
-                    if (firstitem == 0)
+                    if (ascii)
                     {
-                        firstitem = 1;
+                        comp = string.Compare(listv.Items[firstitem - 1].SubItems[index].Text, listv.Items[firstitem].SubItems[index].Text);
+                        check = ((comp <= 0 && ascending) || (comp >= 0 && !ascending));
                     }
-                }
-            } while (firstitem < countitems);
-            Cursor.Current = oldcursor;
-            listv.EndUpdate(); //complete the update and repaint the screen
+                    else
+                    {
+                        check = ascending ? (Double.Parse(listv.Items[firstitem - 1].SubItems[index].Text) <= Double.Parse(listv.Items[firstitem].SubItems[index].Text)) : (Double.Parse(listv.Items[firstitem - 1].SubItems[index].Text) >= Double.Parse(listv.Items[firstitem].SubItems[index].Text));
+                    }
+                    if (check)
+                    {
+                        firstitem = seconditem;
+                        seconditem++;
+                    }
+                    else
+                    {
+                        tempitem = listv.Items[firstitem];
+                        listv.Items.RemoveAt(firstitem);
+                        listv.Items.Insert(firstitem - 1, tempitem);
+                        firstitem--;
+                        if (firstitem == 0)
+                        {
+                            firstitem = 1;
+                        }
+                    }
+                } while (firstitem < countitems);
+            }
+            finally
+            {
+                Cursor.Current = oldcursor;
+                listv.EndUpdate(); //complete the update and repaint the screen
+            }
         }
 
         public void AddItem(string item)
@@ -798,6 +811,7 @@ namespace ControlsExDevice
         {
             listv.ColumnClick -= new ColumnClickEventHandler(ColumnClickEvent);
             listv.SelectedIndexChanged -= new EventHandler(SelectedIndexChangedEvent);
+            listv.Dispose();
         }
     }
 }

@@ -315,13 +315,14 @@ namespace ControlsExDevice
 		public void Dispose()
 		{ 
 			// A new delegate for the same target and method compares equal, so this detaches the
-			// handlers added in the constructor. The inner control stays in its parent's Controls.
+			// handlers added in the constructor. Disposing the inner control takes it off its parent.
 			box.MouseDown-=new System.Windows.Forms.MouseEventHandler(this.MouseDownEvent);
 			box.MouseMove-=new System.Windows.Forms.MouseEventHandler(this.MouseMoveEvent);
 			box.MouseUp-=new System.Windows.Forms.MouseEventHandler(this.MouseUpEvent);
 			box.DateChanged-=new System.Windows.Forms.DateRangeEventHandler(this.DateChangedEvent);
 			box.GotFocus-=new System.EventHandler(this.GotFocusEvent);
 			box.LostFocus-=new System.EventHandler(this.LostFocusEvent);
+			box.Dispose();
 		}
 
 		/// <summary>

@@ -153,6 +153,7 @@ namespace Dbasic {
             }
             catch(Exception __ex__) {
 			    ShowError(__ex__, "_frmprefs_close");
+			    _frmprefs.cancelClose = true;
 		    }return functionReturnValue;
         }
         
@@ -516,6 +517,7 @@ namespace Dbasic {
             }
             catch(Exception __ex__) {
 			    ShowError(__ex__, "_savetestrecord");
+			    _frmtest.cancelClose = true;
 		    }return functionReturnValue;
         }
         

@@ -606,6 +606,11 @@ namespace Dbasic
                     if ((_testdataok().ToLower(cul)) == "true")
                     {
                         _savetestrecord();
+                        // A record that failed to save keeps the form open, as invalid data does.
+                        if (_frmtest.cancelClose)
+                        {
+                            return "";
+                        }
                     }
                     else
                     {
@@ -723,7 +728,7 @@ namespace Dbasic
             try
             {
                 // timeFormat is shared state. It is switched to include seconds here and restored
-                // to "HH:mm" on every normal exit path below, because other date parsing reads it.
+                // to "HH:mm" on every exit path below, because other date parsing reads it.
                 timeFormat = "HH:mm:ss".Replace("M", "m").Replace("S", "s").Replace("T", "t");
                 // Only the time of day is kept. Reparsing it places the time on today's date, so
                 // it can be compared with the From/To values parsed the same way.
@@ -754,6 +759,8 @@ namespace Dbasic
 
             catch (System.Exception __ex)
             {
+                timeFormat = "HH:mm".Replace("M", "m").Replace("S", "s").Replace("T", "t");
+                _rdrdiary.Close();
                 ShowError(__ex, "_guesstesttype");
                 return "";
             }

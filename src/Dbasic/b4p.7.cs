@@ -551,6 +551,7 @@ namespace Dbasic {
                 return "";
             }
             catch (System.Exception __ex) {
+                this._rdrdiary.Close();
                 this.ShowError(((System.Exception)(__ex)), "_setupchartdata");
                 return "";
             }
