@@ -24,7 +24,7 @@ namespace ControlsExDevice
       public event EventHandler LostFocus;
       public event EventHandler ValueChanged;
 
-      public DateTimePicker(Form name, int left, int top, int width)
+      public DateTimePicker(Form form, int left, int top, int width)
       {
 
          picker = new System.Windows.Forms.DateTimePicker();
@@ -42,7 +42,7 @@ namespace ControlsExDevice
          picker.Top = top;
          picker.Left = left;
          picker.Width = width;
-         name.Controls.Add(picker);
+         form.Controls.Add(picker);
       }
 
       private void GotFocusEvent(object sender, System.EventArgs e)

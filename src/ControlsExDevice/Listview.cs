@@ -30,7 +30,7 @@ namespace ControlsExDevice
         /// Each wrapper gets its own empty large and small image lists. The default view is
         /// SmallIcon.
         /// </summary>
-        public Listview(System.Windows.Forms.Control name, int left, int top, int width, int height)
+        public Listview(System.Windows.Forms.Control parent, int left, int top, int width, int height)
         {
             listv = new ListView();
             listv.LargeImageList = new ImageList();
@@ -47,7 +47,7 @@ namespace ControlsExDevice
             listv.Width = width;
             listv.Height = height;
             listv.View = System.Windows.Forms.View.SmallIcon;
-            name.Controls.Add(listv);
+            parent.Controls.Add(listv);
         }
 
         /// <summary>

@@ -46,7 +46,7 @@ namespace ControlsExDevice
 		/// </summary>
 		public event EventHandler LostFocus;
 
-		public MonthCalendar(Control name, int left, int top)
+		public MonthCalendar(Control parent, int left, int top)
 		{
 			box = new System.Windows.Forms.MonthCalendar();
 			// Handlers receive this two-element array as the sender, holding the wrapper and the
@@ -67,7 +67,7 @@ namespace ControlsExDevice
 			// The position is set before the control is added to the given parent container.
 			box.Top=top;
 			box.Left=left;
-			name.Controls.Add(box);
+			parent.Controls.Add(box);
 		}
 		private void MouseDownEvent(object sender, System.Windows.Forms.MouseEventArgs e)
 		{

@@ -25,7 +25,7 @@ namespace Dbasic.EnhancedControls
 		/// <summary>
 		/// Each library object to its name, such as "_flb".
 		/// </summary>
-		public static Hashtable htShemotAzamim = new Hashtable();
+		public static Hashtable htObjectNames = new Hashtable();
 		private b4p program;
 		// "<name>_<event>" to the sub registered for it at run time.
 		private Hashtable htEvents = new Hashtable();
@@ -60,10 +60,10 @@ namespace Dbasic.EnhancedControls
 		/// <summary>
 		/// The one handler of the library objects' events, whose sender is {object, event name}.
 		/// </summary>
-		public void MetapelEruim(object sender, EventArgs e)
+		public void OnObjectEvent(object sender, EventArgs e)
 		{
 			object[] source = (object[])sender;
-			string name = (string)htShemotAzamim[source[0]];
+			string name = (string)htObjectNames[source[0]];
 			if (name != null)
 				RunEvent(name, (string)source[1]);
 		}
@@ -83,10 +83,10 @@ namespace Dbasic.EnhancedControls
 		public void AddRunTimeEvent(object target, string name, string eventName, string subName)
 		{
 			MapEvent(name, eventName, subName);
-			if (!htShemotAzamim.Contains(target))
-				htShemotAzamim.Add(target, name);
+			if (!htObjectNames.Contains(target))
+				htObjectNames.Add(target, name);
 			EventInfo info = target.GetType().GetEvent(eventName, BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase);
-			info.AddEventHandler(target, new EventHandler(MetapelEruim));
+			info.AddEventHandler(target, new EventHandler(OnObjectEvent));
 		}
 	}
 

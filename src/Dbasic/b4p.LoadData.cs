@@ -101,20 +101,20 @@ namespace Dbasic {
                     }
                 }
                 testdatetime = this._tickstodbdateformat(testdatetime);
-                string _dateexpression = "SELECT * FROM Diary ";
+                string sqlstr = "SELECT * FROM Diary ";
                 // The date is compared as text against the stored TestDateTime, so both must use
                 // the format from _tickstodbdateformat.
                 if (!CompareEqual(testdatetime, "")) {
-                    _dateexpression = (("SELECT * FROM Diary WHERE TestDateTime > \'" + testdatetime) 
+                    sqlstr = (("SELECT * FROM Diary WHERE TestDateTime > \'" + testdatetime) 
                                 + "\' ");
                 }
                 if (CompareEqual(this.var_prefdiaryreverse, "1")) {
-                    _dateexpression = (_dateexpression + " Order by datetime (TestDateTime) desc");
+                    sqlstr = (sqlstr + " Order by datetime (TestDateTime) desc");
                 }
                 else {
-                    _dateexpression = (_dateexpression + " Order by datetime (TestDateTime) asc");
+                    sqlstr = (sqlstr + " Order by datetime (TestDateTime) asc");
                 }
-                this._cmddiary.CommandText = _dateexpression;
+                this._cmddiary.CommandText = sqlstr;
                 // The query fills the table tbldiaryh. The loop then copies each row into tbldiary
                 // with a display date and a decoded test type.
                 this._cmddiary.ExecuteTable(((System.Windows.Forms.DataGrid)(this.CEnhancedObject.GetControlStringOrRef("tbldiaryh"))), 0);

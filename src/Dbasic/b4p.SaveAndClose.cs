@@ -395,16 +395,16 @@ namespace Dbasic {
         }
         
         private string _findmedinarraybytype(string var_iidtofind) { string functionReturnValue = "";
-            string inumdaybackstofind = "";
-            string sSearchFor = "";
+            string irow = "";
+            string smedid = "";
             try { 
                 // This scans every row of column 1 of var_amedtypes and returns the first
                 // matching row index as text, or "-1".
-                for (inumdaybackstofind = "0"; (double.Parse(inumdaybackstofind, cul) <= ((string[,])var_amedtypes).GetUpperBound(0)); inumdaybackstofind = (double.Parse(inumdaybackstofind, cul) + 1).ToString(cul)) {
-                    sSearchFor = ((string[,])var_amedtypes)[(inumdaybackstofind == "" ? 0 : (int)(double.Parse(inumdaybackstofind, cul))), 1];
-                    if (CompareEqual(((object)(sSearchFor) == null ? "" : sSearchFor), var_iidtofind)) {
+                for (irow = "0"; (double.Parse(irow, cul) <= ((string[,])var_amedtypes).GetUpperBound(0)); irow = (double.Parse(irow, cul) + 1).ToString(cul)) {
+                    smedid = ((string[,])var_amedtypes)[(irow == "" ? 0 : (int)(double.Parse(irow, cul))), 1];
+                    if (CompareEqual(((object)(smedid) == null ? "" : smedid), var_iidtofind)) {
                         
-                        return inumdaybackstofind;
+                        return irow;
                     }
                     
                 }
@@ -430,7 +430,7 @@ namespace Dbasic {
             string intt = "";
             string strinsert = "";
             string idbdate = "";
-            string test = "";
+            string ctlname = "";
             string medtype = "";
             string strmed = "";
             string strdose = "";
@@ -488,14 +488,14 @@ namespace Dbasic {
                     // this lookup.
                     for (intt = "1"; (double.Parse(intt, cul) <= 3); intt = (double.Parse(intt, cul) + 1).ToString(cul)) {
                         //'for each dose
-                        test = "txtTestDose" + intt;
+                        ctlname = "txtTestDose" + intt;
                         
-                        strdose = ((CEnhancedTextBox)htControls[("_" + test.ToLower(cul))]).Text;
+                        strdose = ((CEnhancedTextBox)htControls[("_" + ctlname.ToLower(cul))]).Text;
                            
                         if (!(CompareEqual(strdose, ""))) {
-                            test = "cboTestMedType" + intt;
+                            ctlname = "cboTestMedType" + intt;
                             
-                            medtype = ((CEnhancedCombo)htControls[("_" + test.ToLower(cul))]).SelectedIndex.ToString(cul);
+                            medtype = ((CEnhancedCombo)htControls[("_" + ctlname.ToLower(cul))]).SelectedIndex.ToString(cul);
                                
                             // The combo's selected index selects a row of var_amedtypes, and
                             // column 1 of that row is stored as MEDID. A missing entry becomes an

@@ -30,24 +30,24 @@ namespace Dbasic
                 htControls.Remove("_flb");
                 _flb = new FormLib.FormLib((System.Windows.Forms.Form)CEnhancedObject.GetControlStringOrRef("frmMain"), this);
                 htControls.Add("_flb", _flb);
-                // htShemotAzamim maps each object back to its name. The Contains check keeps a
+                // htObjectNames maps each object back to its name. The Contains check keeps a
                 // second run from adding a duplicate key.
-                if (!CEnhancedObject.htShemotAzamim.Contains(_flb))
-                    CEnhancedObject.htShemotAzamim.Add(_flb, "_flb");
+                if (!CEnhancedObject.htObjectNames.Contains(_flb))
+                    CEnhancedObject.htObjectNames.Add(_flb, "_flb");
                 // Resize, ValueChanged, HardKeyPressed and SIPChanged all go through the one
-                // CEnhancedObject.MetapelEruim dispatcher.
-                _flb.Resize += new System.EventHandler(CEnhancedObject.MetapelEruim);
+                // CEnhancedObject.OnObjectEvent dispatcher.
+                _flb.Resize += new System.EventHandler(CEnhancedObject.OnObjectEvent);
                 htControls.Remove("_flbchart");
                 _flbchart = new FormLib.FormLib((System.Windows.Forms.Form)CEnhancedObject.GetControlStringOrRef("frmChart"), this);
                 htControls.Add("_flbchart", _flbchart);
-                if (!CEnhancedObject.htShemotAzamim.Contains(_flbchart))
-                    CEnhancedObject.htShemotAzamim.Add(_flbchart, "_flbchart");
-                _flbchart.Resize += new System.EventHandler(CEnhancedObject.MetapelEruim);
+                if (!CEnhancedObject.htObjectNames.Contains(_flbchart))
+                    CEnhancedObject.htObjectNames.Add(_flbchart, "_flbchart");
+                _flbchart.Resize += new System.EventHandler(CEnhancedObject.OnObjectEvent);
                 htControls.Remove("_flbdiary");
                 _flbdiary = new FormLib.FormLib((System.Windows.Forms.Form)CEnhancedObject.GetControlStringOrRef("frmDiary"), this);
                 htControls.Add("_flbdiary", _flbdiary);
-                if (!CEnhancedObject.htShemotAzamim.Contains(_flbdiary))
-                    CEnhancedObject.htShemotAzamim.Add(_flbdiary, "_flbdiary");
+                if (!CEnhancedObject.htObjectNames.Contains(_flbdiary))
+                    CEnhancedObject.htObjectNames.Add(_flbdiary, "_flbdiary");
                 _flb.MinimizeBox = bool.Parse("true".ToLower(cul));
                 // Each "Hdn" column has width 0, so the row id is carried in the table without
                 // being shown.
@@ -67,18 +67,18 @@ namespace Dbasic
                 htControls.Remove("_dtptest");
                 _dtptest = new ControlsExDevice.DateTimePicker((System.Windows.Forms.Form)CEnhancedObject.GetControlStringOrRef("frmTest"), 60, 5, 150);
                 htControls.Add("_dtptest", _dtptest);
-                if (!CEnhancedObject.htShemotAzamim.Contains(_dtptest))
-                    CEnhancedObject.htShemotAzamim.Add(_dtptest, "_dtptest");
+                if (!CEnhancedObject.htObjectNames.Contains(_dtptest))
+                    CEnhancedObject.htObjectNames.Add(_dtptest, "_dtptest");
                 htControls.Remove("_dtptesttimefrom");
                 _dtptesttimefrom = new ControlsExDevice.DateTimePicker((System.Windows.Forms.Form)CEnhancedObject.GetControlStringOrRef("frmTestTimes"), 55, 160, 100);
                 htControls.Add("_dtptesttimefrom", _dtptesttimefrom);
-                if (!CEnhancedObject.htShemotAzamim.Contains(_dtptesttimefrom))
-                    CEnhancedObject.htShemotAzamim.Add(_dtptesttimefrom, "_dtptesttimefrom");
+                if (!CEnhancedObject.htObjectNames.Contains(_dtptesttimefrom))
+                    CEnhancedObject.htObjectNames.Add(_dtptesttimefrom, "_dtptesttimefrom");
                 htControls.Remove("_dtptesttimeto");
                 _dtptesttimeto = new ControlsExDevice.DateTimePicker((System.Windows.Forms.Form)CEnhancedObject.GetControlStringOrRef("frmTestTimes"), 55, 185, 100);
                 htControls.Add("_dtptesttimeto", _dtptesttimeto);
-                if (!CEnhancedObject.htShemotAzamim.Contains(_dtptesttimeto))
-                    CEnhancedObject.htShemotAzamim.Add(_dtptesttimeto, "_dtptesttimeto");
+                if (!CEnhancedObject.htObjectNames.Contains(_dtptesttimeto))
+                    CEnhancedObject.htObjectNames.Add(_dtptesttimeto, "_dtptesttimeto");
                 _dtptesttimefrom.Visible = bool.Parse("false".ToLower(cul));
                 _dtptesttimeto.Visible = bool.Parse("false".ToLower(cul));
                 _dtptesttimefrom.Format = 4;
@@ -90,15 +90,15 @@ namespace Dbasic
                 htControls.Remove("_dtpcharttimefrom");
                 _dtpcharttimefrom = new ControlsExDevice.DateTimePicker((System.Windows.Forms.Form)CEnhancedObject.GetControlStringOrRef("frmStats"), 5, 70, 90);
                 htControls.Add("_dtpcharttimefrom", _dtpcharttimefrom);
-                if (!CEnhancedObject.htShemotAzamim.Contains(_dtpcharttimefrom))
-                    CEnhancedObject.htShemotAzamim.Add(_dtpcharttimefrom, "_dtpcharttimefrom");
-                _dtpcharttimefrom.ValueChanged += new System.EventHandler(CEnhancedObject.MetapelEruim);
+                if (!CEnhancedObject.htObjectNames.Contains(_dtpcharttimefrom))
+                    CEnhancedObject.htObjectNames.Add(_dtpcharttimefrom, "_dtpcharttimefrom");
+                _dtpcharttimefrom.ValueChanged += new System.EventHandler(CEnhancedObject.OnObjectEvent);
                 htControls.Remove("_dtpcharttimeto");
                 _dtpcharttimeto = new ControlsExDevice.DateTimePicker((System.Windows.Forms.Form)CEnhancedObject.GetControlStringOrRef("frmStats"), 145, 70, 90);
                 htControls.Add("_dtpcharttimeto", _dtpcharttimeto);
-                if (!CEnhancedObject.htShemotAzamim.Contains(_dtpcharttimeto))
-                    CEnhancedObject.htShemotAzamim.Add(_dtpcharttimeto, "_dtpcharttimeto");
-                _dtpcharttimeto.ValueChanged += new System.EventHandler(CEnhancedObject.MetapelEruim);
+                if (!CEnhancedObject.htObjectNames.Contains(_dtpcharttimeto))
+                    CEnhancedObject.htObjectNames.Add(_dtpcharttimeto, "_dtpcharttimeto");
+                _dtpcharttimeto.ValueChanged += new System.EventHandler(CEnhancedObject.OnObjectEvent);
                 _dtpcharttimefrom.Format = 8;
                 _dtpcharttimefrom.CustomFormat = "MM/dd/yy";
                 _dtpcharttimefrom.ShowUpDown = bool.Parse("false".ToLower(cul));
@@ -108,8 +108,8 @@ namespace Dbasic
                 htControls.Remove("_tabtest");
                 _tabtest = new global::TabControl.TabControl(CEnhancedObject.GetControlStringOrRef("frmTest"), 2, 2, 232, 230);
                 htControls.Add("_tabtest", _tabtest);
-                if (!CEnhancedObject.htShemotAzamim.Contains(_tabtest))
-                    CEnhancedObject.htShemotAzamim.Add(_tabtest, "_tabtest");
+                if (!CEnhancedObject.htObjectNames.Contains(_tabtest))
+                    CEnhancedObject.htObjectNames.Add(_tabtest, "_tabtest");
                 // The page order fixes the indices used by AddControl below: 0 is Main, 1 is
                 // Medications and 2 is Notes.
                 _tabtest.AddTabPage("Main");
@@ -147,51 +147,51 @@ namespace Dbasic
                 htControls.Remove("_condiary");
                 _condiary = new B4PSQL.Connection();
                 htControls.Add("_condiary", _condiary);
-                if (!CEnhancedObject.htShemotAzamim.Contains(_condiary))
-                    CEnhancedObject.htShemotAzamim.Add(_condiary, "_condiary");
+                if (!CEnhancedObject.htObjectNames.Contains(_condiary))
+                    CEnhancedObject.htObjectNames.Add(_condiary, "_condiary");
                 htControls.Remove("_cmddiary");
                 // The command is bound to the connection before Open is called. The Open must stay
                 // ahead of any query the command runs.
                 _cmddiary = new B4PSQL.Command("", _condiary.Value);
                 htControls.Add("_cmddiary", _cmddiary);
-                if (!CEnhancedObject.htShemotAzamim.Contains(_cmddiary))
-                    CEnhancedObject.htShemotAzamim.Add(_cmddiary, "_cmddiary");
+                if (!CEnhancedObject.htObjectNames.Contains(_cmddiary))
+                    CEnhancedObject.htObjectNames.Add(_cmddiary, "_cmddiary");
                 // The database file is Diary.s3db in the program directory.
                 _condiary.Open("Data Source = " + b4pdir + "\\Diary.s3db");
                 htControls.Remove("_rdrdiary");
                 _rdrdiary = new B4PSQL.DataReader();
                 htControls.Add("_rdrdiary", _rdrdiary);
-                if (!CEnhancedObject.htShemotAzamim.Contains(_rdrdiary))
-                    CEnhancedObject.htShemotAzamim.Add(_rdrdiary, "_rdrdiary");
+                if (!CEnhancedObject.htObjectNames.Contains(_rdrdiary))
+                    CEnhancedObject.htObjectNames.Add(_rdrdiary, "_rdrdiary");
                 htControls.Remove("_rdrwork");
                 _rdrwork = new B4PSQL.DataReader();
                 htControls.Add("_rdrwork", _rdrwork);
-                if (!CEnhancedObject.htShemotAzamim.Contains(_rdrwork))
-                    CEnhancedObject.htShemotAzamim.Add(_rdrwork, "_rdrwork");
+                if (!CEnhancedObject.htObjectNames.Contains(_rdrwork))
+                    CEnhancedObject.htObjectNames.Add(_rdrwork, "_rdrwork");
                 htControls.Remove("_reg");
                 _reg = new Registry.Registry();
                 htControls.Add("_reg", _reg);
-                if (!CEnhancedObject.htShemotAzamim.Contains(_reg))
-                    CEnhancedObject.htShemotAzamim.Add(_reg, "_reg");
+                if (!CEnhancedObject.htObjectNames.Contains(_reg))
+                    CEnhancedObject.htObjectNames.Add(_reg, "_reg");
                 htControls.Remove("_hk1");
                 _hk1 = new HardKeys((System.Windows.Forms.Form)CEnhancedObject.GetControlStringOrRef("frmMain"), bool.Parse("false".ToLower(cul)), bool.Parse("true".ToLower(cul)), bool.Parse("true".ToLower(cul)));
                 htControls.Add("_hk1", _hk1);
-                if (!CEnhancedObject.htShemotAzamim.Contains(_hk1))
-                    CEnhancedObject.htShemotAzamim.Add(_hk1, "_hk1");
-                _hk1.HardKeyPressed += new System.EventHandler(CEnhancedObject.MetapelEruim);
+                if (!CEnhancedObject.htObjectNames.Contains(_hk1))
+                    CEnhancedObject.htObjectNames.Add(_hk1, "_hk1");
+                _hk1.HardKeyPressed += new System.EventHandler(CEnhancedObject.OnObjectEvent);
                 // This runs before _isprogregistered, which reads var_gregname and var_gregkey.
                 _loadprefs();
                 htControls.Remove("_hardw");
                 _hardw = new Hardware();
                 htControls.Add("_hardw", _hardw);
-                if (!CEnhancedObject.htShemotAzamim.Contains(_hardw))
-                    CEnhancedObject.htShemotAzamim.Add(_hardw, "_hardw");
-                _hardw.SIPChanged += new System.EventHandler(CEnhancedObject.MetapelEruim);
+                if (!CEnhancedObject.htObjectNames.Contains(_hardw))
+                    CEnhancedObject.htObjectNames.Add(_hardw, "_hardw");
+                _hardw.SIPChanged += new System.EventHandler(CEnhancedObject.OnObjectEvent);
                 htControls.Remove("_flbregister");
                 _flbregister = new FormLib.FormLib((System.Windows.Forms.Form)CEnhancedObject.GetControlStringOrRef("frmRegister"), this);
                 htControls.Add("_flbregister", _flbregister);
-                if (!CEnhancedObject.htShemotAzamim.Contains(_flbregister))
-                    CEnhancedObject.htShemotAzamim.Add(_flbregister, "_flbregister");
+                if (!CEnhancedObject.htObjectNames.Contains(_flbregister))
+                    CEnhancedObject.htObjectNames.Add(_flbregister, "_flbregister");
                 // Holds the string "true" or "false", or "" if the check failed with an exception.
                 var_bregistered = _isprogregistered();
                 return "";
@@ -261,7 +261,7 @@ namespace Dbasic
         /// </summary>
         private string _frmtest_show()
         {
-            string var_saznametime = "";
+            string var_sguessedtype = "";
             try
             {
                 var_bforceformclose = "0";
@@ -278,10 +278,10 @@ namespace Dbasic
                     _dtptest.Value = System.DateTime.Now.Ticks;
                     // The guessed value is used directly as the combo index. The value "-1",
                     // meaning no window matched, leaves the current selection unchanged.
-                    var_saznametime = _guesstesttype();
-                    if ((Double)(var_saznametime == "" ? 0 : double.Parse(var_saznametime, cul)) > -1d)
+                    var_sguessedtype = _guesstesttype();
+                    if ((Double)(var_sguessedtype == "" ? 0 : double.Parse(var_sguessedtype, cul)) > -1d)
                     {
-                        _cbotesttesttype.SelectedIndex = (Int32)(var_saznametime == "" ? 0 : double.Parse(var_saznametime, cul));
+                        _cbotesttesttype.SelectedIndex = (Int32)(var_sguessedtype == "" ? 0 : double.Parse(var_sguessedtype, cul));
                     }
                     _txttestresult.Text = "";
                     _txttestnotes.Text = "";

@@ -336,8 +336,8 @@ namespace Dbasic
 		{
 			quitFlag = true;
 			shownForm = null;
-			if (Dbasic.EnhancedControls.CEnhancedObject.htShemotAzamim != null)
-				Dbasic.EnhancedControls.CEnhancedObject.htShemotAzamim.Clear();
+			if (Dbasic.EnhancedControls.CEnhancedObject.htObjectNames != null)
+				Dbasic.EnhancedControls.CEnhancedObject.htObjectNames.Clear();
 			foreach (DictionaryEntry entry in htStreams)
 				((IStream)entry.Value).Close();
 			htStreams.Clear();
@@ -384,9 +384,9 @@ namespace Dbasic
 				
 				return "";
 			}
-			catch (Exception e147)
+			catch (Exception ex)
 			{
-				ShowError(e147, "_globals");
+				ShowError(ex, "_globals");
 				return "";
 			}
 		}
@@ -399,9 +399,9 @@ namespace Dbasic
 				_btnstatsok_click();
 				return "";
 			}
-			catch (Exception e156)
+			catch (Exception ex)
 			{
-				ShowError(e156, "_mnustatsok_click");
+				ShowError(ex, "_mnustatsok_click");
 				return "";
 			}
 		}
@@ -444,9 +444,9 @@ namespace Dbasic
 				}
 				return "";
 			}
-			catch (Exception e172)
+			catch (Exception ex)
 			{
-				ShowError(e172, "_mnudatadelete_click");
+				ShowError(ex, "_mnudatadelete_click");
 				return "";
 			}
 		}
@@ -468,9 +468,9 @@ namespace Dbasic
 				Cursor.Current = bool.Parse("false".ToLower(cul)) ? Cursors.WaitCursor : Cursors.Default;
 				return "";
 			}
-			catch (Exception e183)
+			catch (Exception ex)
 			{
-				ShowError(e183, "_frmmain_show");
+				ShowError(ex, "_frmmain_show");
 				return "";
 			}
 		}
@@ -495,9 +495,9 @@ namespace Dbasic
 				Cursor.Current = bool.Parse("false".ToLower(cul)) ? Cursors.WaitCursor : Cursors.Default;
 				return "";
 			}
-			catch (Exception e182)
+			catch (Exception ex)
 			{
-				ShowError(e182, "_frmtesttimes_show");
+				ShowError(ex, "_frmtesttimes_show");
 				return "";
 			}
 		}
@@ -516,9 +516,9 @@ namespace Dbasic
 				((Control)_frmmain).Text = "";
 				return "";
 			}
-			catch (Exception e180)
+			catch (Exception ex)
 			{
-				ShowError(e180, "_frmmeds_show");
+				ShowError(ex, "_frmmeds_show");
 				return "";
 			}
 		}
@@ -535,9 +535,9 @@ namespace Dbasic
 				_tbltesttimes.CurrentCell = new DataGridCell(0, _tbltesttimes.dataTable.Columns["Hdn"].Ordinal);
 				return "";
 			}
-			catch (Exception e203)
+			catch (Exception ex)
 			{
-				ShowError(e203, "_tmrtesttimesselcell_tick");
+				ShowError(ex, "_tmrtesttimesselcell_tick");
 				return "";
 			}
 		}
@@ -556,9 +556,9 @@ namespace Dbasic
 				
 				return "";
 			}
-			catch (Exception e209)
+			catch (Exception ex)
 			{
-				ShowError(e209, "_btnprefs_click");
+				ShowError(ex, "_btnprefs_click");
 				return "";
 			}
 		}
@@ -575,25 +575,25 @@ namespace Dbasic
 				((Control)_btntestmonth).BackColor = Color.FromArgb(212, 208, 200);
 				((Control)_btntestall).BackColor = Color.FromArgb(212, 208, 200);
 				bool bPeriodDone = false;
-				string sr0 = var_prefitestperiod;
+				string sPeriod = var_prefitestperiod;
 				while (true)
 				{
-					if (sr0 == "0")
+					if (sPeriod == "0")
 					{
 						((Control)_btntestday).BackColor = Color.FromArgb(170, 170, 170);
 						bPeriodDone = true;
 					}
-					else if (sr0 == "1")
+					else if (sPeriod == "1")
 					{
 						((Control)_btntestweek).BackColor = Color.FromArgb(170, 170, 170);
 						bPeriodDone = true;
 					}
-					else if (sr0 == "2")
+					else if (sPeriod == "2")
 					{
 						((Control)_btntestmonth).BackColor = Color.FromArgb(170, 170, 170);
 						bPeriodDone = true;
 					}
-					else if (sr0 == "3")
+					else if (sPeriod == "3")
 					{
 						((Control)_btntestall).BackColor = Color.FromArgb(170, 170, 170);
 						bPeriodDone = true;
@@ -601,19 +601,19 @@ namespace Dbasic
 					// Leaves the loop after one pass whenever the period is set, even to an
 					// unknown value; then no button is highlighted. Only an empty period gets a
 					// second pass with "0", which highlights the day button.
-					if (bPeriodDone || sr0 != "")
+					if (bPeriodDone || sPeriod != "")
 						break;
 					// An empty preference falls back to "0", so the day button is highlighted by
 					// default without writing the preference back.
-					sr0 = "0";
+					sPeriod = "0";
 				}
 				
 				_filltable();
 				return ("");
 			}
-			catch (Exception e225)
+			catch (Exception ex)
 			{
-				ShowError(e225, "_settestbuttons");
+				ShowError(ex, "_settestbuttons");
 				return "";
 			}
 		}
@@ -648,9 +648,9 @@ namespace Dbasic
 				
 				return "";
 			}
-			catch (Exception e211)
+			catch (Exception ex)
 			{
-				ShowError(e211, "_frmstats_show");
+				ShowError(ex, "_frmstats_show");
 				return "";
 			}
 		}
