@@ -49,7 +49,7 @@ namespace Dbasic
         {
             try
             {
-                System.Windows.Forms.Cursor.Current = (System.Boolean.Parse("True".ToLower(cul))) ? System.Windows.Forms.Cursors.WaitCursor : System.Windows.Forms.Cursors.Default;
+                System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.WaitCursor;
                 var_inewtestid = (-1).ToString(cul);
                 var_ifrommainform = "0";
                 _frmmain.Text = "";
@@ -92,7 +92,7 @@ namespace Dbasic
         {
             try
             {
-                System.Windows.Forms.Cursor.Current = (System.Boolean.Parse("True".ToLower(cul))) ? System.Windows.Forms.Cursors.WaitCursor : System.Windows.Forms.Cursors.Default;
+                System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.WaitCursor;
                 var_ifmcurcontrol = "3";
                 _frmdiary.Text = "DiabeticDiary";
                 _frmdiary.show();
@@ -220,7 +220,7 @@ namespace Dbasic
                         var_prefchartenddate = _dtpcharttimeto.Value.ToString(cul);
                     }
 
-                    System.Windows.Forms.Cursor.Current = (System.Boolean.Parse("True".ToLower(cul))) ? System.Windows.Forms.Cursors.WaitCursor : System.Windows.Forms.Cursors.Default;
+                    System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.WaitCursor;
                     var_prefcharttesttype = _cbostatstesttype.SelectedIndex.ToString(cul);
                     var_prefchartcharttype = _cbocharttypes.SelectedIndex.ToString(cul);
                     _saveprefs();
@@ -709,7 +709,7 @@ namespace Dbasic
         {
             try
             {
-                _tmrselmedcell.Enabled = System.Boolean.Parse("False".ToLower(cul));
+                _tmrselmedcell.Enabled = false;
                 _tblmeds.CurrentCell = new System.Windows.Forms.DataGridCell(0, _tblmeds.dataTable.Columns["Hdn"].Ordinal);
                 return "";
             }
@@ -731,10 +731,10 @@ namespace Dbasic
             try
             {
                 var_currentform = "Diary";
-                _tmrselcell.Enabled = System.Boolean.Parse("True".ToLower(cul));
+                _tmrselcell.Enabled = true;
                 _settestbuttons();
                 _frmmain.Text = "";
-                System.Windows.Forms.Cursor.Current = (System.Boolean.Parse("False".ToLower(cul))) ? System.Windows.Forms.Cursors.WaitCursor : System.Windows.Forms.Cursors.Default;
+                System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.Default;
                 return "";
             }
 
@@ -753,7 +753,7 @@ namespace Dbasic
         {
             try
             {
-                System.Windows.Forms.Cursor.Current = (System.Boolean.Parse("True".ToLower(cul))) ? System.Windows.Forms.Cursors.WaitCursor : System.Windows.Forms.Cursors.Default;
+                System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.WaitCursor;
                 var_inewtestid = (string)(_tbldiary.GetCell("Hdn", (int)_tbldiary.CurrentCell.RowNumber, true));
                 var_ifrommainform = "0";
                 _frmmain.Text = "";

@@ -135,9 +135,7 @@ namespace Dbasic {
                                                 ? 0 : double.Parse(i, cul)))), true))),
                                 td2});
                 }
-                // This always resolves to the default cursor, because "false" parses to false.
-                System.Windows.Forms.Cursor.Current = (bool.Parse("False".ToLower(cul)) 
-                            ? System.Windows.Forms.Cursors.WaitCursor : System.Windows.Forms.Cursors.Default);
+                System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.Default;
                 return "";
             }
             catch (System.Exception __ex) {
@@ -575,7 +573,7 @@ namespace Dbasic {
         private string _tmrselcell_tick() {
             try {
                 // The timer disables itself first, so the cell is selected only once per start.
-                this._tmrselcell.Enabled = bool.Parse("False".ToLower(cul));
+                this._tmrselcell.Enabled = false;
                 // This selects row 0 in the "Hdn" column; a table without rows takes no cell. It
                 // throws if there is no such column; that is caught and shown.
                 this._tbldiary.CurrentCell = new System.Windows.Forms.DataGridCell(0, this._tbldiary.dataTable.Columns["Hdn"].Ordinal);

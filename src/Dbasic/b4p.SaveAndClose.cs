@@ -77,11 +77,11 @@ namespace Dbasic {
                 if (var_bshow.ToLower(cul) == "true") {
                     _txtmedname.Focus();
                        
-                    _tblmeds.Enabled = bool.Parse("false".ToLower(cul));
+                    _tblmeds.Enabled = false;
                     
                 }
                 else {
-                    _tblmeds.Enabled = bool.Parse("true".ToLower(cul));
+                    _tblmeds.Enabled = true;
                     
                 }
                 return functionReturnValue;
@@ -606,7 +606,7 @@ namespace Dbasic {
                     
                     return functionReturnValue;
                 }
-                Cursor.Current = ((bool.Parse("true".ToLower(cul)))?Cursors.WaitCursor:Cursors.Default);
+                Cursor.Current = Cursors.WaitCursor;
                    
                 _frmmain.Text = "";
                 
@@ -640,7 +640,7 @@ namespace Dbasic {
             try { 
                 //'Functionality
                 //':Show the new results entry frm
-                Cursor.Current = ((bool.Parse("true".ToLower(cul)))?Cursors.WaitCursor:Cursors.Default);
+                Cursor.Current = Cursors.WaitCursor;
                    
                 var_inewtestid = (-1).ToString(cul);
                 var_ifrommainform = "1";
@@ -762,19 +762,19 @@ namespace Dbasic {
                 //'Functionality
                 //'Sets the value of preferences in screen fields from the string variables
                 if (CompareEqual(var_prefdiaryreverse, "1")) {
-                    _chkprefsdiaryreverse.Checked = bool.Parse("true".ToLower(cul));
+                    _chkprefsdiaryreverse.Checked = true;
                     
                 }
                 else {
-                    _chkprefsdiaryreverse.Checked = bool.Parse("false".ToLower(cul));
+                    _chkprefsdiaryreverse.Checked = false;
                     
                 }
                 if (CompareEqual(var_prefsshowemptyseriesonchart, "1")) {
-                    _chkprefemptytests.Checked = bool.Parse("true".ToLower(cul));
+                    _chkprefemptytests.Checked = true;
                     
                 }
                 else {
-                    _chkprefemptytests.Checked = bool.Parse("false".ToLower(cul));
+                    _chkprefemptytests.Checked = false;
                     
                 }
                 _txtpreftargetfrom.Text = var_prefstargetlow;

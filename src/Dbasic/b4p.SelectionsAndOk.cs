@@ -25,9 +25,8 @@ namespace Dbasic {
 		private string _frmabout_show() {
 			try {
 				this._lblversion.Text = var_gversion;
-				// The literal "false" always selects the default cursor, clearing any wait cursor
-				// left from opening the form.
-				Cursor.Current = (("false".ToLower(cul) != "true") ? Cursors.Default : Cursors.WaitCursor);
+				// The default cursor clears any wait cursor left from opening the form.
+				Cursor.Current = Cursors.Default;
 				return "";
 			} catch (Exception _ex) {
 				ShowError(_ex, "_frmabout_show");
@@ -86,7 +85,7 @@ namespace Dbasic {
 		}
 		private string _frmprefs_show() {
 			try {
-				Cursor.Current = (("false".ToLower(cul) != "true") ? Cursors.Default : Cursors.WaitCursor);
+				Cursor.Current = Cursors.Default;
 				_setfields();
 				this._frmmain.Text = "";
 				return "";
@@ -287,8 +286,8 @@ namespace Dbasic {
 		}
 		private string _btnstats_click() {
 			try {
-				// The literal "true" always selects the wait cursor while the stats form loads.
-				Cursor.Current = (("true".ToLower(cul) != "true") ? Cursors.Default : Cursors.WaitCursor);
+				// The wait cursor shows while the stats form loads.
+				Cursor.Current = Cursors.WaitCursor;
 				this._frmstats.Text = "DiabeticDiary";
 				var_ifmcurcontrol = "5";
 				var_currentform = "Stats";

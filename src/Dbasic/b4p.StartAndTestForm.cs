@@ -18,12 +18,12 @@ namespace Dbasic
         {
             try
             {
-                System.Windows.Forms.Cursor.Current = bool.Parse("true".ToLower(cul)) ? System.Windows.Forms.Cursors.WaitCursor : System.Windows.Forms.Cursors.Default;
+                System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.WaitCursor;
                 var_gversion = "0.1Beta";
                 _frmmain.show();
                 // This lets frmMain paint before the rest of the setup runs.
                 Application.DoEvents();
-                inputPanel.Enabled = bool.Parse("false".ToLower(cul));
+                inputPanel.Enabled = false;
                 // The control is removed before it is added so that running this again does not
                 // throw a duplicate-key error in htControls. The same pattern repeats for every
                 // control below.
@@ -48,7 +48,7 @@ namespace Dbasic
                 htControls.Add("_flbdiary", _flbdiary);
                 if (!CEnhancedObject.htObjectNames.Contains(_flbdiary))
                     CEnhancedObject.htObjectNames.Add(_flbdiary, "_flbdiary");
-                _flb.MinimizeBox = bool.Parse("true".ToLower(cul));
+                _flb.MinimizeBox = true;
                 // Each "Hdn" column has width 0, so the row id is carried in the table without
                 // being shown.
                 _tbldiary.AddCol(typeof(double), "Hdn", 0, false);
@@ -79,12 +79,12 @@ namespace Dbasic
                 htControls.Add("_dtptesttimeto", _dtptesttimeto);
                 if (!CEnhancedObject.htObjectNames.Contains(_dtptesttimeto))
                     CEnhancedObject.htObjectNames.Add(_dtptesttimeto, "_dtptesttimeto");
-                _dtptesttimefrom.Visible = bool.Parse("false".ToLower(cul));
-                _dtptesttimeto.Visible = bool.Parse("false".ToLower(cul));
+                _dtptesttimefrom.Visible = false;
+                _dtptesttimeto.Visible = false;
                 _dtptesttimefrom.Format = 4;
-                _dtptesttimefrom.ShowUpDown = bool.Parse("true".ToLower(cul));
+                _dtptesttimefrom.ShowUpDown = true;
                 _dtptesttimeto.Format = 4;
-                _dtptesttimeto.ShowUpDown = bool.Parse("true".ToLower(cul));
+                _dtptesttimeto.ShowUpDown = true;
                 _dtptest.Format = 8;
                 _dtptest.CustomFormat = "MM/dd/yy HH:mm";
                 htControls.Remove("_dtpcharttimefrom");
@@ -101,10 +101,10 @@ namespace Dbasic
                 _dtpcharttimeto.ValueChanged += new System.EventHandler(CEnhancedObject.OnObjectEvent);
                 _dtpcharttimefrom.Format = 8;
                 _dtpcharttimefrom.CustomFormat = "MM/dd/yy";
-                _dtpcharttimefrom.ShowUpDown = bool.Parse("false".ToLower(cul));
+                _dtpcharttimefrom.ShowUpDown = false;
                 _dtpcharttimeto.Format = 8;
                 _dtpcharttimeto.CustomFormat = "MM/dd/yy";
-                _dtpcharttimeto.ShowUpDown = bool.Parse("false".ToLower(cul));
+                _dtpcharttimeto.ShowUpDown = false;
                 htControls.Remove("_tabtest");
                 _tabtest = new global::TabControl.TabControl(CEnhancedObject.GetControlStringOrRef("frmTest"), 2, 2, 232, 230);
                 htControls.Add("_tabtest", _tabtest);
@@ -174,7 +174,7 @@ namespace Dbasic
                 if (!CEnhancedObject.htObjectNames.Contains(_reg))
                     CEnhancedObject.htObjectNames.Add(_reg, "_reg");
                 htControls.Remove("_hk1");
-                _hk1 = new HardKeys((System.Windows.Forms.Form)CEnhancedObject.GetControlStringOrRef("frmMain"), bool.Parse("false".ToLower(cul)), bool.Parse("true".ToLower(cul)), bool.Parse("true".ToLower(cul)));
+                _hk1 = new HardKeys((System.Windows.Forms.Form)CEnhancedObject.GetControlStringOrRef("frmMain"), false, true, true);
                 htControls.Add("_hk1", _hk1);
                 if (!CEnhancedObject.htObjectNames.Contains(_hk1))
                     CEnhancedObject.htObjectNames.Add(_hk1, "_hk1");
@@ -219,7 +219,7 @@ namespace Dbasic
                 _frmchart.Text = "DiabeticDiary";
                 _setupchartdata();
                 _showchart();
-                System.Windows.Forms.Cursor.Current = bool.Parse("false".ToLower(cul)) ? System.Windows.Forms.Cursors.WaitCursor : System.Windows.Forms.Cursors.Default;
+                System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.Default;
                 _frmstats.Text = "";
                 return "";
             }
@@ -312,7 +312,7 @@ namespace Dbasic
                 {
                     _frmdiary.Text = "";
                 }
-                System.Windows.Forms.Cursor.Current = bool.Parse("false".ToLower(cul)) ? System.Windows.Forms.Cursors.WaitCursor : System.Windows.Forms.Cursors.Default;
+                System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.Default;
                 return "";
             }
 
@@ -468,7 +468,7 @@ namespace Dbasic
         {
             try
             {
-                System.Windows.Forms.Cursor.Current = bool.Parse("true".ToLower(cul)) ? System.Windows.Forms.Cursors.WaitCursor : System.Windows.Forms.Cursors.Default;
+                System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.WaitCursor;
                 _frmmain.Text = "";
                 _frmabout.Text = "DiabeticDiary";
                 var_currentform = "About";
@@ -635,7 +635,7 @@ namespace Dbasic
                     _tbldiary.dataTable.Clear();
                     _tbldiary.dataTable.AcceptChanges();
                     _filltable();
-                    _tmrselcell.Enabled = bool.Parse("true".ToLower(cul));
+                    _tmrselcell.Enabled = true;
                     var_currentform = "Diary";
                     _frmdiary.Focus();
                 }

@@ -463,9 +463,8 @@ namespace Dbasic
 
 				// Lets pending paint and focus messages run before the cursor is reset.
 				Application.DoEvents();
-				// The string literal parses to false, so this always restores the default cursor
-				// after the wait cursor shown when the form was opened.
-				Cursor.Current = bool.Parse("false".ToLower(cul)) ? Cursors.WaitCursor : Cursors.Default;
+				// Restores the default cursor after the wait cursor shown when the form was opened.
+				Cursor.Current = Cursors.Default;
 				return "";
 			}
 			catch (Exception ex)
@@ -488,11 +487,11 @@ namespace Dbasic
 				// Fires once after 200 ms, once the grid is laid out, to move the selection onto
 				// the hidden column.
 				_tmrtesttimesselcell.Interval = 200;
-				_tmrtesttimesselcell.Enabled = bool.Parse("true".ToLower(cul));
+				_tmrtesttimesselcell.Enabled = true;
 				Application.DoEvents();
 				
 				((Control)_frmmain).Text = "";
-				Cursor.Current = bool.Parse("false".ToLower(cul)) ? Cursors.WaitCursor : Cursors.Default;
+				Cursor.Current = Cursors.Default;
 				return "";
 			}
 			catch (Exception ex)
@@ -509,10 +508,10 @@ namespace Dbasic
 			{
 				_fillmedstable();
 				
-				_tmrselmedcell.Enabled = bool.Parse("true".ToLower(cul));
+				_tmrselmedcell.Enabled = true;
 				var_imedscreeneditmode = "0";
 				
-				Cursor.Current = bool.Parse("false".ToLower(cul)) ? Cursors.WaitCursor : Cursors.Default;
+				Cursor.Current = Cursors.Default;
 				((Control)_frmmain).Text = "";
 				return "";
 			}
@@ -529,7 +528,7 @@ namespace Dbasic
 			try
 			{
 				// Disables itself first so the selection move happens only once per form show.
-				_tmrtesttimesselcell.Enabled = bool.Parse("false".ToLower(cul));
+				_tmrtesttimesselcell.Enabled = false;
 				// Parks the cursor on row 0 of the hidden "Hdn" column, so no visible cell starts
 				// out selected. An empty table would fail here and be reported by ShowError.
 				_tbltesttimes.CurrentCell = new DataGridCell(0, _tbltesttimes.dataTable.Columns["Hdn"].Ordinal);
@@ -547,7 +546,7 @@ namespace Dbasic
 		{
 			try
 			{
-				Cursor.Current = bool.Parse("true".ToLower(cul)) ? Cursors.WaitCursor : Cursors.Default;
+				Cursor.Current = Cursors.WaitCursor;
 				((Control)_frmprefs).Text = "DiabeticDiary";
 				var_currentform = "Prefs";
 				var_ifmcurcontrol = "7";
@@ -569,7 +568,7 @@ namespace Dbasic
 			try
 			{
 				// Shows the wait cursor while the diary table is refilled for the chosen period.
-				Cursor.Current = bool.Parse("true".ToLower(cul)) ? Cursors.WaitCursor : Cursors.Default;
+				Cursor.Current = Cursors.WaitCursor;
 				((Control)_btntestday).BackColor = Color.FromArgb(212, 208, 200);
 				((Control)_btntestweek).BackColor = Color.FromArgb(212, 208, 200);
 				((Control)_btntestmonth).BackColor = Color.FromArgb(212, 208, 200);
@@ -641,7 +640,7 @@ namespace Dbasic
 				((ListControl)_cbostatstesttype).SelectedIndex = (int)((var_prefcharttesttype == "") ? 0 : double.Parse(var_prefcharttesttype, cul));
 				((ListControl)_cbocharttypes).SelectedIndex = (int)((var_prefchartcharttype == "") ? 0 : double.Parse(var_prefchartcharttype, cul));
 				
-				Cursor.Current = bool.Parse("false".ToLower(cul)) ? Cursors.WaitCursor : Cursors.Default;
+				Cursor.Current = Cursors.Default;
 				((Control)_frmmain).Text = "";
 				// "0" clears the forced-close flag each time the stats form opens.
 				var_bforceformclose = "0";
