@@ -213,7 +213,7 @@ namespace Dbasic
                 _rdrwork.Value = _cmddiary.ExecuteReader();
                 // If several rows match, the value from column 1 of the last row is kept. If none
                 // match, "" is returned.
-                while (_rdrwork.ReadNextRow().ToString(cul).ToLower(cul) == "true") {
+                while (_rdrwork.ReadNextRow()) {
                     var__decodetesttype = _rdrwork.GetValue(1);
                 };
                 _rdrwork.Close();
@@ -480,7 +480,7 @@ namespace Dbasic
                 // The usual dose is filled in only when the dose box is empty, so a dose the user
                 // has already typed is never overwritten. The dose comes from column 2 of
                 // var_amedtypes at the selected index.
-                if (_txttestdose3.Text.Length.ToString(cul) == "0") {
+                if (_txttestdose3.Text.Length == 0) {
                     varusualdose = ((string[,])var_amedtypes)[(int)(var_index == "" ? 0 : double.Parse(var_index, cul)), 2];
                     _txttestdose3.Text = varusualdose ?? "";
                 };
@@ -530,7 +530,7 @@ namespace Dbasic
         private string _testtimesvalid()
         {
             try {
-                if (_txttesttimesname.Text.Length.ToString(cul) == "0") {
+                if (_txttesttimesname.Text.Length == 0) {
                     MessageBox.Show("Please enter a Type for this test", "Error", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1).ToString(cul);
                     _txttesttimesname.Focus();
                     return "false";

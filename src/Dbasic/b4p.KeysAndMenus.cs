@@ -121,7 +121,7 @@ namespace Dbasic
             {
                 _cmddiary.CommandText = "SELECT * FROM DIARY WHERE ID =" + System.Int64.Parse(var_inewtestid, cul).ToString(cul);
                 _rdrdiary.Value = _cmddiary.ExecuteReader();
-                while (_rdrdiary.ReadNextRow().ToString(cul).ToLower(cul) == "true")
+                while (_rdrdiary.ReadNextRow())
                 {
                     // The stored date text goes through _dbdateformattoticks, and the resulting
                     // tick count is what the date picker takes.
@@ -138,7 +138,7 @@ namespace Dbasic
                 _cmddiary.CommandText = "SELECT * FROM MEDSTAKEN WHERE DIARYID =" + System.Int64.Parse(var_inewtestid, cul).ToString(cul) + " ORDER BY ID ASC";
                 ifieldloop = "0";
                 _rdrdiary.Value = _cmddiary.ExecuteReader();
-                while (_rdrdiary.ReadNextRow().ToString(cul).ToLower(cul) == "true")
+                while (_rdrdiary.ReadNextRow())
                 {
                     sMedIndex = _findmedinarraybytype((string)_rdrdiary.GetValue(2));
                     // A missing medication is reported as -1 and is skipped. An empty string
@@ -196,7 +196,7 @@ namespace Dbasic
             {
                 // Checks come in order: a chart type must be chosen, then To must not be earlier
                 // than From. The chart opens only when both pass.
-                if (_cbocharttypes.SelectedIndex.ToString(cul) == ((-1)).ToString(cul))
+                if (_cbocharttypes.SelectedIndex == -1)
                 {
                     ((int)MessageBox.Show("Please indeicate required Chart Type", "Error", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning, System.Windows.Forms.MessageBoxDefaultButton.Button1)).ToString(cul);
                 }
@@ -251,7 +251,7 @@ namespace Dbasic
             string resp = "";
             try
             {
-                if (_tblmeds.dataTable.DefaultView.Count.ToString(cul) == "0")
+                if (_tblmeds.dataTable.DefaultView.Count == 0)
                 {
                     ((int)MessageBox.Show("Please select Medication to Delete", "", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning, System.Windows.Forms.MessageBoxDefaultButton.Button1)).ToString(cul);
                 }
@@ -513,7 +513,7 @@ namespace Dbasic
 
                 else if (CompareEqual(var_currentform, "Main"))
                 {
-                    if ((_hk1.KeyPressed.ToString(cul) == (_hk1.KeyUp.ToString(cul))))
+                    if (_hk1.KeyPressed == _hk1.KeyUp)
                     {
                         // The buttons are laid out in pairs (1-2, 3-4, 5-6), with 7 alone at the
                         // bottom. From 7, Up goes to 6.
@@ -542,7 +542,7 @@ namespace Dbasic
                         _fmsetcontrol();
                     }
 
-                    else if ((_hk1.KeyPressed.ToString(cul) == (_hk1.KeyDown.ToString(cul))))
+                    else if (_hk1.KeyPressed == _hk1.KeyDown)
                     {
                         // From 6, Down goes to the single button 7.
                         if (CompareEqual(var_ifmcurcontrol, "6"))
@@ -569,7 +569,7 @@ namespace Dbasic
 
                         _fmsetcontrol();
                     }
-                    else if ((_hk1.KeyPressed.ToString(cul) == (_hk1.KeyLeft.ToString(cul))))
+                    else if (_hk1.KeyPressed == _hk1.KeyLeft)
                     {
                         // Left and Right walk the buttons in order 1 to 7 and wrap at both ends.
                         // Left from 1 gives 0, which becomes 7. Right from 7 gives 8, which
@@ -582,7 +582,7 @@ namespace Dbasic
 
                         _fmsetcontrol();
                     }
-                    else if ((_hk1.KeyPressed.ToString(cul) == (_hk1.KeyRight.ToString(cul))))
+                    else if (_hk1.KeyPressed == _hk1.KeyRight)
                     {
                         var_ifmcurcontrol = (((var_ifmcurcontrol == "") ? 0 : System.Double.Parse(var_ifmcurcontrol, cul)) + 1).ToString(cul);
                         if (CompareEqual(var_ifmcurcontrol, "8"))
@@ -592,7 +592,7 @@ namespace Dbasic
 
                         _fmsetcontrol();
                     }
-                    else if ((_hk1.KeyPressed.ToString(cul) == (_hk1.KeyEnter.ToString(cul))))
+                    else if (_hk1.KeyPressed == _hk1.KeyEnter)
                     {
                         _fmpresscontrol();
                     }
@@ -618,7 +618,7 @@ namespace Dbasic
         {
             try
             {
-                if (_tblmeds.dataTable.DefaultView.Count.ToString(cul) == "0")
+                if (_tblmeds.dataTable.DefaultView.Count == 0)
                 {
                     ((int)MessageBox.Show("Please select Medication to Delete", "", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning, System.Windows.Forms.MessageBoxDefaultButton.Button1)).ToString(cul);
                 }
@@ -661,7 +661,7 @@ namespace Dbasic
         {
             try
             {
-                if (_txttestdose1.Text.Length.ToString(cul) == "0")
+                if (_txttestdose1.Text.Length == 0)
                 {
                     _txttestdose1.Text = (System.String)(((System.String)(((System.String[,])(var_amedtypes))[(int)((var_index == "") ? 0 : System.Double.Parse(var_index, cul)), 2])));
                 }
@@ -801,7 +801,7 @@ namespace Dbasic
                 _cmddiary.CommandText = "Select * from Medications order by NAME asc";
                 _rdrdiary.Value = _cmddiary.ExecuteReader();
                 iloop = "1";
-                while (_rdrdiary.ReadNextRow().ToString(cul).ToLower(cul) == ("true"))
+                while (_rdrdiary.ReadNextRow())
                 {
                     ((CEnhancedCombo)(htControls["_" + var_cboit.ToLower(cul)])).Items.Add(_rdrdiary.GetValue(1));
                     ((System.String[,])(var_amedtypes))[(int)((iloop == "") ? 0 : System.Double.Parse(iloop, cul)), 0] = (string)((string)(_rdrdiary.GetValue(1)));
@@ -842,7 +842,7 @@ namespace Dbasic
                     ssql = "SELECT  TESTDATETIME FROM DIARY ORDER BY DATETIME(TESTDATETIME) ASC";
                     _cmddiary.CommandText = ssql;
                     _rdrdiary.Value = _cmddiary.ExecuteReader();
-                    while (_rdrdiary.ReadNextRow().ToString(cul).ToLower(cul).ToLower(cul) == ("true"))
+                    while (_rdrdiary.ReadNextRow())
                     {
                         returnval = (string)_rdrdiary.GetValue(0);
                         break;
@@ -850,7 +850,7 @@ namespace Dbasic
 
                     _rdrdiary.Close();
                     // With no tests at all, the range starts at the current time.
-                    if (returnval.Length.ToString(cul) == "0")
+                    if (returnval.Length == 0)
                     {
                         _dtpcharttimefrom.Value = System.DateTime.Now.Ticks;
                     }
@@ -875,14 +875,14 @@ namespace Dbasic
                     ssql = "SELECT  TESTDATETIME FROM DIARY ORDER BY DATETIME(TESTDATETIME) DESC";
                     _cmddiary.CommandText = ssql;
                     _rdrdiary.Value = _cmddiary.ExecuteReader();
-                    while (_rdrdiary.ReadNextRow().ToString(cul).ToLower(cul).ToLower(cul) == ("true"))
+                    while (_rdrdiary.ReadNextRow())
                     {
                         returnval = (string)_rdrdiary.GetValue(0);
                         break;
                     }
 
                     _rdrdiary.Close();
-                    if (returnval.Length.ToString(cul) == "0")
+                    if (returnval.Length == 0)
                     {
                         _dtpcharttimeto.Value = System.DateTime.Now.Ticks;
                     }
@@ -921,7 +921,7 @@ namespace Dbasic
             string sizeit = "";
             try
             {
-                if ((_hardw.SIPEnabled.ToString(cul).ToLower(cul) == ("true")))
+                if (_hardw.SIPEnabled)
                 {
                     sizeit = (_hardw.SIPHeight).ToString(cul);
                 }

@@ -205,7 +205,7 @@ namespace Dbasic {
                 this.var_prefchartcharttype = "0";
                 this.var_prefsshowemptyseriesonchart = "0";
                 // Every row overwrites the previous one, so only the last PREFS row takes effect.
-                while ((this._rdrdiary.ReadNextRow().ToString(cul).ToLower(cul) == "true")) {
+                while (this._rdrdiary.ReadNextRow()) {
                     this.var_prefdiaryreverse = this._rdrdiary.GetValue(0);
                     this.var_prefitestperiod = this._rdrdiary.GetValue(1);
                     this.var_prefchartstartdate = this._rdrdiary.GetValue(2);
@@ -317,7 +317,7 @@ namespace Dbasic {
                             + (edate + "\'")))));
                 this._rdrdiary.Value = this._cmddiary.ExecuteReader();
                 i = "0";
-                while ((this._rdrdiary.ReadNextRow().ToString(cul).ToLower(cul) == "true")) {
+                while (this._rdrdiary.ReadNextRow()) {
                     rowdate = this._dbdateformattoticks(this._rdrdiary.GetValue(1));
                     reading = this._rdrdiary.GetValue(2);
                     if (CompareEqual(this.var_prefchartcharttype, "0")

@@ -94,13 +94,13 @@ namespace Dbasic {
         private string _frmprefs_close() { string functionReturnValue = "";
             try { 
                 // An empty field is detected by its length rendered as the text "0".
-                if (_txtpreftargetfrom.Text.Length.ToString(cul) == "0") {
+                if (_txtpreftargetfrom.Text.Length == 0) {
                     ((int)MessageBox.Show("Please enter a valid From result", "Error", MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1)).ToString(cul);
                     _txtpreftargetfrom.Focus();
                     
                 }
                 else {
-                    if (_txtpreftargetto.Text.Length.ToString(cul) == "0") {
+                    if (_txtpreftargetto.Text.Length == 0) {
                         ((int)MessageBox.Show("Please enter a valid To result", "Error", MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1)).ToString(cul);
                         _txtpreftargetto.Focus();
                         
@@ -116,7 +116,7 @@ namespace Dbasic {
                         else {
                             // Preferences are kept as "1"/"0" text because _saveprefs writes them
                             // into the INSERT without quotes.
-                            if (_chkprefsdiaryreverse.Checked.ToString(cul).ToLower(cul).ToLower(cul) == "true") {
+                            if (_chkprefsdiaryreverse.Checked) {
                                 var_prefdiaryreverse = "1";
                                 
                             }
@@ -124,7 +124,7 @@ namespace Dbasic {
                                 var_prefdiaryreverse = "0";
                                 
                             }
-                            if (_chkprefemptytests.Checked.ToString(cul).ToLower(cul).ToLower(cul) == "true") {
+                            if (_chkprefemptytests.Checked) {
                                 var_prefsshowemptyseriesonchart = "1";
                                 
                             }
@@ -381,7 +381,7 @@ namespace Dbasic {
                    
                 _rdrdiary.Value = _cmddiary.ExecuteReader();
                    
-                while ((_rdrdiary.ReadNextRow()).ToString(cul).ToLower(cul) == "true") {
+                while (_rdrdiary.ReadNextRow()) {
                     ((Dbasic.EnhancedControls.CEnhancedCombo)htControls["_" + var_cboit.ToLower(cul)]).Items.Add(_rdrdiary.GetValue(1));
                        
                 }
@@ -476,7 +476,7 @@ namespace Dbasic {
                            
                         _rdrdiary.Value = _cmddiary.ExecuteReader();
                            
-                        while ((_rdrdiary.ReadNextRow()).ToString(cul).ToLower(cul) == "true") {
+                        while (_rdrdiary.ReadNextRow()) {
                             var_inewtestid = _rdrdiary.GetValue(0);
                             
                         }
@@ -588,7 +588,7 @@ namespace Dbasic {
                 _lbltesttimesto.Visible = bool.Parse(stredit.ToLower(cul));
                    
                 // The table is enabled exactly when the edit fields are hidden.
-                _tbltesttimes.Enabled = bool.Parse((((stredit.ToLower(cul) == "true") ? "false" : "true").ToString(cul)).ToLower(cul));
+                _tbltesttimes.Enabled = !bool.Parse(stredit.ToLower(cul));
                    
                 return functionReturnValue;
             }
@@ -662,7 +662,7 @@ namespace Dbasic {
                 // Accepted keys are the digits, backspace, enter, delete (U+007F) and '.'. "0"
                 // means the key is rejected and the caller marks it handled. "1" means it is
                 // allowed.
-                if(!(CompareEqual(var_key, '0'.ToString(cul)) || CompareEqual(var_key, '1'.ToString(cul)) || CompareEqual(var_key, '2'.ToString(cul)) || CompareEqual(var_key, '3'.ToString(cul)) || CompareEqual(var_key, '4'.ToString(cul)) || CompareEqual(var_key, '5'.ToString(cul)) || CompareEqual(var_key, '6'.ToString(cul)) || CompareEqual(var_key, '7'.ToString(cul)) || CompareEqual(var_key, '8'.ToString(cul)) || CompareEqual(var_key, '9'.ToString(cul)) || CompareEqual(var_key, '\b'.ToString(cul)) || CompareEqual(var_key, '\r'.ToString(cul)) || CompareEqual(var_key, '\u007F'.ToString(cul)) || CompareEqual(var_key, "."))) {
+                if(!(CompareEqual(var_key, "0") || CompareEqual(var_key, "1") || CompareEqual(var_key, "2") || CompareEqual(var_key, "3") || CompareEqual(var_key, "4") || CompareEqual(var_key, "5") || CompareEqual(var_key, "6") || CompareEqual(var_key, "7") || CompareEqual(var_key, "8") || CompareEqual(var_key, "9") || CompareEqual(var_key, "\b") || CompareEqual(var_key, "\r") || CompareEqual(var_key, "\u007F") || CompareEqual(var_key, "."))) {
                     return "0";
                 }
                 else {
@@ -733,7 +733,7 @@ namespace Dbasic {
             try { 
                 // The medicine's default dose from column 2 is filled in only when the dose box is
                 // empty, so a dose the user typed is never overwritten.
-                if (((Dbasic.EnhancedControls.CEnhancedTextBox)_txttestdose2).Text.Length.ToString(cul) == "0") {
+                if (((Dbasic.EnhancedControls.CEnhancedTextBox)_txttestdose2).Text.Length == 0) {
                     ((Dbasic.EnhancedControls.CEnhancedTextBox)_txttestdose2).Text = ((strdoseforme = ((string[,])var_amedtypes)[(var_index == "" ? 0 : (int)(double.Parse(var_index, cul))), 2]) == null ? "" : strdoseforme);
                        
                 }

@@ -141,7 +141,7 @@ namespace Dbasic {
 				// Removes double spaces only; single spaces stay, and a name of just spaces pairs
 				// may become empty and fail the check below.
 				var_fmedname = this._txtmedname.Text.Replace("  ", "");
-				if ((this._txtmeddose.Text.Length.ToString(cul) == "0") || this._txtmeddose.Text == "") {
+				if ((this._txtmeddose.Text.Length == 0) || this._txtmeddose.Text == "") {
 					var_fmeddose = "0";
 				} else {
 					var_fmeddose = this._txtmeddose.Text;

@@ -736,7 +736,7 @@ namespace Dbasic
                 var_thetime1 = this.Other.DateTimeParse((String)var_sholder1, timeFormat).ToString(cul);
                 _cmddiary.CommandText = "Select * from TestTypes order by datetime(TimeFrom) asc";
                 _rdrdiary.Value = _cmddiary.ExecuteReader();
-                while (_rdrdiary.ReadNextRow().ToString(cul).ToLower(cul) == "true")
+                while (_rdrdiary.ReadNextRow())
                 {
                     var_sholder1 = _rdrdiary.GetValue(2);
                     var_sholder2 = this.Other.DateTimeParse((String)var_sholder1, timeFormat).ToString(cul);
