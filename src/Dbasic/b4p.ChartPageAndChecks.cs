@@ -22,7 +22,7 @@ namespace Dbasic
                 // Returns the text "true" or "false" rather than a bool. On an exception it
                 // returns "", which any caller testing for "true" treats as not valid.
                 if ((_txttestresult.Text == "")) {
-                    MessageBox.Show("Please enter a valid Test Result", "Error", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1).ToString(cul);
+                    MessageBox.Show("Please enter a valid Test Result", "Error", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
                     _txttestresult.Focus();
                     // Each failure moves the tab control to the page that holds the offending
                     // field, so the focused control is visible. Tab 0 holds the result and tab 1
@@ -34,19 +34,19 @@ namespace Dbasic
                 // (-1) and the first entry, which therefore does not count as a type. The checks
                 // run in order, so only the first problem found is reported.
                 if (!(_txttestdose1.Text == "") & _cbotestmedtype1.SelectedIndex < 1) {
-                    MessageBox.Show("You have entered a Medication dose but not indicated its type", "Error", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1).ToString(cul);
+                    MessageBox.Show("You have entered a Medication dose but not indicated its type", "Error", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
                     _cbotestmedtype1.Focus();
                     this._tabtest.SelectedIndex = 1;
                     return "false";
                 };
                 if (!(_txttestdose2.Text == "") & _cbotestmedtype2.SelectedIndex < 1) {
-                    MessageBox.Show("You have entered a Medication dose but not indicated its type", "Error", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1).ToString(cul);
+                    MessageBox.Show("You have entered a Medication dose but not indicated its type", "Error", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
                     _cbotestmedtype2.Focus();
                     this._tabtest.SelectedIndex = 1;
                     return "false";
                 };
                 if (!(_txttestdose3.Text == "") & _cbotestmedtype3.SelectedIndex < 1) {
-                    MessageBox.Show("You have entered a Medication dose but not indicated its type", "Error", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1).ToString(cul);
+                    MessageBox.Show("You have entered a Medication dose but not indicated its type", "Error", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
                     _cbotestmedtype3.Focus();
                     this._tabtest.SelectedIndex = 1;
                     return "false";
@@ -54,19 +54,19 @@ namespace Dbasic
                 // The reverse rule: a chosen type needs a dose. Together with the checks above,
                 // each of the three dose rows must be either fully filled or fully empty.
                 if ((_txttestdose1.Text == "") & _cbotestmedtype1.SelectedIndex > 0) {
-                    MessageBox.Show("You have entered a Medication Type but not indicated its dose", "Error", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1).ToString(cul);
+                    MessageBox.Show("You have entered a Medication Type but not indicated its dose", "Error", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
                     _txttestdose1.Focus();
                     this._tabtest.SelectedIndex = 1;
                     return "false";
                 };
                 if ((_txttestdose2.Text == "") & _cbotestmedtype2.SelectedIndex > 0) {
-                    MessageBox.Show("You have entered a Medication Type but not indicated its dose", "Error", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1).ToString(cul);
+                    MessageBox.Show("You have entered a Medication Type but not indicated its dose", "Error", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
                     _txttestdose2.Focus();
                     this._tabtest.SelectedIndex = 1;
                     return "false";
                 };
                 if ((_txttestdose3.Text == "") & _cbotestmedtype3.SelectedIndex > 0) {
-                    MessageBox.Show("You have entered a Medication Type but not indicated its dose", "Error", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1).ToString(cul);
+                    MessageBox.Show("You have entered a Medication Type but not indicated its dose", "Error", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
                     _txttestdose3.Focus();
                     this._tabtest.SelectedIndex = 1;
                     return "false";
@@ -497,7 +497,7 @@ namespace Dbasic
         {
             try {
                 var_ifmcurcontrol = "6";
-                MessageBox.Show("Feature noy yet supported", "", MessageBoxButtons.OK, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1).ToString(cul);
+                MessageBox.Show("Feature noy yet supported", "", MessageBoxButtons.OK, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1);
                 return "";
             }
             catch (Exception __ex__) {
@@ -531,14 +531,14 @@ namespace Dbasic
         {
             try {
                 if (_txttesttimesname.Text.Length == 0) {
-                    MessageBox.Show("Please enter a Type for this test", "Error", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1).ToString(cul);
+                    MessageBox.Show("Please enter a Type for this test", "Error", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
                     _txttesttimesname.Focus();
                     return "false";
                 };
                 // Equal from and to times are accepted; only a start later than the end is
                 // refused.
                 if (_dtptesttimefrom.Value > _dtptesttimeto.Value) {
-                    MessageBox.Show("From Time must be before To Time", "Error", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1).ToString(cul);
+                    MessageBox.Show("From Time must be before To Time", "Error", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
                     return "false";
                 };
                 return "true";

@@ -198,12 +198,12 @@ namespace Dbasic
                 // than From. The chart opens only when both pass.
                 if (_cbocharttypes.SelectedIndex == -1)
                 {
-                    ((int)MessageBox.Show("Please indeicate required Chart Type", "Error", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning, System.Windows.Forms.MessageBoxDefaultButton.Button1)).ToString(cul);
+                    MessageBox.Show("Please indeicate required Chart Type", "Error", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning, System.Windows.Forms.MessageBoxDefaultButton.Button1);
                 }
 
                 else if (_dtpcharttimeto.Value < _dtpcharttimefrom.Value)
                 {
-                    ((int)MessageBox.Show("From Time must be before To Time", "Error", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning, System.Windows.Forms.MessageBoxDefaultButton.Button1)).ToString(cul);
+                    MessageBox.Show("From Time must be before To Time", "Error", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning, System.Windows.Forms.MessageBoxDefaultButton.Button1);
                 }
 
                 else
@@ -247,13 +247,12 @@ namespace Dbasic
         string _mnumededitdelete_click()
         {
             string ssql = "";
-            string ret = "";
-            string resp = "";
+            string smessage = "";
             try
             {
                 if (_tblmeds.dataTable.DefaultView.Count == 0)
                 {
-                    ((int)MessageBox.Show("Please select Medication to Delete", "", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning, System.Windows.Forms.MessageBoxDefaultButton.Button1)).ToString(cul);
+                    MessageBox.Show("Please select Medication to Delete", "", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning, System.Windows.Forms.MessageBoxDefaultButton.Button1);
                 }
 
                 else
@@ -262,15 +261,13 @@ namespace Dbasic
                     // The selection must be on the Hdn column, which holds the row's ID.
                     if (_tblmeds.TableStyles[0].GridColumnStyles[_tblmeds.CurrentCell.ColumnNumber].MappingName != "Hdn")
                     {
-                        ((int)MessageBox.Show("Please select Medication to Delete", "", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning, System.Windows.Forms.MessageBoxDefaultButton.Button1)).ToString(cul);
+                        MessageBox.Show("Please select Medication to Delete", "", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning, System.Windows.Forms.MessageBoxDefaultButton.Button1);
                     }
 
                     else
                     {
-                        ret = "Confirm Deletion of Medication '" + ((string)(_tblmeds.GetCell("Name", (int)_tblmeds.CurrentCell.RowNumber, true)));
-                        resp = ((int)MessageBox.Show(ret, "4", System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Question, System.Windows.Forms.MessageBoxDefaultButton.Button1)).ToString(cul);
-                        // 6 is the numeric value of DialogResult.Yes.
-                        if (CompareEqual(resp, "6"))
+                        smessage = "Confirm Deletion of Medication '" + ((string)(_tblmeds.GetCell("Name", (int)_tblmeds.CurrentCell.RowNumber, true)));
+                        if (MessageBox.Show(smessage, "4", System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Question, System.Windows.Forms.MessageBoxDefaultButton.Button1) == System.Windows.Forms.DialogResult.Yes)
                         {
                             ssql = "DELETE FROM MEDICATIONS WHERE ID=" + System.Int64.Parse(var_imededitid, cul).ToString(cul);
                             _cmddiary.CommandText = ssql;
@@ -620,7 +617,7 @@ namespace Dbasic
             {
                 if (_tblmeds.dataTable.DefaultView.Count == 0)
                 {
-                    ((int)MessageBox.Show("Please select Medication to Delete", "", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning, System.Windows.Forms.MessageBoxDefaultButton.Button1)).ToString(cul);
+                    MessageBox.Show("Please select Medication to Delete", "", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning, System.Windows.Forms.MessageBoxDefaultButton.Button1);
                 }
 
                 else
@@ -628,7 +625,7 @@ namespace Dbasic
                     var_imededitid = (string)(_tblmeds.GetCell("Hdn", (int)_tblmeds.CurrentCell.RowNumber, true));
                     if (_tblmeds.TableStyles[0].GridColumnStyles[_tblmeds.CurrentCell.ColumnNumber].MappingName != "Hdn")
                     {
-                        ((int)MessageBox.Show("Please select Medication to Delete", "", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning, System.Windows.Forms.MessageBoxDefaultButton.Button1)).ToString(cul);
+                        MessageBox.Show("Please select Medication to Delete", "", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning, System.Windows.Forms.MessageBoxDefaultButton.Button1);
                     }
 
                     else

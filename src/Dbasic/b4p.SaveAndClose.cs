@@ -95,13 +95,13 @@ namespace Dbasic {
             try { 
                 // An empty field is detected by its length rendered as the text "0".
                 if (_txtpreftargetfrom.Text.Length == 0) {
-                    ((int)MessageBox.Show("Please enter a valid From result", "Error", MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1)).ToString(cul);
+                    MessageBox.Show("Please enter a valid From result", "Error", MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
                     _txtpreftargetfrom.Focus();
                     
                 }
                 else {
                     if (_txtpreftargetto.Text.Length == 0) {
-                        ((int)MessageBox.Show("Please enter a valid To result", "Error", MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1)).ToString(cul);
+                        MessageBox.Show("Please enter a valid To result", "Error", MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
                         _txtpreftargetto.Focus();
                         
                     }
@@ -109,7 +109,7 @@ namespace Dbasic {
                         // Both targets are compared as numbers. Equal values are accepted, and
                         // only a To below From is rejected.
                         if (double.Parse(_txtpreftargetto.Text, cul) < double.Parse(_txtpreftargetfrom.Text, cul)) {
-                            ((int)MessageBox.Show("From Cannot be Greater than To Value", "Error", MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1)).ToString(cul);
+                            MessageBox.Show("From Cannot be Greater than To Value", "Error", MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
                             _txtpreftargetfrom.Focus();
                             
                         }

@@ -154,7 +154,7 @@ namespace Dbasic {
 				}
 				if (CompareEqual(var_imedscreeneditmode, "1")) {
 					if (CompareEqual(var_fmedname, "")) {
-						((int)MessageBox.Show("Please enter a Medication Name", "Error", MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1)).ToString(cul);
+						MessageBox.Show("Please enter a Medication Name", "Error", MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
 						this._txtmedname.Focus();
 					} else {
 						// Single quotes in the name are doubled to keep the SQL string literal
@@ -169,7 +169,7 @@ namespace Dbasic {
 				} else {
 					if (CompareEqual(var_imedscreeneditmode, "2")) {
 						if (CompareEqual(var_fmedname, "")) {
-							((int)MessageBox.Show("Please enter a Medication Name", "Error", MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1)).ToString(cul);
+							MessageBox.Show("Please enter a Medication Name", "Error", MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
 							this._txtmedname.Focus();
 						} else {
 							var_ssql = "INSERT INTO MEDICATIONS (NAME, USUALDOSE) VALUES ('" + var_fmedname.Replace("'", "''") + "',  " + var_fmeddose + ")";

@@ -410,9 +410,8 @@ namespace Dbasic
 		private string _mnudatadelete_click()
 		{
 			string sSql = "";
-			string midstr;
+			string sMessage;
 			string sId;
-			string r;
 			try
 			{
 				// Reads the hidden ID cell of the current row before the column check below, so
@@ -423,14 +422,12 @@ namespace Dbasic
 				if (_tbldiary.TableStyles[0].GridColumnStyles[_tbldiary.CurrentCell.ColumnNumber].MappingName ==
 				    "Hdn")
 				{
-					((int)MessageBox.Show("Please select Test to Delete", "0", MessageBoxButtons.OK, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1)).ToString(cul);
+					MessageBox.Show("Please select Test to Delete", "0", MessageBoxButtons.OK, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1);
 					return "";
 				}
-				midstr = "Confirm Deletion of Test on " + (string)_tbldiary.GetCell("Date/Time", (int)(double)_tbldiary.CurrentCell.RowNumber, true);
-				r = ((int)MessageBox.Show(midstr, "4", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1)).ToString(cul);
-				// MessageBox results are compared as their integer strings; "6" is
-				// DialogResult.Yes, so only a Yes answer deletes the row.
-				if (CompareEqual(r, "6"))
+				sMessage = "Confirm Deletion of Test on " + (string)_tbldiary.GetCell("Date/Time", (int)(double)_tbldiary.CurrentCell.RowNumber, true);
+				// Only a Yes answer deletes the row.
+				if (MessageBox.Show(sMessage, "4", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == DialogResult.Yes)
 				{
 					// Parsing the ID as a long and formatting it again limits the SQL text to a
 					// plain number. A non-numeric cell throws and ends in ShowError without
