@@ -162,7 +162,7 @@ namespace Dbasic
 			_frmdiary.Text = "DiabeticDiary";
 			// FromArgb with a single int takes packed ARGB. A negative value here means the alpha
 			// byte is 0xFF, so the colour is opaque.
-			_frmdiary.BackColor = Color.FromArgb(-2302756);
+			_frmdiary.BackColor = Color.Gainsboro;
 			// Paints the whole form surface in its back colour so later drawing starts on that
 			// colour.
 			_frmdiary.graphics.FillRectangle(new SolidBrush(_frmdiary.BackColor), 0, 0, _frmdiary.Width, _frmdiary.Height);
@@ -182,7 +182,7 @@ namespace Dbasic
 			_btntestall.Text = "A";
 			_btntestall.BackColor = Color.FromArgb(-2830136);
 			// -16777216 is 0xFF000000, opaque black. It is the fore colour used throughout.
-			_btntestall.ForeColor = Color.FromArgb(-16777216);
+			_btntestall.ForeColor = Color.Black;
 			_btntestall.Enabled = true;
 			_btntestall.Visible = true;
 			_btntestall.Font = new Font(_btntestall.Font.Name, 9f, _btntestall.Font.Style);
@@ -199,7 +199,7 @@ namespace Dbasic
 			_btntestmonth.Height = 23;
 			_btntestmonth.Text = "M";
 			_btntestmonth.BackColor = Color.FromArgb(-2830136);
-			_btntestmonth.ForeColor = Color.FromArgb(-16777216);
+			_btntestmonth.ForeColor = Color.Black;
 			_btntestmonth.Enabled = true;
 			_btntestmonth.Visible = true;
 			_btntestmonth.Font = new Font(_btntestmonth.Font.Name, 9f, _btntestmonth.Font.Style);
@@ -214,7 +214,7 @@ namespace Dbasic
 			_btntestweek.Height = 23;
 			_btntestweek.Text = "W";
 			_btntestweek.BackColor = Color.FromArgb(-2830136);
-			_btntestweek.ForeColor = Color.FromArgb(-16777216);
+			_btntestweek.ForeColor = Color.Black;
 			_btntestweek.Enabled = true;
 			_btntestweek.Visible = true;
 			_btntestweek.Font = new Font(_btntestweek.Font.Name, 9f, _btntestweek.Font.Style);
@@ -229,7 +229,7 @@ namespace Dbasic
 			_btntestday.Height = 23;
 			_btntestday.Text = "D";
 			_btntestday.BackColor = Color.FromArgb(-2830136);
-			_btntestday.ForeColor = Color.FromArgb(-16777216);
+			_btntestday.ForeColor = Color.Black;
 			_btntestday.Enabled = true;
 			_btntestday.Visible = true;
 			_btntestday.Font = new Font(_btntestday.Font.Name, 9f, _btntestday.Font.Style);
@@ -252,8 +252,8 @@ namespace Dbasic
 			_tbldiaryh.Width = 225;
 			_tbldiaryh.Height = 145;
 			_tbldiaryh.Text = "";
-			_tbldiaryh.propColor = Color.FromArgb(-657931);
-			_tbldiaryh.ForeColor = Color.FromArgb(-16777216);
+			_tbldiaryh.propColor = Color.WhiteSmoke;
+			_tbldiaryh.ForeColor = Color.Black;
 			_tbldiaryh.Enabled = true;
 			// It starts hidden, unlike _tbldiary.
 			_tbldiaryh.Visible = false;
@@ -270,8 +270,8 @@ namespace Dbasic
 			_tbldiary.Width = 240;
 			_tbldiary.Height = 240;
 			_tbldiary.Text = "";
-			_tbldiary.propColor = Color.FromArgb(-657931);
-			_tbldiary.ForeColor = Color.FromArgb(-16777216);
+			_tbldiary.propColor = Color.WhiteSmoke;
+			_tbldiary.ForeColor = Color.Black;
 			_tbldiary.Enabled = true;
 			_tbldiary.Visible = true;
 			_tbldiary.Font = new Font(_tbldiary.Font.Name, 8f, _tbldiary.Font.Style);
@@ -317,7 +317,7 @@ namespace Dbasic
 			_frmchart = new CEnhancedForm(this);
 			_frmchart.name = "_frmchart";
 			_frmchart.Text = "";
-			_frmchart.BackColor = Color.FromArgb(-2302756);
+			_frmchart.BackColor = Color.Gainsboro;
 			_frmchart.graphics.FillRectangle(new SolidBrush(_frmchart.BackColor), 0, 0, _frmchart.Width, _frmchart.Height);
 			_frmchart.AddEvents();
 			htControls.Add("_frmchart", _frmchart);
@@ -332,8 +332,8 @@ namespace Dbasic
 			_lblchartpressedpoint.Width = 155;
 			_lblchartpressedpoint.Height = 23;
 			_lblchartpressedpoint.Text = "";
-			_lblchartpressedpoint.BackColor = Color.FromArgb(-2302756);
-			_lblchartpressedpoint.ForeColor = Color.FromArgb(-16777216);
+			_lblchartpressedpoint.BackColor = Color.Gainsboro;
+			_lblchartpressedpoint.ForeColor = Color.Black;
 			_lblchartpressedpoint.Enabled = true;
 			_lblchartpressedpoint.Visible = true;
 			_lblchartpressedpoint.Font = new Font(_lblchartpressedpoint.Font.Name, 8f, _lblchartpressedpoint.Font.Style);
@@ -347,7 +347,7 @@ namespace Dbasic
 			_btnchartprev.Height = 23;
 			_btnchartprev.Text = "<";
 			_btnchartprev.BackColor = Color.FromArgb(-2830136);
-			_btnchartprev.ForeColor = Color.FromArgb(-16777216);
+			_btnchartprev.ForeColor = Color.Black;
 			_btnchartprev.Enabled = true;
 			_btnchartprev.Visible = true;
 			_btnchartprev.Font = new Font(_btnchartprev.Font.Name, 9f, _btnchartprev.Font.Style);
@@ -361,8 +361,8 @@ namespace Dbasic
 			_lblchartpage.Width = 40;
 			_lblchartpage.Height = 20;
 			_lblchartpage.Text = "";
-			_lblchartpage.BackColor = Color.FromArgb(-2302756);
-			_lblchartpage.ForeColor = Color.FromArgb(-16777216);
+			_lblchartpage.BackColor = Color.Gainsboro;
+			_lblchartpage.ForeColor = Color.Black;
 			_lblchartpage.Enabled = true;
 			_lblchartpage.Visible = true;
 			_lblchartpage.Font = new Font(_lblchartpage.Font.Name, 9f, _lblchartpage.Font.Style);
@@ -378,7 +378,7 @@ namespace Dbasic
 			_bntchartnext.Height = 23;
 			_bntchartnext.Text = ">";
 			_bntchartnext.BackColor = Color.FromArgb(-2830136);
-			_bntchartnext.ForeColor = Color.FromArgb(-16777216);
+			_bntchartnext.ForeColor = Color.Black;
 			_bntchartnext.Enabled = true;
 			_bntchartnext.Visible = true;
 			_bntchartnext.Font = new Font(_bntchartnext.Font.Name, 9f, _bntchartnext.Font.Style);
@@ -388,7 +388,7 @@ namespace Dbasic
 			_frmabout = new CEnhancedForm(this);
 			_frmabout.name = "_frmabout";
 			_frmabout.Text = "";
-			_frmabout.BackColor = Color.FromArgb(-2302756);
+			_frmabout.BackColor = Color.Gainsboro;
 			_frmabout.graphics.FillRectangle(new SolidBrush(_frmabout.BackColor), 0, 0, _frmabout.Width, _frmabout.Height);
 			_frmabout.AddEvents();
 			htControls.Add("_frmabout", _frmabout);
@@ -400,8 +400,8 @@ namespace Dbasic
 			_lblcontact.Height = 25;
 			// Shown as fixed text in the About form.
 			_lblcontact.Text = "support@diary-vendor.example";
-			_lblcontact.BackColor = Color.FromArgb(-2302756);
-			_lblcontact.ForeColor = Color.FromArgb(-16777216);
+			_lblcontact.BackColor = Color.Gainsboro;
+			_lblcontact.ForeColor = Color.Black;
 			_lblcontact.Enabled = true;
 			_lblcontact.Visible = true;
 			_lblcontact.Font = new Font(_lblcontact.Font.Name, 9f, _lblcontact.Font.Style);
@@ -415,8 +415,8 @@ namespace Dbasic
 			_lblowner.Width = 150;
 			_lblowner.Height = 25;
 			_lblowner.Text = "";
-			_lblowner.BackColor = Color.FromArgb(-2302756);
-			_lblowner.ForeColor = Color.FromArgb(-16777216);
+			_lblowner.BackColor = Color.Gainsboro;
+			_lblowner.ForeColor = Color.Black;
 			_lblowner.Enabled = true;
 			_lblowner.Visible = true;
 			_lblowner.Font = new Font(_lblowner.Font.Name, 9f, _lblowner.Font.Style);
@@ -430,7 +430,7 @@ namespace Dbasic
 			_btnaboutok.Height = 23;
 			_btnaboutok.Text = "OK";
 			_btnaboutok.BackColor = Color.FromArgb(-2830136);
-			_btnaboutok.ForeColor = Color.FromArgb(-16777216);
+			_btnaboutok.ForeColor = Color.Black;
 			_btnaboutok.Enabled = true;
 			_btnaboutok.Visible = true;
 			_btnaboutok.Font = new Font(_btnaboutok.Font.Name, 9f, _btnaboutok.Font.Style);
@@ -444,8 +444,8 @@ namespace Dbasic
 			_lblversion.Width = 75;
 			_lblversion.Height = 25;
 			_lblversion.Text = "";
-			_lblversion.BackColor = Color.FromArgb(-2302756);
-			_lblversion.ForeColor = Color.FromArgb(-16777216);
+			_lblversion.BackColor = Color.Gainsboro;
+			_lblversion.ForeColor = Color.Black;
 			_lblversion.Enabled = true;
 			_lblversion.Visible = true;
 			_lblversion.Font = new Font(_lblversion.Font.Name, 9f, _lblversion.Font.Style);
@@ -458,8 +458,8 @@ namespace Dbasic
 			_label26.Width = 155;
 			_label26.Height = 25;
 			_label26.Text = "Diabetic Diary";
-			_label26.BackColor = Color.FromArgb(-2302756);
-			_label26.ForeColor = Color.FromArgb(-16777216);
+			_label26.BackColor = Color.Gainsboro;
+			_label26.ForeColor = Color.Black;
 			_label26.Enabled = true;
 			_label26.Visible = true;
 			_label26.Font = new Font(_label26.Font.Name, 12f, _label26.Font.Style);
@@ -468,7 +468,7 @@ namespace Dbasic
 			_frmregister = new CEnhancedForm(this);
 			_frmregister.name = "_frmregister";
 			_frmregister.Text = "";
-			_frmregister.BackColor = Color.FromArgb(-2302756);
+			_frmregister.BackColor = Color.Gainsboro;
 			_frmregister.graphics.FillRectangle(new SolidBrush(_frmregister.BackColor), 0, 0, _frmregister.Width, _frmregister.Height);
 			_frmregister.AddEvents();
 			htControls.Add("_frmregister", _frmregister);
@@ -479,8 +479,8 @@ namespace Dbasic
 			_lblregkey.Width = 60;
 			_lblregkey.Height = 25;
 			_lblregkey.Text = "Reg. Key:";
-			_lblregkey.BackColor = Color.FromArgb(-2302756);
-			_lblregkey.ForeColor = Color.FromArgb(-16777216);
+			_lblregkey.BackColor = Color.Gainsboro;
+			_lblregkey.ForeColor = Color.Black;
 			_lblregkey.Enabled = true;
 			_lblregkey.Visible = true;
 			_lblregkey.Font = new Font(_lblregkey.Font.Name, 9f, _lblregkey.Font.Style);
@@ -493,8 +493,8 @@ namespace Dbasic
 			_lblregname.Width = 50;
 			_lblregname.Height = 20;
 			_lblregname.Text = "Name:";
-			_lblregname.BackColor = Color.FromArgb(-2302756);
-			_lblregname.ForeColor = Color.FromArgb(-16777216);
+			_lblregname.BackColor = Color.Gainsboro;
+			_lblregname.ForeColor = Color.Black;
 			_lblregname.Enabled = true;
 			_lblregname.Visible = true;
 			_lblregname.Font = new Font(_lblregname.Font.Name, 9f, _lblregname.Font.Style);
@@ -509,8 +509,8 @@ namespace Dbasic
 			_txtregistername.Text = "";
 			// -1 is 0xFFFFFFFF, opaque white. It is used as the back colour of every text box and
 			// combo.
-			_txtregistername.BackColor = Color.FromArgb(-1);
-			_txtregistername.ForeColor = Color.FromArgb(-16777216);
+			_txtregistername.BackColor = Color.White;
+			_txtregistername.ForeColor = Color.Black;
 			_txtregistername.Enabled = true;
 			_txtregistername.Visible = true;
 			_txtregistername.Font = new Font(_txtregistername.Font.Name, 9f, _txtregistername.Font.Style);
@@ -528,8 +528,8 @@ namespace Dbasic
 			_txtregisterkey.Width = 105;
 			_txtregisterkey.Height = 22;
 			_txtregisterkey.Text = "";
-			_txtregisterkey.BackColor = Color.FromArgb(-1);
-			_txtregisterkey.ForeColor = Color.FromArgb(-16777216);
+			_txtregisterkey.BackColor = Color.White;
+			_txtregisterkey.ForeColor = Color.Black;
 			_txtregisterkey.Enabled = true;
 			_txtregisterkey.Visible = true;
 			_txtregisterkey.Font = new Font(_txtregisterkey.Font.Name, 9f, _txtregisterkey.Font.Style);
@@ -545,7 +545,7 @@ namespace Dbasic
 			_btnregisterok.Height = 23;
 			_btnregisterok.Text = "OK";
 			_btnregisterok.BackColor = Color.FromArgb(-2830136);
-			_btnregisterok.ForeColor = Color.FromArgb(-16777216);
+			_btnregisterok.ForeColor = Color.Black;
 			_btnregisterok.Enabled = true;
 			_btnregisterok.Visible = true;
 			_btnregisterok.Font = new Font(_btnregisterok.Font.Name, 9f, _btnregisterok.Font.Style);
@@ -560,7 +560,7 @@ namespace Dbasic
 			_btnregistercancel.Height = 23;
 			_btnregistercancel.Text = "Cancel";
 			_btnregistercancel.BackColor = Color.FromArgb(-2830136);
-			_btnregistercancel.ForeColor = Color.FromArgb(-16777216);
+			_btnregistercancel.ForeColor = Color.Black;
 			_btnregistercancel.Enabled = true;
 			_btnregistercancel.Visible = true;
 			_btnregistercancel.Font = new Font(_btnregistercancel.Font.Name, 9f, _btnregistercancel.Font.Style);
@@ -586,8 +586,8 @@ namespace Dbasic
 			_txttestdose3.Width = 75;
 			_txttestdose3.Height = 22;
 			_txttestdose3.Text = "";
-			_txttestdose3.BackColor = Color.FromArgb(-1);
-			_txttestdose3.ForeColor = Color.FromArgb(-16777216);
+			_txttestdose3.BackColor = Color.White;
+			_txttestdose3.ForeColor = Color.Black;
 			_txttestdose3.Enabled = true;
 			_txttestdose3.Visible = true;
 			_txttestdose3.Font = new Font(_txttestdose3.Font.Name, 9f, _txttestdose3.Font.Style);
@@ -604,8 +604,8 @@ namespace Dbasic
 			_txttestdose2.Width = 75;
 			_txttestdose2.Height = 22;
 			_txttestdose2.Text = "";
-			_txttestdose2.BackColor = Color.FromArgb(-1);
-			_txttestdose2.ForeColor = Color.FromArgb(-16777216);
+			_txttestdose2.BackColor = Color.White;
+			_txttestdose2.ForeColor = Color.Black;
 			_txttestdose2.Enabled = true;
 			_txttestdose2.Visible = true;
 			_txttestdose2.Font = new Font(_txttestdose2.Font.Name, 9f, _txttestdose2.Font.Style);
@@ -620,8 +620,8 @@ namespace Dbasic
 			_txttestdose1.Width = 75;
 			_txttestdose1.Height = 22;
 			_txttestdose1.Text = "";
-			_txttestdose1.BackColor = Color.FromArgb(-1);
-			_txttestdose1.ForeColor = Color.FromArgb(-16777216);
+			_txttestdose1.BackColor = Color.White;
+			_txttestdose1.ForeColor = Color.Black;
 			_txttestdose1.Enabled = true;
 			_txttestdose1.Visible = true;
 			_txttestdose1.Font = new Font(_txttestdose1.Font.Name, 9f, _txttestdose1.Font.Style);
@@ -639,8 +639,8 @@ namespace Dbasic
 			_cbotestmedtype3.Width = 183;
 			_cbotestmedtype3.Height = 22;
 			_cbotestmedtype3.Text = "";
-			_cbotestmedtype3.BackColor = Color.FromArgb(-1);
-			_cbotestmedtype3.ForeColor = Color.FromArgb(-16777216);
+			_cbotestmedtype3.BackColor = Color.White;
+			_cbotestmedtype3.ForeColor = Color.Black;
 			_cbotestmedtype3.Enabled = true;
 			_cbotestmedtype3.Visible = true;
 			_cbotestmedtype3.Font = new Font(_cbotestmedtype3.Font.Name, 9f, _cbotestmedtype3.Font.Style);
@@ -654,8 +654,8 @@ namespace Dbasic
 			_cbotestmedtype2.Width = 183;
 			_cbotestmedtype2.Height = 22;
 			_cbotestmedtype2.Text = "";
-			_cbotestmedtype2.BackColor = Color.FromArgb(-1);
-			_cbotestmedtype2.ForeColor = Color.FromArgb(-16777216);
+			_cbotestmedtype2.BackColor = Color.White;
+			_cbotestmedtype2.ForeColor = Color.Black;
 			_cbotestmedtype2.Enabled = true;
 			_cbotestmedtype2.Visible = true;
 			_cbotestmedtype2.Font = new Font(_cbotestmedtype2.Font.Name, 9f, _cbotestmedtype2.Font.Style);
@@ -669,8 +669,8 @@ namespace Dbasic
 			_cbotestmedtype1.Width = 183;
 			_cbotestmedtype1.Height = 22;
 			_cbotestmedtype1.Text = "";
-			_cbotestmedtype1.BackColor = Color.FromArgb(-1);
-			_cbotestmedtype1.ForeColor = Color.FromArgb(-16777216);
+			_cbotestmedtype1.BackColor = Color.White;
+			_cbotestmedtype1.ForeColor = Color.Black;
 			_cbotestmedtype1.Enabled = true;
 			_cbotestmedtype1.Visible = true;
 			_cbotestmedtype1.Font = new Font(_cbotestmedtype1.Font.Name, 9f, _cbotestmedtype1.Font.Style);
@@ -685,7 +685,7 @@ namespace Dbasic
 			_lbltestdose3.Height = 25;
 			_lbltestdose3.Text = "Dose:";
 			_lbltestdose3.BackColor = Color.FromArgb(-2039584);
-			_lbltestdose3.ForeColor = Color.FromArgb(-16777216);
+			_lbltestdose3.ForeColor = Color.Black;
 			_lbltestdose3.Enabled = true;
 			_lbltestdose3.Visible = true;
 			_lbltestdose3.Font = new Font(_lbltestdose3.Font.Name, 9f, _lbltestdose3.Font.Style);
@@ -699,7 +699,7 @@ namespace Dbasic
 			_lbltestmedname3.Height = 25;
 			_lbltestmedname3.Text = "Type:";
 			_lbltestmedname3.BackColor = Color.FromArgb(-2039584);
-			_lbltestmedname3.ForeColor = Color.FromArgb(-16777216);
+			_lbltestmedname3.ForeColor = Color.Black;
 			_lbltestmedname3.Enabled = true;
 			_lbltestmedname3.Visible = true;
 			_lbltestmedname3.Font = new Font(_lbltestmedname3.Font.Name, 9f, _lbltestmedname3.Font.Style);
@@ -713,7 +713,7 @@ namespace Dbasic
 			_lbltestdose2.Height = 25;
 			_lbltestdose2.Text = "Dose:";
 			_lbltestdose2.BackColor = Color.FromArgb(-2039584);
-			_lbltestdose2.ForeColor = Color.FromArgb(-16777216);
+			_lbltestdose2.ForeColor = Color.Black;
 			_lbltestdose2.Enabled = true;
 			_lbltestdose2.Visible = true;
 			_lbltestdose2.Font = new Font(_lbltestdose2.Font.Name, 9f, _lbltestdose2.Font.Style);
@@ -727,7 +727,7 @@ namespace Dbasic
 			_lbltestmedname2.Height = 25;
 			_lbltestmedname2.Text = "Type:";
 			_lbltestmedname2.BackColor = Color.FromArgb(-2039584);
-			_lbltestmedname2.ForeColor = Color.FromArgb(-16777216);
+			_lbltestmedname2.ForeColor = Color.Black;
 			_lbltestmedname2.Enabled = true;
 			_lbltestmedname2.Visible = true;
 			_lbltestmedname2.Font = new Font(_lbltestmedname2.Font.Name, 9f, _lbltestmedname2.Font.Style);
@@ -741,7 +741,7 @@ namespace Dbasic
 			_lbltestdose1.Height = 25;
 			_lbltestdose1.Text = "Dose:";
 			_lbltestdose1.BackColor = Color.FromArgb(-2039584);
-			_lbltestdose1.ForeColor = Color.FromArgb(-16777216);
+			_lbltestdose1.ForeColor = Color.Black;
 			_lbltestdose1.Enabled = true;
 			_lbltestdose1.Visible = true;
 			_lbltestdose1.Font = new Font(_lbltestdose1.Font.Name, 9f, _lbltestdose1.Font.Style);
@@ -755,7 +755,7 @@ namespace Dbasic
 			_lbltestmedname1.Height = 25;
 			_lbltestmedname1.Text = "Type:";
 			_lbltestmedname1.BackColor = Color.FromArgb(-2039584);
-			_lbltestmedname1.ForeColor = Color.FromArgb(-16777216);
+			_lbltestmedname1.ForeColor = Color.Black;
 			_lbltestmedname1.Enabled = true;
 			_lbltestmedname1.Visible = true;
 			_lbltestmedname1.Font = new Font(_lbltestmedname1.Font.Name, 9f, _lbltestmedname1.Font.Style);
@@ -768,8 +768,8 @@ namespace Dbasic
 			_txttestnotes.Width = 225;
 			_txttestnotes.Height = 175;
 			_txttestnotes.Text = "TextBox2";
-			_txttestnotes.BackColor = Color.FromArgb(-1);
-			_txttestnotes.ForeColor = Color.FromArgb(-16777216);
+			_txttestnotes.BackColor = Color.White;
+			_txttestnotes.ForeColor = Color.Black;
 			_txttestnotes.Enabled = true;
 			_txttestnotes.Visible = true;
 			_txttestnotes.Font = new Font(_txttestnotes.Font.Name, 9f, _txttestnotes.Font.Style);
@@ -786,8 +786,8 @@ namespace Dbasic
 			_txttestresult.Width = 55;
 			_txttestresult.Height = 22;
 			_txttestresult.Text = "";
-			_txttestresult.BackColor = Color.FromArgb(-1);
-			_txttestresult.ForeColor = Color.FromArgb(-16777216);
+			_txttestresult.BackColor = Color.White;
+			_txttestresult.ForeColor = Color.Black;
 			_txttestresult.Enabled = true;
 			_txttestresult.Visible = true;
 			_txttestresult.Font = new Font(_txttestresult.Font.Name, 9f, _txttestresult.Font.Style);
@@ -802,8 +802,8 @@ namespace Dbasic
 			_lbltestresult.Width = 50;
 			_lbltestresult.Height = 25;
 			_lbltestresult.Text = "Result:";
-			_lbltestresult.BackColor = Color.FromArgb(-2302756);
-			_lbltestresult.ForeColor = Color.FromArgb(-16777216);
+			_lbltestresult.BackColor = Color.Gainsboro;
+			_lbltestresult.ForeColor = Color.Black;
 			_lbltestresult.Enabled = true;
 			_lbltestresult.Visible = true;
 			_lbltestresult.Font = new Font(_lbltestresult.Font.Name, 9f, _lbltestresult.Font.Style);
@@ -817,8 +817,8 @@ namespace Dbasic
 			_cbotesttesttype.Width = 170;
 			_cbotesttesttype.Height = 22;
 			_cbotesttesttype.Text = "";
-			_cbotesttesttype.BackColor = Color.FromArgb(-1);
-			_cbotesttesttype.ForeColor = Color.FromArgb(-16777216);
+			_cbotesttesttype.BackColor = Color.White;
+			_cbotesttesttype.ForeColor = Color.Black;
 			_cbotesttesttype.Enabled = true;
 			_cbotesttesttype.Visible = true;
 			_cbotesttesttype.Font = new Font(_cbotesttesttype.Font.Name, 9f, _cbotesttesttype.Font.Style);
@@ -833,7 +833,7 @@ namespace Dbasic
 			_lbltype.Height = 20;
 			_lbltype.Text = "Type:";
 			_lbltype.BackColor = Color.FromArgb(-986896);
-			_lbltype.ForeColor = Color.FromArgb(-16777216);
+			_lbltype.ForeColor = Color.Black;
 			_lbltype.Enabled = true;
 			_lbltype.Visible = true;
 			_lbltype.Font = new Font(_lbltype.Font.Name, 9f, _lbltype.Font.Style);
@@ -847,7 +847,7 @@ namespace Dbasic
 			_lbldatetime.Height = 25;
 			_lbldatetime.Text = "Tested:";
 			_lbldatetime.BackColor = Color.FromArgb(-1513240);
-			_lbldatetime.ForeColor = Color.FromArgb(-16777216);
+			_lbldatetime.ForeColor = Color.Black;
 			_lbldatetime.Enabled = true;
 			_lbldatetime.Visible = true;
 			_lbldatetime.Font = new Font(_lbldatetime.Font.Name, 9f, _lbldatetime.Font.Style);
@@ -863,7 +863,7 @@ namespace Dbasic
 			_btntestcancel.Height = 23;
 			_btntestcancel.Text = "Cancel";
 			_btntestcancel.BackColor = Color.FromArgb(-2830136);
-			_btntestcancel.ForeColor = Color.FromArgb(-16777216);
+			_btntestcancel.ForeColor = Color.Black;
 			_btntestcancel.Enabled = true;
 			_btntestcancel.Visible = false;
 			_btntestcancel.Font = new Font(_btntestcancel.Font.Name, 9f, _btntestcancel.Font.Style);
@@ -878,7 +878,7 @@ namespace Dbasic
 			_btntestok.Height = 23;
 			_btntestok.Text = "OK";
 			_btntestok.BackColor = Color.FromArgb(-2830136);
-			_btntestok.ForeColor = Color.FromArgb(-16777216);
+			_btntestok.ForeColor = Color.Black;
 			_btntestok.Enabled = true;
 			_btntestok.Visible = false;
 			_btntestok.Font = new Font(_btntestok.Font.Name, 9f, _btntestok.Font.Style);
@@ -905,7 +905,7 @@ namespace Dbasic
 			_frmstats = new CEnhancedForm(this);
 			_frmstats.name = "_frmstats";
 			_frmstats.Text = "DiabeticDiary";
-			_frmstats.BackColor = Color.FromArgb(-2302756);
+			_frmstats.BackColor = Color.Gainsboro;
 			_frmstats.graphics.FillRectangle(new SolidBrush(_frmstats.BackColor), 0, 0, _frmstats.Width, _frmstats.Height);
 			_frmstats.AddEvents();
 			htControls.Add("_frmstats", _frmstats);
@@ -919,7 +919,7 @@ namespace Dbasic
 			_btnstatsdatereset.Height = 23;
 			_btnstatsdatereset.Text = "Reset";
 			_btnstatsdatereset.BackColor = Color.FromArgb(-2830136);
-			_btnstatsdatereset.ForeColor = Color.FromArgb(-16777216);
+			_btnstatsdatereset.ForeColor = Color.Black;
 			_btnstatsdatereset.Enabled = true;
 			_btnstatsdatereset.Visible = true;
 			_btnstatsdatereset.Font = new Font(_btnstatsdatereset.Font.Name, 9f, _btnstatsdatereset.Font.Style);
@@ -933,8 +933,8 @@ namespace Dbasic
 			_cbostatstesttype.Width = 230;
 			_cbostatstesttype.Height = 22;
 			_cbostatstesttype.Text = "";
-			_cbostatstesttype.BackColor = Color.FromArgb(-1);
-			_cbostatstesttype.ForeColor = Color.FromArgb(-16777216);
+			_cbostatstesttype.BackColor = Color.White;
+			_cbostatstesttype.ForeColor = Color.Black;
 			_cbostatstesttype.Enabled = true;
 			_cbostatstesttype.Visible = true;
 			_cbostatstesttype.Font = new Font(_cbostatstesttype.Font.Name, 9f, _cbostatstesttype.Font.Style);
@@ -948,8 +948,8 @@ namespace Dbasic
 			_lblstatstesttype.Width = 150;
 			_lblstatstesttype.Height = 25;
 			_lblstatstesttype.Text = "Show results for Tests:";
-			_lblstatstesttype.BackColor = Color.FromArgb(-2302756);
-			_lblstatstesttype.ForeColor = Color.FromArgb(-16777216);
+			_lblstatstesttype.BackColor = Color.Gainsboro;
+			_lblstatstesttype.ForeColor = Color.Black;
 			_lblstatstesttype.Enabled = true;
 			_lblstatstesttype.Visible = true;
 			_lblstatstesttype.Font = new Font(_lblstatstesttype.Font.Name, 9f, _lblstatstesttype.Font.Style);
@@ -962,8 +962,8 @@ namespace Dbasic
 			_lblstatsand.Width = 25;
 			_lblstatsand.Height = 25;
 			_lblstatsand.Text = "and";
-			_lblstatsand.BackColor = Color.FromArgb(-2302756);
-			_lblstatsand.ForeColor = Color.FromArgb(-16777216);
+			_lblstatsand.BackColor = Color.Gainsboro;
+			_lblstatsand.ForeColor = Color.Black;
 			_lblstatsand.Enabled = true;
 			_lblstatsand.Visible = true;
 			_lblstatsand.Font = new Font(_lblstatsand.Font.Name, 9f, _lblstatsand.Font.Style);
@@ -976,8 +976,8 @@ namespace Dbasic
 			_lblchartbetween.Width = 225;
 			_lblchartbetween.Height = 25;
 			_lblchartbetween.Text = "Chart Results between:";
-			_lblchartbetween.BackColor = Color.FromArgb(-2302756);
-			_lblchartbetween.ForeColor = Color.FromArgb(-16777216);
+			_lblchartbetween.BackColor = Color.Gainsboro;
+			_lblchartbetween.ForeColor = Color.Black;
 			_lblchartbetween.Enabled = true;
 			_lblchartbetween.Visible = true;
 			_lblchartbetween.Font = new Font(_lblchartbetween.Font.Name, 9f, _lblchartbetween.Font.Style);
@@ -990,8 +990,8 @@ namespace Dbasic
 			_cbocharttypes.Width = 165;
 			_cbocharttypes.Height = 22;
 			_cbocharttypes.Text = "";
-			_cbocharttypes.BackColor = Color.FromArgb(-1);
-			_cbocharttypes.ForeColor = Color.FromArgb(-16777216);
+			_cbocharttypes.BackColor = Color.White;
+			_cbocharttypes.ForeColor = Color.Black;
 			_cbocharttypes.Enabled = true;
 			_cbocharttypes.Visible = true;
 			_cbocharttypes.Font = new Font(_cbocharttypes.Font.Name, 9f, _cbocharttypes.Font.Style);
@@ -1005,8 +1005,8 @@ namespace Dbasic
 			_lblcharttype.Width = 75;
 			_lblcharttype.Height = 25;
 			_lblcharttype.Text = "Chart Type:";
-			_lblcharttype.BackColor = Color.FromArgb(-2302756);
-			_lblcharttype.ForeColor = Color.FromArgb(-16777216);
+			_lblcharttype.BackColor = Color.Gainsboro;
+			_lblcharttype.ForeColor = Color.Black;
 			_lblcharttype.Enabled = true;
 			_lblcharttype.Visible = true;
 			_lblcharttype.Font = new Font(_lblcharttype.Font.Name, 9f, _lblcharttype.Font.Style);
@@ -1022,7 +1022,7 @@ namespace Dbasic
 			_btnstatscancel.Height = 23;
 			_btnstatscancel.Text = "OK";
 			_btnstatscancel.BackColor = Color.FromArgb(-2830136);
-			_btnstatscancel.ForeColor = Color.FromArgb(-16777216);
+			_btnstatscancel.ForeColor = Color.Black;
 			_btnstatscancel.Enabled = true;
 			_btnstatscancel.Visible = false;
 			_btnstatscancel.Font = new Font(_btnstatscancel.Font.Name, 9f, _btnstatscancel.Font.Style);
@@ -1039,7 +1039,7 @@ namespace Dbasic
 			_btnstatsok.Height = 23;
 			_btnstatsok.Text = "Chart!";
 			_btnstatsok.BackColor = Color.FromArgb(-2830136);
-			_btnstatsok.ForeColor = Color.FromArgb(-16777216);
+			_btnstatsok.ForeColor = Color.Black;
 			_btnstatsok.Enabled = true;
 			_btnstatsok.Visible = false;
 			_btnstatsok.Font = new Font(_btnstatsok.Font.Name, 9f, _btnstatsok.Font.Style);
@@ -1065,7 +1065,7 @@ namespace Dbasic
 			_frmtesttimes = new CEnhancedForm(this);
 			_frmtesttimes.name = "_frmtesttimes";
 			_frmtesttimes.Text = "";
-			_frmtesttimes.BackColor = Color.FromArgb(-2302756);
+			_frmtesttimes.BackColor = Color.Gainsboro;
 			_frmtesttimes.graphics.FillRectangle(new SolidBrush(_frmtesttimes.BackColor), 0, 0, _frmtesttimes.Width, _frmtesttimes.Height);
 			_frmtesttimes.AddEvents();
 			htControls.Add("_frmtesttimes", _frmtesttimes);
@@ -1078,8 +1078,8 @@ namespace Dbasic
 			_lbltesttimesto.Width = 40;
 			_lbltesttimesto.Height = 25;
 			_lbltesttimesto.Text = "To:";
-			_lbltesttimesto.BackColor = Color.FromArgb(-2302756);
-			_lbltesttimesto.ForeColor = Color.FromArgb(-16777216);
+			_lbltesttimesto.BackColor = Color.Gainsboro;
+			_lbltesttimesto.ForeColor = Color.Black;
 			_lbltesttimesto.Enabled = true;
 			_lbltesttimesto.Visible = false;
 			_lbltesttimesto.Font = new Font(_lbltesttimesto.Font.Name, 9f, _lbltesttimesto.Font.Style);
@@ -1092,8 +1092,8 @@ namespace Dbasic
 			_lbltesttimesfrom.Width = 40;
 			_lbltesttimesfrom.Height = 25;
 			_lbltesttimesfrom.Text = "From:";
-			_lbltesttimesfrom.BackColor = Color.FromArgb(-2302756);
-			_lbltesttimesfrom.ForeColor = Color.FromArgb(-16777216);
+			_lbltesttimesfrom.BackColor = Color.Gainsboro;
+			_lbltesttimesfrom.ForeColor = Color.Black;
 			_lbltesttimesfrom.Enabled = true;
 			_lbltesttimesfrom.Visible = false;
 			_lbltesttimesfrom.Font = new Font(_lbltesttimesfrom.Font.Name, 9f, _lbltesttimesfrom.Font.Style);
@@ -1106,8 +1106,8 @@ namespace Dbasic
 			_txttesttimesname.Width = 175;
 			_txttesttimesname.Height = 22;
 			_txttesttimesname.Text = "";
-			_txttesttimesname.BackColor = Color.FromArgb(-1);
-			_txttesttimesname.ForeColor = Color.FromArgb(-16777216);
+			_txttesttimesname.BackColor = Color.White;
+			_txttesttimesname.ForeColor = Color.Black;
 			_txttesttimesname.Enabled = true;
 			_txttesttimesname.Visible = false;
 			_txttesttimesname.Font = new Font(_txttesttimesname.Font.Name, 9f, _txttesttimesname.Font.Style);
@@ -1122,8 +1122,8 @@ namespace Dbasic
 			_lbltesttimesname.Width = 45;
 			_lbltesttimesname.Height = 25;
 			_lbltesttimesname.Text = "Name:";
-			_lbltesttimesname.BackColor = Color.FromArgb(-2302756);
-			_lbltesttimesname.ForeColor = Color.FromArgb(-16777216);
+			_lbltesttimesname.BackColor = Color.Gainsboro;
+			_lbltesttimesname.ForeColor = Color.Black;
 			_lbltesttimesname.Enabled = true;
 			_lbltesttimesname.Visible = false;
 			_lbltesttimesname.Font = new Font(_lbltesttimesname.Font.Name, 9f, _lbltesttimesname.Font.Style);
@@ -1145,8 +1145,8 @@ namespace Dbasic
 			_tbltesttimesh.Width = 80;
 			_tbltesttimesh.Height = 80;
 			_tbltesttimesh.Text = "";
-			_tbltesttimesh.propColor = Color.FromArgb(-657931);
-			_tbltesttimesh.ForeColor = Color.FromArgb(-16777216);
+			_tbltesttimesh.propColor = Color.WhiteSmoke;
+			_tbltesttimesh.ForeColor = Color.Black;
 			_tbltesttimesh.Enabled = true;
 			_tbltesttimesh.Visible = false;
 			_tbltesttimesh.Font = new Font(_tbltesttimesh.Font.Name, 9f, _tbltesttimesh.Font.Style);
@@ -1162,8 +1162,8 @@ namespace Dbasic
 			_tbltesttimes.Width = 240;
 			_tbltesttimes.Height = 230;
 			_tbltesttimes.Text = "";
-			_tbltesttimes.propColor = Color.FromArgb(-657931);
-			_tbltesttimes.ForeColor = Color.FromArgb(-16777216);
+			_tbltesttimes.propColor = Color.WhiteSmoke;
+			_tbltesttimes.ForeColor = Color.Black;
 			_tbltesttimes.Enabled = true;
 			_tbltesttimes.Visible = true;
 			_tbltesttimes.Font = new Font(_tbltesttimes.Font.Name, 9f, _tbltesttimes.Font.Style);
@@ -1180,7 +1180,7 @@ namespace Dbasic
 			_btntesttimescancel.Height = 23;
 			_btntesttimescancel.Text = "Cancel";
 			_btntesttimescancel.BackColor = Color.FromArgb(-2830136);
-			_btntesttimescancel.ForeColor = Color.FromArgb(-16777216);
+			_btntesttimescancel.ForeColor = Color.Black;
 			_btntesttimescancel.Enabled = true;
 			_btntesttimescancel.Visible = false;
 			_btntesttimescancel.Font = new Font(_btntesttimescancel.Font.Name, 9f, _btntesttimescancel.Font.Style);
@@ -1195,7 +1195,7 @@ namespace Dbasic
 			_btntesttimesok.Height = 23;
 			_btntesttimesok.Text = "OK";
 			_btntesttimesok.BackColor = Color.FromArgb(-2830136);
-			_btntesttimesok.ForeColor = Color.FromArgb(-16777216);
+			_btntesttimesok.ForeColor = Color.Black;
 			_btntesttimesok.Enabled = true;
 			_btntesttimesok.Visible = false;
 			_btntesttimesok.Font = new Font(_btntesttimesok.Font.Name, 9f, _btntesttimesok.Font.Style);
@@ -1205,7 +1205,7 @@ namespace Dbasic
 			_frmmeds = new CEnhancedForm(this);
 			_frmmeds.name = "_frmmeds";
 			_frmmeds.Text = "DiabeticDiary";
-			_frmmeds.BackColor = Color.FromArgb(-2302756);
+			_frmmeds.BackColor = Color.Gainsboro;
 			_frmmeds.graphics.FillRectangle(new SolidBrush(_frmmeds.BackColor), 0, 0, _frmmeds.Width, _frmmeds.Height);
 			_frmmeds.AddEvents();
 			htControls.Add("_frmmeds", _frmmeds);
@@ -1219,7 +1219,7 @@ namespace Dbasic
 			_btnmedcancel.Height = 23;
 			_btnmedcancel.Text = "Cancel";
 			_btnmedcancel.BackColor = Color.FromArgb(-2830136);
-			_btnmedcancel.ForeColor = Color.FromArgb(-16777216);
+			_btnmedcancel.ForeColor = Color.Black;
 			_btnmedcancel.Enabled = true;
 			_btnmedcancel.Visible = false;
 			_btnmedcancel.Font = new Font(_btnmedcancel.Font.Name, 9f, _btnmedcancel.Font.Style);
@@ -1234,7 +1234,7 @@ namespace Dbasic
 			_btnmedok.Height = 23;
 			_btnmedok.Text = "OK";
 			_btnmedok.BackColor = Color.FromArgb(-2830136);
-			_btnmedok.ForeColor = Color.FromArgb(-16777216);
+			_btnmedok.ForeColor = Color.Black;
 			_btnmedok.Enabled = true;
 			_btnmedok.Visible = false;
 			_btnmedok.Font = new Font(_btnmedok.Font.Name, 9f, _btnmedok.Font.Style);
@@ -1250,8 +1250,8 @@ namespace Dbasic
 			_txtmeddose.Width = 60;
 			_txtmeddose.Height = 22;
 			_txtmeddose.Text = "";
-			_txtmeddose.BackColor = Color.FromArgb(-1);
-			_txtmeddose.ForeColor = Color.FromArgb(-16777216);
+			_txtmeddose.BackColor = Color.White;
+			_txtmeddose.ForeColor = Color.Black;
 			_txtmeddose.Enabled = true;
 			_txtmeddose.Visible = false;
 			_txtmeddose.Font = new Font(_txtmeddose.Font.Name, 9f, _txtmeddose.Font.Style);
@@ -1266,8 +1266,8 @@ namespace Dbasic
 			_txtmedname.Width = 185;
 			_txtmedname.Height = 22;
 			_txtmedname.Text = "";
-			_txtmedname.BackColor = Color.FromArgb(-1);
-			_txtmedname.ForeColor = Color.FromArgb(-16777216);
+			_txtmedname.BackColor = Color.White;
+			_txtmedname.ForeColor = Color.Black;
 			_txtmedname.Enabled = true;
 			_txtmedname.Visible = false;
 			_txtmedname.Font = new Font(_txtmedname.Font.Name, 9f, _txtmedname.Font.Style);
@@ -1282,8 +1282,8 @@ namespace Dbasic
 			_lblmeddose.Width = 75;
 			_lblmeddose.Height = 25;
 			_lblmeddose.Text = "Usual Dose:";
-			_lblmeddose.BackColor = Color.FromArgb(-2302756);
-			_lblmeddose.ForeColor = Color.FromArgb(-16777216);
+			_lblmeddose.BackColor = Color.Gainsboro;
+			_lblmeddose.ForeColor = Color.Black;
 			_lblmeddose.Enabled = true;
 			_lblmeddose.Visible = false;
 			_lblmeddose.Font = new Font(_lblmeddose.Font.Name, 9f, _lblmeddose.Font.Style);
@@ -1296,8 +1296,8 @@ namespace Dbasic
 			_lblmedname.Width = 45;
 			_lblmedname.Height = 25;
 			_lblmedname.Text = "Name:";
-			_lblmedname.BackColor = Color.FromArgb(-2302756);
-			_lblmedname.ForeColor = Color.FromArgb(-16777216);
+			_lblmedname.BackColor = Color.Gainsboro;
+			_lblmedname.ForeColor = Color.Black;
 			_lblmedname.Enabled = true;
 			_lblmedname.Visible = false;
 			_lblmedname.Font = new Font(_lblmedname.Font.Name, 9f, _lblmedname.Font.Style);
@@ -1317,8 +1317,8 @@ namespace Dbasic
 			_tblmedsh.Width = 80;
 			_tblmedsh.Height = 80;
 			_tblmedsh.Text = "";
-			_tblmedsh.propColor = Color.FromArgb(-657931);
-			_tblmedsh.ForeColor = Color.FromArgb(-16777216);
+			_tblmedsh.propColor = Color.WhiteSmoke;
+			_tblmedsh.ForeColor = Color.Black;
 			_tblmedsh.Enabled = true;
 			_tblmedsh.Visible = false;
 			_tblmedsh.Font = new Font(_tblmedsh.Font.Name, 9f, _tblmedsh.Font.Style);
@@ -1332,8 +1332,8 @@ namespace Dbasic
 			_tblmeds.Width = 240;
 			_tblmeds.Height = 230;
 			_tblmeds.Text = "";
-			_tblmeds.propColor = Color.FromArgb(-657931);
-			_tblmeds.ForeColor = Color.FromArgb(-16777216);
+			_tblmeds.propColor = Color.WhiteSmoke;
+			_tblmeds.ForeColor = Color.Black;
 			_tblmeds.Enabled = true;
 			_tblmeds.Visible = true;
 			_tblmeds.Font = new Font(_tblmeds.Font.Name, 9f, _tblmeds.Font.Style);
@@ -1376,7 +1376,7 @@ namespace Dbasic
 			_frmprefs = new CEnhancedForm(this);
 			_frmprefs.name = "_frmprefs";
 			_frmprefs.Text = "DiabeticDiary";
-			_frmprefs.BackColor = Color.FromArgb(-2302756);
+			_frmprefs.BackColor = Color.Gainsboro;
 			_frmprefs.graphics.FillRectangle(new SolidBrush(_frmprefs.BackColor), 0, 0, _frmprefs.Width, _frmprefs.Height);
 			_frmprefs.AddEvents();
 			htControls.Add("_frmprefs", _frmprefs);
@@ -1389,8 +1389,8 @@ namespace Dbasic
 			_chkprefemptytests.Width = 195;
 			_chkprefemptytests.Height = 25;
 			_chkprefemptytests.Text = "Chart periods without Results";
-			_chkprefemptytests.BackColor = Color.FromArgb(-2302756);
-			_chkprefemptytests.ForeColor = Color.FromArgb(-16777216);
+			_chkprefemptytests.BackColor = Color.Gainsboro;
+			_chkprefemptytests.ForeColor = Color.Black;
 			_chkprefemptytests.Enabled = true;
 			_chkprefemptytests.Visible = true;
 			_chkprefemptytests.Checked = false;
@@ -1405,8 +1405,8 @@ namespace Dbasic
 			_lblprefsfromto.Width = 20;
 			_lblprefsfromto.Height = 25;
 			_lblprefsfromto.Text = "to";
-			_lblprefsfromto.BackColor = Color.FromArgb(-2302756);
-			_lblprefsfromto.ForeColor = Color.FromArgb(-16777216);
+			_lblprefsfromto.BackColor = Color.Gainsboro;
+			_lblprefsfromto.ForeColor = Color.Black;
 			_lblprefsfromto.Enabled = true;
 			_lblprefsfromto.Visible = true;
 			_lblprefsfromto.Font = new Font(_lblprefsfromto.Font.Name, 9f, _lblprefsfromto.Font.Style);
@@ -1421,8 +1421,8 @@ namespace Dbasic
 			_txtpreftargetto.Width = 75;
 			_txtpreftargetto.Height = 22;
 			_txtpreftargetto.Text = "";
-			_txtpreftargetto.BackColor = Color.FromArgb(-1);
-			_txtpreftargetto.ForeColor = Color.FromArgb(-16777216);
+			_txtpreftargetto.BackColor = Color.White;
+			_txtpreftargetto.ForeColor = Color.Black;
 			_txtpreftargetto.Enabled = true;
 			_txtpreftargetto.Visible = true;
 			_txtpreftargetto.Font = new Font(_txtpreftargetto.Font.Name, 9f, _txtpreftargetto.Font.Style);
@@ -1438,8 +1438,8 @@ namespace Dbasic
 			_txtpreftargetfrom.Width = 75;
 			_txtpreftargetfrom.Height = 22;
 			_txtpreftargetfrom.Text = "";
-			_txtpreftargetfrom.BackColor = Color.FromArgb(-1);
-			_txtpreftargetfrom.ForeColor = Color.FromArgb(-16777216);
+			_txtpreftargetfrom.BackColor = Color.White;
+			_txtpreftargetfrom.ForeColor = Color.Black;
 			_txtpreftargetfrom.Enabled = true;
 			_txtpreftargetfrom.Visible = true;
 			_txtpreftargetfrom.Font = new Font(_txtpreftargetfrom.Font.Name, 9f, _txtpreftargetfrom.Font.Style);
@@ -1454,8 +1454,8 @@ namespace Dbasic
 			_lblprefstarger.Width = 215;
 			_lblprefstarger.Height = 25;
 			_lblprefstarger.Text = "Target Result Range";
-			_lblprefstarger.BackColor = Color.FromArgb(-2302756);
-			_lblprefstarger.ForeColor = Color.FromArgb(-16777216);
+			_lblprefstarger.BackColor = Color.Gainsboro;
+			_lblprefstarger.ForeColor = Color.Black;
 			_lblprefstarger.Enabled = true;
 			_lblprefstarger.Visible = true;
 			_lblprefstarger.Font = new Font(_lblprefstarger.Font.Name, 9f, _lblprefstarger.Font.Style);
@@ -1470,7 +1470,7 @@ namespace Dbasic
 			_btnprefscancel.Height = 23;
 			_btnprefscancel.Text = "Cancel";
 			_btnprefscancel.BackColor = Color.FromArgb(-2830136);
-			_btnprefscancel.ForeColor = Color.FromArgb(-16777216);
+			_btnprefscancel.ForeColor = Color.Black;
 			_btnprefscancel.Enabled = true;
 			_btnprefscancel.Visible = false;
 			_btnprefscancel.Font = new Font(_btnprefscancel.Font.Name, 9f, _btnprefscancel.Font.Style);
@@ -1485,7 +1485,7 @@ namespace Dbasic
 			_btnprefsok.Height = 23;
 			_btnprefsok.Text = "OK";
 			_btnprefsok.BackColor = Color.FromArgb(-2830136);
-			_btnprefsok.ForeColor = Color.FromArgb(-16777216);
+			_btnprefsok.ForeColor = Color.Black;
 			_btnprefsok.Enabled = true;
 			_btnprefsok.Visible = false;
 			_btnprefsok.Font = new Font(_btnprefsok.Font.Name, 9f, _btnprefsok.Font.Style);
@@ -1499,8 +1499,8 @@ namespace Dbasic
 			_chkprefsdiaryreverse.Width = 185;
 			_chkprefsdiaryreverse.Height = 25;
 			_chkprefsdiaryreverse.Text = "Show Diary in Reverse Order";
-			_chkprefsdiaryreverse.BackColor = Color.FromArgb(-2302756);
-			_chkprefsdiaryreverse.ForeColor = Color.FromArgb(-16777216);
+			_chkprefsdiaryreverse.BackColor = Color.Gainsboro;
+			_chkprefsdiaryreverse.ForeColor = Color.Black;
 			_chkprefsdiaryreverse.Enabled = true;
 			_chkprefsdiaryreverse.Visible = true;
 			_chkprefsdiaryreverse.Checked = false;
@@ -1529,7 +1529,7 @@ namespace Dbasic
 			_frmmain = new CEnhancedForm(this);
 			_frmmain.name = "_frmmain";
 			_frmmain.Text = "DiabeticDiary";
-			_frmmain.BackColor = Color.FromArgb(-2302756);
+			_frmmain.BackColor = Color.Gainsboro;
 			_frmmain.graphics.FillRectangle(new SolidBrush(_frmmain.BackColor), 0, 0, _frmmain.Width, _frmmain.Height);
 			_frmmain.AddEvents();
 			htControls.Add("_frmmain", _frmmain);
@@ -1543,7 +1543,7 @@ namespace Dbasic
 			_btnnewtest.Height = 23;
 			_btnnewtest.Text = "New Test";
 			_btnnewtest.BackColor = Color.FromArgb(-2830136);
-			_btnnewtest.ForeColor = Color.FromArgb(-16777216);
+			_btnnewtest.ForeColor = Color.Black;
 			_btnnewtest.Enabled = true;
 			_btnnewtest.Visible = true;
 			_btnnewtest.Font = new Font(_btnnewtest.Font.Name, 9f, _btnnewtest.Font.Style);
@@ -1558,7 +1558,7 @@ namespace Dbasic
 			_btnmeds.Height = 23;
 			_btnmeds.Text = "Medications";
 			_btnmeds.BackColor = Color.FromArgb(-2830136);
-			_btnmeds.ForeColor = Color.FromArgb(-16777216);
+			_btnmeds.ForeColor = Color.Black;
 			_btnmeds.Enabled = true;
 			_btnmeds.Visible = true;
 			_btnmeds.Font = new Font(_btnmeds.Font.Name, 9f, _btnmeds.Font.Style);
@@ -1573,7 +1573,7 @@ namespace Dbasic
 			_btnviewdiary.Height = 23;
 			_btnviewdiary.Text = "View Diary";
 			_btnviewdiary.BackColor = Color.FromArgb(-2830136);
-			_btnviewdiary.ForeColor = Color.FromArgb(-16777216);
+			_btnviewdiary.ForeColor = Color.Black;
 			_btnviewdiary.Enabled = true;
 			_btnviewdiary.Visible = true;
 			_btnviewdiary.Font = new Font(_btnviewdiary.Font.Name, 9f, _btnviewdiary.Font.Style);
@@ -1588,7 +1588,7 @@ namespace Dbasic
 			_btntesttimes.Height = 23;
 			_btntesttimes.Text = "Test Times";
 			_btntesttimes.BackColor = Color.FromArgb(-2830136);
-			_btntesttimes.ForeColor = Color.FromArgb(-16777216);
+			_btntesttimes.ForeColor = Color.Black;
 			_btntesttimes.Enabled = true;
 			_btntesttimes.Visible = true;
 			_btntesttimes.Font = new Font(_btntesttimes.Font.Name, 9f, _btntesttimes.Font.Style);
@@ -1603,7 +1603,7 @@ namespace Dbasic
 			_btnstats.Height = 23;
 			_btnstats.Text = "Statistics";
 			_btnstats.BackColor = Color.FromArgb(-2830136);
-			_btnstats.ForeColor = Color.FromArgb(-16777216);
+			_btnstats.ForeColor = Color.Black;
 			_btnstats.Enabled = true;
 			_btnstats.Visible = true;
 			_btnstats.Font = new Font(_btnstats.Font.Name, 9f, _btnstats.Font.Style);
@@ -1618,7 +1618,7 @@ namespace Dbasic
 			_btnexercises.Height = 23;
 			_btnexercises.Text = "Exercises";
 			_btnexercises.BackColor = Color.FromArgb(-2830136);
-			_btnexercises.ForeColor = Color.FromArgb(-16777216);
+			_btnexercises.ForeColor = Color.Black;
 			_btnexercises.Enabled = true;
 			_btnexercises.Visible = true;
 			_btnexercises.Font = new Font(_btnexercises.Font.Name, 9f, _btnexercises.Font.Style);
@@ -1634,7 +1634,7 @@ namespace Dbasic
 			_btnprefs.Height = 23;
 			_btnprefs.Text = "Prefs";
 			_btnprefs.BackColor = Color.FromArgb(-2830136);
-			_btnprefs.ForeColor = Color.FromArgb(-16777216);
+			_btnprefs.ForeColor = Color.Black;
 			_btnprefs.Enabled = true;
 			_btnprefs.Visible = true;
 			_btnprefs.Font = new Font(_btnprefs.Font.Name, 9f, _btnprefs.Font.Style);
@@ -1649,8 +1649,8 @@ namespace Dbasic
 			_lbllatestresults.Width = 220;
 			_lbllatestresults.Height = 60;
 			_lbllatestresults.Text = "";
-			_lbllatestresults.BackColor = Color.FromArgb(-2302756);
-			_lbllatestresults.ForeColor = Color.FromArgb(-16777216);
+			_lbllatestresults.BackColor = Color.Gainsboro;
+			_lbllatestresults.ForeColor = Color.Black;
 			_lbllatestresults.Enabled = true;
 			_lbllatestresults.Visible = true;
 			_lbllatestresults.Font = new Font(_lbllatestresults.Font.Name, 9f, _lbllatestresults.Font.Style);

@@ -269,11 +269,11 @@ namespace Dbasic {
             string t2;
             string rowans;
             try {
-                // Chart span in whole days including both ends. A day is 8.64E+11 ticks of 100 ns.
+                // Chart span in whole days including both ends.
                 // For example, start and end on the same day give 0 + 1 = 1 series.
                 leaddays = ((((this.var_dchartend == "") 
                                 ? 0 : double.Parse(this.var_dchartend, cul))  - ((this.var_dchartstart == "") 
-                                ? 0 : double.Parse(this.var_dchartstart, cul)))  / 8.64E+11).ToString(cul);
+                                ? 0 : double.Parse(this.var_dchartstart, cul)))  / System.TimeSpan.TicksPerDay).ToString(cul);
                 leaddays = ((((leaddays == "") 
                                 ? 0 : double.Parse(leaddays, cul)) + 1)).ToString(cul);
                 // Types "0" and "2" make one series per day. The others make one per week.
@@ -305,12 +305,12 @@ namespace Dbasic {
                 // reading count, 3 reading total, 4 bucket start in ticks.
                 this.var_chartdata = new string[5,((int)(((this.var_iseries == "") 
                             ? 0 : double.Parse(this.var_iseries, cul))))];
-                // The query bounds are widened by 6E+08 ticks (one minute). The end bound is moved
+                // The query bounds are widened by one minute. The end bound is moved
                 // to the end of the last day, so readings taken during that day are included.
                 sdate = this._tickstodbdateformat((((this.var_dchartstart == "") 
-                                ? 0 : double.Parse(this.var_dchartstart, cul)) + 6E+08).ToString(cul));
+                                ? 0 : double.Parse(this.var_dchartstart, cul)) + System.TimeSpan.TicksPerMinute).ToString(cul));
                 edate = this._tickstodbdateformat((((((this.var_dchartend == "") 
-                                    ? 0 : double.Parse(this.var_dchartend, cul)) - 6E+08) + 8.64E+11).ToString(cul)));
+                                    ? 0 : double.Parse(this.var_dchartend, cul)) - System.TimeSpan.TicksPerMinute) + System.TimeSpan.TicksPerDay).ToString(cul)));
                 this._cmddiary.CommandText = (((("SELECT * FROM DIARY WHERE DATETIME(TESTDATETIME) >= " +
                         "\'" + sdate) 
                             + ("\' AND DATETIME(TESTDATETIME) <= \'" 
@@ -326,7 +326,7 @@ namespace Dbasic {
                         // fraction.
                         xt1 = ((((((rowdate == "") 
                                                 ? 0 : double.Parse(rowdate, cul)) - ((this.var_dchartstart == "") 
-                                                ? 0 : double.Parse(this.var_dchartstart, cul))) / 8.64E+11) + 1)).ToString(cul);
+                                                ? 0 : double.Parse(this.var_dchartstart, cul))) / System.TimeSpan.TicksPerDay) + 1)).ToString(cul);
                         xt2 = "N0".ToLower(cul);
                         xt3 = ((xt2.ToLower(System.Globalization.CultureInfo.InstalledUICulture)[0] == 'd') 
                                     ? ((int)(((xt1 == "") 
@@ -347,7 +347,7 @@ namespace Dbasic {
                     else {
                         xt1 = ((((((rowdate == "") 
                                                 ? 0 : double.Parse(rowdate, cul)) - ((this.var_dchartstart == "") 
-                                                ? 0 : double.Parse(this.var_dchartstart, cul))) / 8.64E+11) + 1)).ToString(cul);
+                                                ? 0 : double.Parse(this.var_dchartstart, cul))) / System.TimeSpan.TicksPerDay) + 1)).ToString(cul);
                         td = "N0".ToLower(cul);
                         xt3 = ((td.ToLower(System.Globalization.CultureInfo.InstalledUICulture)[0] == 'd') 
                                     ? ((int)(((xt1 == "") 
@@ -427,13 +427,13 @@ namespace Dbasic {
                                 || CompareEqual(this.var_prefchartcharttype, "2")) {
                         ((string[,])(this.var_chartdata))[4, ((int)((xt1 == "") 
                                             ? 0 : double.Parse(xt1, cul)))] = ((((this.var_dchartstart == "") 
-                                        ? 0 : double.Parse(this.var_dchartstart, cul)) + (8.64E+11 * ((xt1 == "") 
+                                        ? 0 : double.Parse(this.var_dchartstart, cul)) + (System.TimeSpan.TicksPerDay * ((xt1 == "") 
                                         ? 0 : double.Parse(xt1, cul))))).ToString(cul);
                     }
                     else {
                         ((string[,])(this.var_chartdata))[4, ((int)((xt1 == "") 
                                             ? 0 : double.Parse(xt1, cul)))] = ((((this.var_dchartstart == "") 
-                                        ? 0 : double.Parse(this.var_dchartstart, cul)) + ((8.64E+11 * ((xt1 == "") 
+                                        ? 0 : double.Parse(this.var_dchartstart, cul)) + ((System.TimeSpan.TicksPerDay * ((xt1 == "") 
                                         ? 0 : double.Parse(xt1, cul))) * 7))).ToString(cul);
                     }
                     // Count and total are kept as strings. A null or empty cell counts as 0, so
@@ -518,13 +518,13 @@ namespace Dbasic {
                             ((string[,])(this.var_chartdata))[4, ((int)((i == "") 
                                                 ? 0 : double.Parse(i, cul)))] = ((((this.var_dchartstart == "") 
                                             ? 0 : double.Parse(this.var_dchartstart, cul)) + (((i == "") 
-                                            ? 0 : double.Parse(i, cul)) * 8.64E+11))).ToString(cul);
+                                            ? 0 : double.Parse(i, cul)) * System.TimeSpan.TicksPerDay))).ToString(cul);
                         }
                         else {
                             ((string[,])(this.var_chartdata))[4, ((int)((i == "") 
                                                 ? 0 : double.Parse(i, cul)))] = ((((this.var_dchartstart == "") 
                                             ? 0 : double.Parse(this.var_dchartstart, cul)) + ((((i == "") 
-                                            ? 0 : double.Parse(i, cul)) * 8.64E+11) * 7))).ToString(cul);
+                                            ? 0 : double.Parse(i, cul)) * System.TimeSpan.TicksPerDay) * 7))).ToString(cul);
                         }
                     }
                 }

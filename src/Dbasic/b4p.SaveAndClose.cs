@@ -21,9 +21,9 @@ namespace Dbasic {
                 // edge. On a 320-pixel-high screen that gives 320 - 52 - 30 = 238.
                 var_ichartbottom = ((double)(Screen.PrimaryScreen.Bounds.Height - 52) - 30).ToString(cul);
                 //'vertical (y axis)
-                _frmchart.line(_frmchart.graphics, ((var_ichartleft == "") ? 0 : (int)(double.Parse(var_ichartleft, cul))), 0, ((var_ichartleft == "") ? 0 : (int)(double.Parse(var_ichartleft, cul))), ((var_ichartbottom == "") ? 0 : (int)(double.Parse(var_ichartbottom, cul))), Color.FromArgb(-16777216), false, false);
+                _frmchart.line(_frmchart.graphics, ((var_ichartleft == "") ? 0 : (int)(double.Parse(var_ichartleft, cul))), 0, ((var_ichartleft == "") ? 0 : (int)(double.Parse(var_ichartleft, cul))), ((var_ichartbottom == "") ? 0 : (int)(double.Parse(var_ichartbottom, cul))), Color.Black, false, false);
                 //'horizontal bottom (x axis)
-                _frmchart.line(_frmchart.graphics, ((var_ichartleft == "") ? 0 : (int)(double.Parse(var_ichartleft, cul))), ((var_ichartbottom == "") ? 0 : (int)(double.Parse(var_ichartbottom, cul))), (int)(Screen.PrimaryScreen.Bounds.Width), ((var_ichartbottom == "") ? 0 : (int)(double.Parse(var_ichartbottom, cul))), Color.FromArgb(-16777216), false, false);
+                _frmchart.line(_frmchart.graphics, ((var_ichartleft == "") ? 0 : (int)(double.Parse(var_ichartleft, cul))), ((var_ichartbottom == "") ? 0 : (int)(double.Parse(var_ichartbottom, cul))), (int)(Screen.PrimaryScreen.Bounds.Width), ((var_ichartbottom == "") ? 0 : (int)(double.Parse(var_ichartbottom, cul))), Color.Black, false, false);
                 //'y axis values
                  
                 strdatevaluea = "n0".ToLower(cul);
@@ -34,19 +34,19 @@ namespace Dbasic {
                 lineposition = ((strdatevaluea[0] == 'd') ? ((var_chartshighestval == "") ? 0 : (int)(double.Parse(var_chartshighestval, cul))).ToString(iy, cul) : (var_chartshighestval == "" ? 0d : double.Parse(var_chartshighestval, cul)).ToString(iy, cul));
                 // The highest value is drawn near the top of the axis, 2 pixels down and just left
                 // of the y axis.
-                _frmchart.drawString(_frmchart.graphics, lineposition, 7, 2, 2, ((var_ichartleft == "") ? 0 : (int)(double.Parse(var_ichartleft, cul))) - 1, 100, Color.FromArgb(-16777216));
+                _frmchart.drawString(_frmchart.graphics, lineposition, 7, 2, 2, ((var_ichartleft == "") ? 0 : (int)(double.Parse(var_ichartleft, cul))) - 1, 100, Color.Black);
                  
                 strdatevaluea = "n0".ToLower(cul);
                 ix = strdatevaluea;
                 lineposition = ((strdatevaluea[0] == 'd') ? ((var_chartslowestval == "") ? 0 : (int)(double.Parse(var_chartslowestval, cul))).ToString(ix, cul) : (var_chartslowestval == "" ? 0d : double.Parse(var_chartslowestval, cul)).ToString(ix, cul));
                 // The lowest value is drawn 10 pixels above the x axis, so it sits beside the
                 // bottom of the y axis.
-                _frmchart.drawString(_frmchart.graphics, lineposition, 7, 2, ((var_ichartbottom == "") ? 0 : (int)(double.Parse(var_ichartbottom, cul))) - 10, ((var_ichartleft == "") ? 0 : (int)(double.Parse(var_ichartleft, cul))) - 1, 400, Color.FromArgb(-16777216));
+                _frmchart.drawString(_frmchart.graphics, lineposition, 7, 2, ((var_ichartbottom == "") ? 0 : (int)(double.Parse(var_ichartbottom, cul))) - 10, ((var_ichartleft == "") ? 0 : (int)(double.Parse(var_ichartleft, cul))) - 1, 400, Color.Black);
                 //'draw the target range lines
                 lineposition = _convertresulttoyvalue((string)(var_prefstargetlow));
                 _frmchart.line(_frmchart.graphics, ((var_ichartleft == "") ? 0 : (int)(double.Parse(var_ichartleft, cul))), ((lineposition == "") ? 0 : (int)(double.Parse(lineposition, cul))), (int)(Screen.PrimaryScreen.Bounds.Width), ((lineposition == "") ? 0 : (int)(double.Parse(lineposition, cul))), Color.FromArgb(-16743936), false, false);
                 lineposition = _convertresulttoyvalue((string)(var_prefstargethigh));
-                _frmchart.line(_frmchart.graphics, ((var_ichartleft == "") ? 0 : (int)(double.Parse(var_ichartleft, cul))), ((lineposition == "") ? 0 : (int)(double.Parse(lineposition, cul))), (int)(Screen.PrimaryScreen.Bounds.Width), ((lineposition == "") ? 0 : (int)(double.Parse(lineposition, cul))), Color.FromArgb(-65536), false, false);
+                _frmchart.line(_frmchart.graphics, ((var_ichartleft == "") ? 0 : (int)(double.Parse(var_ichartleft, cul))), ((lineposition == "") ? 0 : (int)(double.Parse(lineposition, cul))), (int)(Screen.PrimaryScreen.Bounds.Width), ((lineposition == "") ? 0 : (int)(double.Parse(lineposition, cul))), Color.Red, false, false);
                 return functionReturnValue;
             }
             catch(Exception __ex__) {

@@ -81,11 +81,11 @@ namespace Dbasic
                     CEnhancedObject.htObjectNames.Add(_dtptesttimeto, "_dtptesttimeto");
                 _dtptesttimefrom.Visible = false;
                 _dtptesttimeto.Visible = false;
-                _dtptesttimefrom.Format = 4;
+                _dtptesttimefrom.Format = (int)DateTimePickerFormat.Time;
                 _dtptesttimefrom.ShowUpDown = true;
-                _dtptesttimeto.Format = 4;
+                _dtptesttimeto.Format = (int)DateTimePickerFormat.Time;
                 _dtptesttimeto.ShowUpDown = true;
-                _dtptest.Format = 8;
+                _dtptest.Format = (int)DateTimePickerFormat.Custom;
                 _dtptest.CustomFormat = "MM/dd/yy HH:mm";
                 htControls.Remove("_dtpcharttimefrom");
                 _dtpcharttimefrom = new ControlsExDevice.DateTimePicker((System.Windows.Forms.Form)CEnhancedObject.GetControlStringOrRef("frmStats"), 5, 70, 90);
@@ -99,10 +99,10 @@ namespace Dbasic
                 if (!CEnhancedObject.htObjectNames.Contains(_dtpcharttimeto))
                     CEnhancedObject.htObjectNames.Add(_dtpcharttimeto, "_dtpcharttimeto");
                 _dtpcharttimeto.ValueChanged += new System.EventHandler(CEnhancedObject.OnObjectEvent);
-                _dtpcharttimefrom.Format = 8;
+                _dtpcharttimefrom.Format = (int)DateTimePickerFormat.Custom;
                 _dtpcharttimefrom.CustomFormat = "MM/dd/yy";
                 _dtpcharttimefrom.ShowUpDown = false;
-                _dtpcharttimeto.Format = 8;
+                _dtpcharttimeto.Format = (int)DateTimePickerFormat.Custom;
                 _dtpcharttimeto.CustomFormat = "MM/dd/yy";
                 _dtpcharttimeto.ShowUpDown = false;
                 htControls.Remove("_tabtest");
