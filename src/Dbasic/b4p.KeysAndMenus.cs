@@ -340,16 +340,12 @@ namespace Dbasic
         string _dbdateformattoticksnotime(string var_sdate)
         {
             string sdatetext = "";
-            string retval = "";
-            string dtret = "";
             try
             {
                 // Takes characters 5-6 for the month, 8-9 for the day and 0-3 for the year. The
                 // input must start with a zero-padded ISO-style date.
                 sdatetext = System.String.Concat(new object[] { this.Other.SubString(var_sdate, 5, 2), @"/", this.Other.SubString(var_sdate, 8, 2), "/", this.Other.SubString(var_sdate, 0, 4) });
-                dtret = this.Other.DateTimeParse(sdatetext, dateFormat).ToString(cul);
-                retval = dtret;
-                return retval;
+                return this.Other.DateTimeParse(sdatetext, dateFormat).ToString(cul);
             }
 
             catch (Exception ex)

@@ -5,40 +5,28 @@ namespace Dbasic {
         
         private string _fmsetcontrol() {
             try {
-                bool _SelectBlockFlag = false;
-                string _SelectBlockExpression;
                 // Values "1" to "7" map to the main buttons. Any other value leaves the focus
                 // where it is.
-                _SelectBlockExpression = var_ifmcurcontrol;
-                if (!_SelectBlockFlag) {
-                    if (_SelectBlockExpression == "1") {
-                        _SelectBlockFlag = true;
-                        ((System.Windows.Forms.Control)(this._btnnewtest)).Focus();
-                    }
-                    else if (_SelectBlockExpression == "2") {
-                        _SelectBlockFlag = true;
-                        ((System.Windows.Forms.Control)(this._btnmeds)).Focus();
-                    }
-                    else if (_SelectBlockExpression == "3") {
-                        _SelectBlockFlag = true;
-                        ((System.Windows.Forms.Control)(this._btnviewdiary)).Focus();
-                    }
-                    else if (_SelectBlockExpression == "4") {
-                        _SelectBlockFlag = true;
-                        ((System.Windows.Forms.Control)(this._btntesttimes)).Focus();
-                    }
-                    else if (_SelectBlockExpression == "5") {
-                        _SelectBlockFlag = true;
-                        ((System.Windows.Forms.Control)(this._btnstats)).Focus();
-                    }
-                    else if (_SelectBlockExpression == "6") {
-                        _SelectBlockFlag = true;
-                        ((System.Windows.Forms.Control)(this._btnexercises)).Focus();
-                    }
-                    else if (_SelectBlockExpression == "7") {
-                        _SelectBlockFlag = true;
-                        ((System.Windows.Forms.Control)(this._btnprefs)).Focus();
-                    }
+                if (var_ifmcurcontrol == "1") {
+                    ((System.Windows.Forms.Control)(this._btnnewtest)).Focus();
+                }
+                else if (var_ifmcurcontrol == "2") {
+                    ((System.Windows.Forms.Control)(this._btnmeds)).Focus();
+                }
+                else if (var_ifmcurcontrol == "3") {
+                    ((System.Windows.Forms.Control)(this._btnviewdiary)).Focus();
+                }
+                else if (var_ifmcurcontrol == "4") {
+                    ((System.Windows.Forms.Control)(this._btntesttimes)).Focus();
+                }
+                else if (var_ifmcurcontrol == "5") {
+                    ((System.Windows.Forms.Control)(this._btnstats)).Focus();
+                }
+                else if (var_ifmcurcontrol == "6") {
+                    ((System.Windows.Forms.Control)(this._btnexercises)).Focus();
+                }
+                else if (var_ifmcurcontrol == "7") {
+                    ((System.Windows.Forms.Control)(this._btnprefs)).Focus();
                 }
                 return "";
             }
@@ -62,43 +50,25 @@ namespace Dbasic {
                 // The default filter is "now". Each period case below replaces it; an unknown
                 // period value keeps it.
                 testdatetime = now.Ticks.ToString(cul);
-                bool _SelectBlockFlag = false;
-                string _SelectBlockExpression;
-                _SelectBlockExpression = this.var_prefitestperiod;
-                if (!_SelectBlockFlag) {
-                    if (_SelectBlockExpression == "3") {
-                        _SelectBlockFlag = true;
-                        // Period "3" means all tests. An empty date skips the WHERE clause below.
-                        testdatetime = "";
-                    }
-                    else if (_SelectBlockExpression == "2") {
-                        _SelectBlockFlag = true;
-                        now = System.DateTime.Now;
-                        now = new System.DateTime(((long)(now.Ticks)));
-                        now = now.AddYears(0);
-                        // Period "2" is one month back from now, "1" one week, "0" one day.
-                        now = now.AddMonths(-1);
-                        now = now.AddDays(0);
-                        testdatetime = now.Ticks.ToString(cul);
-                    }
-                    else if (_SelectBlockExpression == "1") {
-                        _SelectBlockFlag = true;
-                        now = System.DateTime.Now;
-                        now = new System.DateTime(((long)(now.Ticks)));
-                        now = now.AddYears(0);
-                        now = now.AddMonths(0);
-                        now = now.AddDays(-7);
-                        testdatetime = now.Ticks.ToString(cul);
-                    }
-                    else if (_SelectBlockExpression == "0") {
-                        _SelectBlockFlag = true;
-                        now = System.DateTime.Now;
-                        now = new System.DateTime(((long)(now.Ticks)));
-                        now = now.AddYears(0);
-                        now = now.AddMonths(0);
-                        now = now.AddDays(-1);
-                        testdatetime = now.Ticks.ToString(cul);
-                    }
+                if (this.var_prefitestperiod == "3") {
+                    // Period "3" means all tests. An empty date skips the WHERE clause below.
+                    testdatetime = "";
+                }
+                else if (this.var_prefitestperiod == "2") {
+                    now = System.DateTime.Now;
+                    // Period "2" is one month back from now, "1" one week, "0" one day.
+                    now = now.AddMonths(-1);
+                    testdatetime = now.Ticks.ToString(cul);
+                }
+                else if (this.var_prefitestperiod == "1") {
+                    now = System.DateTime.Now;
+                    now = now.AddDays(-7);
+                    testdatetime = now.Ticks.ToString(cul);
+                }
+                else if (this.var_prefitestperiod == "0") {
+                    now = System.DateTime.Now;
+                    now = now.AddDays(-1);
+                    testdatetime = now.Ticks.ToString(cul);
                 }
                 testdatetime = this._tickstodbdateformat(testdatetime);
                 string sqlstr = "SELECT * FROM Diary ";
@@ -249,11 +219,9 @@ namespace Dbasic {
         }
         
         private string _setupchartdata() {
-            string cdate;
             string cnt;
             string cavg;
             string ttotal;
-            string td;
             string sdate;
             string edate;
             string i;
@@ -261,12 +229,10 @@ namespace Dbasic {
             string leaddays;
             string rowdate;
             string xt1;
-            string xt2;
             string xt3;
             string tcnt;
             string rowavg;
             string reading;
-            string t2;
             string rowans;
             try {
                 // Chart span in whole days including both ends.
@@ -284,13 +250,9 @@ namespace Dbasic {
                 else {
                     leaddays = ((((leaddays == "") 
                                     ? 0 : double.Parse(leaddays, cul)) / 7)).ToString(cul);
-                    // "N0" rounds to the nearest whole number. The 'd' branch is never taken
-                    // because the format string is "n0", not starting with 'd'.
-                    cdate = "N0".ToLower(cul);
-                    this.var_iseries = ((cdate.ToLower(System.Globalization.CultureInfo.InstalledUICulture)[0] == 'd') 
-                                ? ((int)(((leaddays == "") 
-                                        ? 0 : double.Parse(leaddays, cul)))).ToString(cdate, cul) : ((leaddays == "") 
-                                    ? 0 : double.Parse(leaddays, cul)).ToString(cdate, cul));
+                    // "n0" rounds to the nearest whole number.
+                    this.var_iseries = ((leaddays == "") 
+                                    ? 0 : double.Parse(leaddays, cul)).ToString("n0", cul);
                     // This turns rounding into a ceiling so a partial last week still gets a
                     // bucket. For example, 10 days / 7 = 1.43 rounds to 1, which is below 1.43, so
                     // there are 2 weekly series.
@@ -327,11 +289,8 @@ namespace Dbasic {
                         xt1 = ((((((rowdate == "") 
                                                 ? 0 : double.Parse(rowdate, cul)) - ((this.var_dchartstart == "") 
                                                 ? 0 : double.Parse(this.var_dchartstart, cul))) / System.TimeSpan.TicksPerDay) + 1)).ToString(cul);
-                        xt2 = "N0".ToLower(cul);
-                        xt3 = ((xt2.ToLower(System.Globalization.CultureInfo.InstalledUICulture)[0] == 'd') 
-                                    ? ((int)(((xt1 == "") 
-                                            ? 0 : double.Parse(xt1, cul)))).ToString(xt2, cul) : ((xt1 == "") 
-                                        ? 0 : double.Parse(xt1, cul)).ToString(xt2, cul));
+                        xt3 = ((xt1 == "") 
+                                    ? 0 : double.Parse(xt1, cul)).ToString("n0", cul);
                         // Rounding followed by stepping down by one when the result went up gives
                         // a floor. For example, 2.6 rounds to 3, 3 > 2.6, so the day index is 2.
                         if (((((xt3 == "") 
@@ -348,11 +307,8 @@ namespace Dbasic {
                         xt1 = ((((((rowdate == "") 
                                                 ? 0 : double.Parse(rowdate, cul)) - ((this.var_dchartstart == "") 
                                                 ? 0 : double.Parse(this.var_dchartstart, cul))) / System.TimeSpan.TicksPerDay) + 1)).ToString(cul);
-                        td = "N0".ToLower(cul);
-                        xt3 = ((td.ToLower(System.Globalization.CultureInfo.InstalledUICulture)[0] == 'd') 
-                                    ? ((int)(((xt1 == "") 
-                                            ? 0 : double.Parse(xt1, cul)))).ToString(td, cul) : ((xt1 == "") 
-                                        ? 0 : double.Parse(xt1, cul)).ToString(td, cul));
+                        xt3 = ((xt1 == "") 
+                                    ? 0 : double.Parse(xt1, cul)).ToString("n0", cul);
                         if (((((xt3 == "") 
                                         ? 0 : double.Parse(xt3, cul))  - ((xt1 == "") 
                                         ? 0 : double.Parse(xt1, cul))) > 0)) {
@@ -367,11 +323,8 @@ namespace Dbasic {
                         // gives exactly 1, so week 1.
                         xt1 = ((((xt1 == "") 
                                         ? 0 : double.Parse(xt1, cul)) / 7)).ToString(cul);
-                        t2 = "N0".ToLower(cul);
-                        xt3 = ((t2.ToLower(System.Globalization.CultureInfo.InstalledUICulture)[0] == 'd') 
-                                    ? ((int)(((xt1 == "") 
-                                            ? 0 : double.Parse(xt1, cul)))).ToString(t2, cul) : ((xt1 == "") 
-                                        ? 0 : double.Parse(xt1, cul)).ToString(t2, cul));
+                        xt3 = ((xt1 == "") 
+                                    ? 0 : double.Parse(xt1, cul)).ToString("n0", cul);
                         if ((((xt1 == "") 
                                         ? 0 : double.Parse(xt1, cul))  > ((xt3 == "") 
                                         ? 0 : double.Parse(xt3, cul)))) {

@@ -10,9 +10,6 @@ using Dbasic.EnhancedControls;
 namespace Dbasic {
     public partial class b4p {
         private string _drawaxis() { string functionReturnValue = "";
-            string iy = "";
-            string ix = "";
-            string strdatevaluea = "";
             string lineposition = "";
             try { 
                 //'Draw the Axis
@@ -26,19 +23,13 @@ namespace Dbasic {
                 _frmchart.line(_frmchart.graphics, ((var_ichartleft == "") ? 0 : (int)(double.Parse(var_ichartleft, cul))), ((var_ichartbottom == "") ? 0 : (int)(double.Parse(var_ichartbottom, cul))), (int)(Screen.PrimaryScreen.Bounds.Width), ((var_ichartbottom == "") ? 0 : (int)(double.Parse(var_ichartbottom, cul))), Color.Black, false, false);
                 //'y axis values
                  
-                strdatevaluea = "n0".ToLower(cul);
-                iy = strdatevaluea;
-                // The format is always "n0", so its first character is 'n' and the double branch
-                // runs. The 'd' branch would first truncate the value to an int. Under "n0" a
-                // highest value of 12.6 is shown as "13".
-                lineposition = ((strdatevaluea[0] == 'd') ? ((var_chartshighestval == "") ? 0 : (int)(double.Parse(var_chartshighestval, cul))).ToString(iy, cul) : (var_chartshighestval == "" ? 0d : double.Parse(var_chartshighestval, cul)).ToString(iy, cul));
+                // Under "n0" a highest value of 12.6 is shown as "13".
+                lineposition = (var_chartshighestval == "" ? 0d : double.Parse(var_chartshighestval, cul)).ToString("n0", cul);
                 // The highest value is drawn near the top of the axis, 2 pixels down and just left
                 // of the y axis.
                 _frmchart.drawString(_frmchart.graphics, lineposition, 7, 2, 2, ((var_ichartleft == "") ? 0 : (int)(double.Parse(var_ichartleft, cul))) - 1, 100, Color.Black);
                  
-                strdatevaluea = "n0".ToLower(cul);
-                ix = strdatevaluea;
-                lineposition = ((strdatevaluea[0] == 'd') ? ((var_chartslowestval == "") ? 0 : (int)(double.Parse(var_chartslowestval, cul))).ToString(ix, cul) : (var_chartslowestval == "" ? 0d : double.Parse(var_chartslowestval, cul)).ToString(ix, cul));
+                lineposition = (var_chartslowestval == "" ? 0d : double.Parse(var_chartslowestval, cul)).ToString("n0", cul);
                 // The lowest value is drawn 10 pixels above the x axis, so it sits beside the
                 // bottom of the y axis.
                 _frmchart.drawString(_frmchart.graphics, lineposition, 7, 2, ((var_ichartbottom == "") ? 0 : (int)(double.Parse(var_ichartbottom, cul))) - 10, ((var_ichartleft == "") ? 0 : (int)(double.Parse(var_ichartleft, cul))) - 1, 400, Color.Black);

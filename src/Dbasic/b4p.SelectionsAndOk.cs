@@ -107,19 +107,13 @@ namespace Dbasic {
 					// The seconds format is needed to read the stored From and To cells; it is put
 					// back to HH:mm below so other code that reads timeFormat still sees hours and
 					// minutes.
-					this.timeFormat = "HH:mm:ss"
-						.Replace("M", "m")
-						.Replace("S", "s")
-						.Replace("T", "t");
+					this.timeFormat = "HH:mm:ss";
 					var_sdatestring = Other.DateTimeParse(var_sdate, timeFormat).ToString(cul);
 					this._dtptesttimefrom.Value = (double)((var_sdatestring == "") ? 0 : double.Parse(var_sdatestring, cul));
 					var_sdate = (string)this._tbltesttimes.GetCell("To", this._tbltesttimes.CurrentCell.RowNumber, true);
 					var_sdatestring = Other.DateTimeParse(var_sdate, timeFormat).ToString(cul);
 					this._dtptesttimeto.Value = (double)((var_sdatestring == "") ? 0 : double.Parse(var_sdatestring, cul));
-					this.timeFormat = "HH:mm"
-						.Replace("M", "m")
-						.Replace("S", "s")
-						.Replace("T", "t");
+					this.timeFormat = "HH:mm";
 					// Moves the current cell back to row 0 after the row's values have been copied
 					// into the edit fields.
 					this._tbltesttimes.CurrentCell = new DataGridCell(0, this._tbltesttimes.dataTable.Columns["Hdn"].Ordinal);

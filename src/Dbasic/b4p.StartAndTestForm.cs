@@ -660,13 +660,11 @@ namespace Dbasic
         private string _tickstodbtimeformat(string var_tdate)
         {
             string var_sdate = "";
-            string var_strzman = "";
             try
             {
-                timeFormat = "HH:mm:ss".Replace("M", "m").Replace("S", "s").Replace("T", "t");
-                var_strzman = new System.DateTime((long)(var_tdate == "" ? 0 : double.Parse(var_tdate, cul))).ToString(timeFormat, cul);
-                var_sdate = var_strzman;
-                timeFormat = "HH:mm".Replace("M", "m").Replace("S", "s").Replace("T", "t");
+                timeFormat = "HH:mm:ss";
+                var_sdate = new System.DateTime((long)(var_tdate == "" ? 0 : double.Parse(var_tdate, cul))).ToString(timeFormat, cul);
+                timeFormat = "HH:mm";
                 return var_sdate;
             }
 
@@ -729,7 +727,7 @@ namespace Dbasic
             {
                 // timeFormat is shared state. It is switched to include seconds here and restored
                 // to "HH:mm" on every exit path below, because other date parsing reads it.
-                timeFormat = "HH:mm:ss".Replace("M", "m").Replace("S", "s").Replace("T", "t");
+                timeFormat = "HH:mm:ss";
                 // Only the time of day is kept. Reparsing it places the time on today's date, so
                 // it can be compared with the From/To values parsed the same way.
                 var_sholder1 = new System.DateTime((long)_dtptest.Value).ToString(timeFormat, cul);
@@ -748,18 +746,18 @@ namespace Dbasic
                         // The reader is closed before the early return so the shared _rdrdiary can
                         // be reused by the next query.
                         _rdrdiary.Close();
-                        timeFormat = "HH:mm".Replace("M", "m").Replace("S", "s").Replace("T", "t");
+                        timeFormat = "HH:mm";
                         return var_sholder2;
                     }
                 }
-                timeFormat = "HH:mm".Replace("M", "m").Replace("S", "s").Replace("T", "t");
+                timeFormat = "HH:mm";
                 _rdrdiary.Close();
                 return (-1d).ToString(cul);
             }
 
             catch (System.Exception __ex)
             {
-                timeFormat = "HH:mm".Replace("M", "m").Replace("S", "s").Replace("T", "t");
+                timeFormat = "HH:mm";
                 _rdrdiary.Close();
                 ShowError(__ex, "_guesstesttype");
                 return "";
