@@ -457,12 +457,12 @@ namespace Dbasic
                 _cmddiary.CommandText = varsql;
                 // The query fills the hidden tblmedsh grid. Its ID, Name and UsualDose columns are
                 // then copied row by row into tblmeds.
-                _cmddiary.ExecuteTable((System.Windows.Forms.DataGrid)(object)CEnhancedObject.GetControlStringOrRef("tblmedsh"), 0);
+                _cmddiary.ExecuteTable((System.Windows.Forms.DataGrid)CEnhancedObject.GetControlStringOrRef("tblmedsh"), 0);
                 varentries = "0";
                 // With no medications the upper bound is -1, so no rows are added.
-                for (double index = double.Parse(varentries, cul); index <= (double)(_tblmedsh.dataTable.DefaultView.Count - 1); index++) {
+                for (double index = double.Parse(varentries, cul); index <= _tblmedsh.dataTable.DefaultView.Count - 1; index++) {
                     varentries = index.ToString(cul);
-                    this._tblmeds.AddRow(new object[] { (string)_tblmedsh.GetCell("ID", (int)double.Parse(varentries, cul), true), (string)_tblmedsh.GetCell("Name", (int)double.Parse(varentries, cul), true), (string)_tblmedsh.GetCell("UsualDose", (int)double.Parse(varentries, cul), true) });
+                    this._tblmeds.AddRow(new object[] { _tblmedsh.GetCell("ID", (int)double.Parse(varentries, cul), true), _tblmedsh.GetCell("Name", (int)double.Parse(varentries, cul), true), _tblmedsh.GetCell("UsualDose", (int)double.Parse(varentries, cul), true) });
                 };
                 return "";
             }

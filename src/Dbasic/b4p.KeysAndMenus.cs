@@ -125,8 +125,8 @@ namespace Dbasic
                 {
                     // The stored date text goes through _dbdateformattoticks, and the resulting
                     // tick count is what the date picker takes.
-                    _dtptest.Value = System.Double.Parse(_dbdateformattoticks((string)_rdrdiary.GetValue(1)), cul);
-                    sMType = (string)_rdrdiary.GetValue(2);
+                    _dtptest.Value = System.Double.Parse(_dbdateformattoticks(_rdrdiary.GetValue(1)), cul);
+                    sMType = _rdrdiary.GetValue(2);
                     _txttestresult.Text = sMType;
                     sTestType = _rdrdiary.GetValue(4);
                     _txttestnotes.Text = _rdrdiary.GetValue(3);
@@ -140,7 +140,7 @@ namespace Dbasic
                 _rdrdiary.Value = _cmddiary.ExecuteReader();
                 while (_rdrdiary.ReadNextRow())
                 {
-                    sMedIndex = _findmedinarraybytype((string)_rdrdiary.GetValue(2));
+                    sMedIndex = _findmedinarraybytype(_rdrdiary.GetValue(2));
                     // A missing medication is reported as -1 and is skipped. An empty string
                     // counts as 0 here, which would select the blank first combo entry.
                     if (((sMedIndex == "") ? 0 : System.Double.Parse(sMedIndex, cul)) > -1)
@@ -257,7 +257,7 @@ namespace Dbasic
 
                 else
                 {
-                    var_imededitid = (string)(_tblmeds.GetCell("Hdn", (int)_tblmeds.CurrentCell.RowNumber, true));
+                    var_imededitid = _tblmeds.GetCell("Hdn", _tblmeds.CurrentCell.RowNumber, true);
                     // The selection must be on the Hdn column, which holds the row's ID.
                     if (_tblmeds.TableStyles[0].GridColumnStyles[_tblmeds.CurrentCell.ColumnNumber].MappingName != "Hdn")
                     {
@@ -266,7 +266,7 @@ namespace Dbasic
 
                     else
                     {
-                        smessage = "Confirm Deletion of Medication '" + ((string)(_tblmeds.GetCell("Name", (int)_tblmeds.CurrentCell.RowNumber, true)));
+                        smessage = "Confirm Deletion of Medication '" + _tblmeds.GetCell("Name", _tblmeds.CurrentCell.RowNumber, true);
                         if (MessageBox.Show(smessage, "4", System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Question, System.Windows.Forms.MessageBoxDefaultButton.Button1) == System.Windows.Forms.DialogResult.Yes)
                         {
                             ssql = "DELETE FROM MEDICATIONS WHERE ID=" + System.Int64.Parse(var_imededitid, cul).ToString(cul);
@@ -470,13 +470,13 @@ namespace Dbasic
                             if (_tbldiary.TableStyles[0].GridColumnStyles[_tbldiary.CurrentCell.ColumnNumber].MappingName == _tbldiary.TableStyles[0].GridColumnStyles[0].MappingName)
                             {
                                 isdone = "True";
-                                _tbldiary.CurrentCell = new System.Windows.Forms.DataGridCell((int)_tbldiary.CurrentCell.RowNumber, _tbldiary.dataTable.Columns[_tbldiary.TableStyles[0].GridColumnStyles[1].MappingName].Ordinal);
+                                _tbldiary.CurrentCell = new System.Windows.Forms.DataGridCell(_tbldiary.CurrentCell.RowNumber, _tbldiary.dataTable.Columns[_tbldiary.TableStyles[0].GridColumnStyles[1].MappingName].Ordinal);
                             }
 
                             // Down never goes past the last row shown in the default view.
                             if ((_tbldiary.CurrentCell.RowNumber < _tbldiary.dataTable.DefaultView.Count - 1) && (CompareEqual(isdone, "False")))
                             {
-                                _tbldiary.CurrentCell = new System.Windows.Forms.DataGridCell((int)((_tbldiary.CurrentCell.RowNumber) + 1), _tbldiary.dataTable.Columns[_tbldiary.TableStyles[0].GridColumnStyles[_tbldiary.CurrentCell.ColumnNumber].MappingName].Ordinal);
+                                _tbldiary.CurrentCell = new System.Windows.Forms.DataGridCell(_tbldiary.CurrentCell.RowNumber + 1, _tbldiary.dataTable.Columns[_tbldiary.TableStyles[0].GridColumnStyles[_tbldiary.CurrentCell.ColumnNumber].MappingName].Ordinal);
                             }
 
                             keydone = true;
@@ -487,13 +487,13 @@ namespace Dbasic
                             // still steps up a row in the same press.
                             if (_tbldiary.TableStyles[0].GridColumnStyles[_tbldiary.CurrentCell.ColumnNumber].MappingName == _tbldiary.TableStyles[0].GridColumnStyles[0].MappingName)
                             {
-                                _tbldiary.CurrentCell = new System.Windows.Forms.DataGridCell((int)_tbldiary.CurrentCell.RowNumber, _tbldiary.dataTable.Columns[_tbldiary.TableStyles[0].GridColumnStyles[1].MappingName].Ordinal);
+                                _tbldiary.CurrentCell = new System.Windows.Forms.DataGridCell(_tbldiary.CurrentCell.RowNumber, _tbldiary.dataTable.Columns[_tbldiary.TableStyles[0].GridColumnStyles[1].MappingName].Ordinal);
                             }
 
                             // Row 0 is the top, so Up does nothing more there.
                             if (_tbldiary.CurrentCell.RowNumber > 0)
                             {
-                                _tbldiary.CurrentCell = new System.Windows.Forms.DataGridCell((int)((_tbldiary.CurrentCell.RowNumber) - 1), _tbldiary.dataTable.Columns[_tbldiary.TableStyles[0].GridColumnStyles[_tbldiary.CurrentCell.ColumnNumber].MappingName].Ordinal);
+                                _tbldiary.CurrentCell = new System.Windows.Forms.DataGridCell(_tbldiary.CurrentCell.RowNumber - 1, _tbldiary.dataTable.Columns[_tbldiary.TableStyles[0].GridColumnStyles[_tbldiary.CurrentCell.ColumnNumber].MappingName].Ordinal);
                             }
 
                             keydone = true;
@@ -618,7 +618,7 @@ namespace Dbasic
 
                 else
                 {
-                    var_imededitid = (string)(_tblmeds.GetCell("Hdn", (int)_tblmeds.CurrentCell.RowNumber, true));
+                    var_imededitid = _tblmeds.GetCell("Hdn", _tblmeds.CurrentCell.RowNumber, true);
                     if (_tblmeds.TableStyles[0].GridColumnStyles[_tblmeds.CurrentCell.ColumnNumber].MappingName != "Hdn")
                     {
                         MessageBox.Show("Please select Medication to Delete", "", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning, System.Windows.Forms.MessageBoxDefaultButton.Button1);
@@ -628,8 +628,8 @@ namespace Dbasic
                     {
                         _tblmeds.Height = 120;
                         var_imedscreeneditmode = "1";
-                        _txtmedname.Text = (string)(_tblmeds.GetCell("Name", (int)_tblmeds.CurrentCell.RowNumber, true));
-                        _txtmeddose.Text = (string)(_tblmeds.GetCell("Usual Dose", (int)_tblmeds.CurrentCell.RowNumber, true));
+                        _txtmedname.Text = _tblmeds.GetCell("Name", _tblmeds.CurrentCell.RowNumber, true);
+                        _txtmeddose.Text = _tblmeds.GetCell("Usual Dose", _tblmeds.CurrentCell.RowNumber, true);
                         _showmededitfields("true");
                     }
 
@@ -656,7 +656,7 @@ namespace Dbasic
             {
                 if (_txttestdose1.Text.Length == 0)
                 {
-                    _txttestdose1.Text = (System.String)(((System.String)(((System.String[,])(var_amedtypes))[(int)((var_index == "") ? 0 : System.Double.Parse(var_index, cul)), 2])));
+                    _txttestdose1.Text = ((System.String[,])(var_amedtypes))[(int)((var_index == "") ? 0 : System.Double.Parse(var_index, cul)), 2];
                 }
 
                 return "";
@@ -747,7 +747,7 @@ namespace Dbasic
             try
             {
                 System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.WaitCursor;
-                var_inewtestid = (string)(_tbldiary.GetCell("Hdn", (int)_tbldiary.CurrentCell.RowNumber, true));
+                var_inewtestid = _tbldiary.GetCell("Hdn", _tbldiary.CurrentCell.RowNumber, true);
                 var_ifrommainform = "0";
                 _frmmain.Text = "";
                 _frmtest.Text = "DiabeticDiary";
@@ -797,9 +797,9 @@ namespace Dbasic
                 while (_rdrdiary.ReadNextRow())
                 {
                     ((CEnhancedCombo)(htControls["_" + var_cboit.ToLower(cul)])).Items.Add(_rdrdiary.GetValue(1));
-                    ((System.String[,])(var_amedtypes))[(int)((iloop == "") ? 0 : System.Double.Parse(iloop, cul)), 0] = (string)((string)(_rdrdiary.GetValue(1)));
-                    ((System.String[,])(var_amedtypes))[(int)((iloop == "") ? 0 : System.Double.Parse(iloop, cul)), 1] = (string)((string)(_rdrdiary.GetValue(0)));
-                    ((System.String[,])(var_amedtypes))[(int)((iloop == "") ? 0 : System.Double.Parse(iloop, cul)), 2] = (string)((string)(_rdrdiary.GetValue(2)));
+                    ((System.String[,])(var_amedtypes))[(int)((iloop == "") ? 0 : System.Double.Parse(iloop, cul)), 0] = _rdrdiary.GetValue(1);
+                    ((System.String[,])(var_amedtypes))[(int)((iloop == "") ? 0 : System.Double.Parse(iloop, cul)), 1] = _rdrdiary.GetValue(0);
+                    ((System.String[,])(var_amedtypes))[(int)((iloop == "") ? 0 : System.Double.Parse(iloop, cul)), 2] = _rdrdiary.GetValue(2);
                     iloop = (((iloop == "") ? 0 : System.Double.Parse(iloop, cul)) + 1).ToString(cul);
                 }
 
@@ -837,7 +837,7 @@ namespace Dbasic
                     _rdrdiary.Value = _cmddiary.ExecuteReader();
                     while (_rdrdiary.ReadNextRow())
                     {
-                        returnval = (string)_rdrdiary.GetValue(0);
+                        returnval = _rdrdiary.GetValue(0);
                         break;
                     }
 
@@ -870,7 +870,7 @@ namespace Dbasic
                     _rdrdiary.Value = _cmddiary.ExecuteReader();
                     while (_rdrdiary.ReadNextRow())
                     {
-                        returnval = (string)_rdrdiary.GetValue(0);
+                        returnval = _rdrdiary.GetValue(0);
                         break;
                     }
 
@@ -928,7 +928,7 @@ namespace Dbasic
                 {
                     // The top is the screen height minus 52, minus the panel height, minus 24.
                     _btnregisterok.Top = (int)(System.Windows.Forms.Screen.PrimaryScreen.Bounds.Height - 52 - (sizeit == "" ? 0 : System.Double.Parse(sizeit, cul)) - 24);
-                    _btnregistercancel.Top = (int)_btnregisterok.Top;
+                    _btnregistercancel.Top = _btnregisterok.Top;
                 }
 
                 if (CompareEqual(var_currentform, "Main"))

@@ -8,37 +8,37 @@ namespace Dbasic {
                 // Values "1" to "7" map to the main buttons. Any other value leaves the focus
                 // where it is.
                 if (var_ifmcurcontrol == "1") {
-                    ((System.Windows.Forms.Control)(this._btnnewtest)).Focus();
+                    this._btnnewtest.Focus();
                 }
                 else if (var_ifmcurcontrol == "2") {
-                    ((System.Windows.Forms.Control)(this._btnmeds)).Focus();
+                    this._btnmeds.Focus();
                 }
                 else if (var_ifmcurcontrol == "3") {
-                    ((System.Windows.Forms.Control)(this._btnviewdiary)).Focus();
+                    this._btnviewdiary.Focus();
                 }
                 else if (var_ifmcurcontrol == "4") {
-                    ((System.Windows.Forms.Control)(this._btntesttimes)).Focus();
+                    this._btntesttimes.Focus();
                 }
                 else if (var_ifmcurcontrol == "5") {
-                    ((System.Windows.Forms.Control)(this._btnstats)).Focus();
+                    this._btnstats.Focus();
                 }
                 else if (var_ifmcurcontrol == "6") {
-                    ((System.Windows.Forms.Control)(this._btnexercises)).Focus();
+                    this._btnexercises.Focus();
                 }
                 else if (var_ifmcurcontrol == "7") {
-                    ((System.Windows.Forms.Control)(this._btnprefs)).Focus();
+                    this._btnprefs.Focus();
                 }
                 return "";
             }
             catch (System.Exception __ex) {
-                this.ShowError(((System.Exception)(__ex)), "_fmsetcontrol");
+                this.ShowError(__ex, "_fmsetcontrol");
                 return "";
             }
         }
         
         private string _filltable() {
-            string td2;
-            string tdis;
+            string testtype;
+            string displaydate;
             string testdatetime;
             string i;
             try {
@@ -93,23 +93,23 @@ namespace Dbasic {
                 for (double _FlooptoValue = (this._tbldiaryh.dataTable.DefaultView.Count - 1);
                     (double.Parse(i, cul) <= _FlooptoValue); 
                     i = (double.Parse(i, cul) + 1).ToString(cul)) {
-                    tdis = this._dbdatetodisplaydate(((string)(this._tbldiaryh.GetCell("TestDateTime", ((int)(((i == "") 
-                                            ? 0 : double.Parse(i, cul)))), true))), "true");
-                    td2 = this._decodetesttype(((string)(this._tbldiaryh.GetCell("TestType", ((int)(((i == "") 
-                                        ? 0 : double.Parse(i, cul)))), true))));
+                    displaydate = this._dbdatetodisplaydate(this._tbldiaryh.GetCell("TestDateTime", ((int)(((i == "") 
+                                            ? 0 : double.Parse(i, cul)))), true), "true");
+                    testtype = this._decodetesttype(this._tbldiaryh.GetCell("TestType", ((int)(((i == "") 
+                                        ? 0 : double.Parse(i, cul)))), true));
                     this._tbldiary.AddRow(new System.Object[] {
-                                ((string)(this._tbldiaryh.GetCell("ID", ((int)(((i == "") 
-                                                ? 0 : double.Parse(i, cul)))), true))),
-                                tdis,
-                                ((string)(this._tbldiaryh.GetCell("Result", ((int)(((i == "") 
-                                                ? 0 : double.Parse(i, cul)))), true))),
-                                td2});
+                                this._tbldiaryh.GetCell("ID", ((int)(((i == "") 
+                                                ? 0 : double.Parse(i, cul)))), true),
+                                displaydate,
+                                this._tbldiaryh.GetCell("Result", ((int)(((i == "") 
+                                                ? 0 : double.Parse(i, cul)))), true),
+                                testtype});
                 }
                 System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.Default;
                 return "";
             }
             catch (System.Exception __ex) {
-                this.ShowError(((System.Exception)(__ex)), "_filltable");
+                this.ShowError(__ex, "_filltable");
                 return "";
             }
         }
@@ -123,7 +123,7 @@ namespace Dbasic {
                 return "";
             }
             catch (System.Exception __ex) {
-                this.ShowError(((System.Exception)(__ex)), "_mnutestcancel_click");
+                this.ShowError(__ex, "_mnutestcancel_click");
                 return "";
             }
         }
@@ -137,7 +137,7 @@ namespace Dbasic {
                 return "";
             }
             catch (System.Exception __ex) {
-                this.ShowError(((System.Exception)(__ex)), "_bntchartnext_click");
+                this.ShowError(__ex, "_bntchartnext_click");
                 return "";
             }
         }
@@ -213,7 +213,7 @@ namespace Dbasic {
                             key};
                     return this._loadprefs();
                 }
-                this.ShowError(((System.Exception)(__ex)), "_loadprefs");
+                this.ShowError(__ex, "_loadprefs");
                 return "";
             }
         }
@@ -503,7 +503,7 @@ namespace Dbasic {
             }
             catch (System.Exception __ex) {
                 this._rdrdiary.Close();
-                this.ShowError(((System.Exception)(__ex)), "_setupchartdata");
+                this.ShowError(__ex, "_setupchartdata");
                 return "";
             }
         }
@@ -518,7 +518,7 @@ namespace Dbasic {
                 return "";
             }
             catch (System.Exception __ex) {
-                this.ShowError(((System.Exception)(__ex)), "_btntestweek_click");
+                this.ShowError(__ex, "_btntestweek_click");
                 return "";
             }
         }
@@ -533,7 +533,7 @@ namespace Dbasic {
                 return "";
             }
             catch (System.Exception __ex) {
-                this.ShowError(((System.Exception)(__ex)), "_tmrselcell_tick");
+                this.ShowError(__ex, "_tmrselcell_tick");
                 return "";
             }
         }

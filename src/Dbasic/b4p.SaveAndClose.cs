@@ -20,7 +20,7 @@ namespace Dbasic {
                 //'vertical (y axis)
                 _frmchart.line(_frmchart.graphics, ((var_ichartleft == "") ? 0 : (int)(double.Parse(var_ichartleft, cul))), 0, ((var_ichartleft == "") ? 0 : (int)(double.Parse(var_ichartleft, cul))), ((var_ichartbottom == "") ? 0 : (int)(double.Parse(var_ichartbottom, cul))), Color.Black, false, false);
                 //'horizontal bottom (x axis)
-                _frmchart.line(_frmchart.graphics, ((var_ichartleft == "") ? 0 : (int)(double.Parse(var_ichartleft, cul))), ((var_ichartbottom == "") ? 0 : (int)(double.Parse(var_ichartbottom, cul))), (int)(Screen.PrimaryScreen.Bounds.Width), ((var_ichartbottom == "") ? 0 : (int)(double.Parse(var_ichartbottom, cul))), Color.Black, false, false);
+                _frmchart.line(_frmchart.graphics, ((var_ichartleft == "") ? 0 : (int)(double.Parse(var_ichartleft, cul))), ((var_ichartbottom == "") ? 0 : (int)(double.Parse(var_ichartbottom, cul))), Screen.PrimaryScreen.Bounds.Width, ((var_ichartbottom == "") ? 0 : (int)(double.Parse(var_ichartbottom, cul))), Color.Black, false, false);
                 //'y axis values
                  
                 // Under "n0" a highest value of 12.6 is shown as "13".
@@ -34,10 +34,10 @@ namespace Dbasic {
                 // bottom of the y axis.
                 _frmchart.drawString(_frmchart.graphics, lineposition, 7, 2, ((var_ichartbottom == "") ? 0 : (int)(double.Parse(var_ichartbottom, cul))) - 10, ((var_ichartleft == "") ? 0 : (int)(double.Parse(var_ichartleft, cul))) - 1, 400, Color.Black);
                 //'draw the target range lines
-                lineposition = _convertresulttoyvalue((string)(var_prefstargetlow));
-                _frmchart.line(_frmchart.graphics, ((var_ichartleft == "") ? 0 : (int)(double.Parse(var_ichartleft, cul))), ((lineposition == "") ? 0 : (int)(double.Parse(lineposition, cul))), (int)(Screen.PrimaryScreen.Bounds.Width), ((lineposition == "") ? 0 : (int)(double.Parse(lineposition, cul))), Color.FromArgb(-16743936), false, false);
-                lineposition = _convertresulttoyvalue((string)(var_prefstargethigh));
-                _frmchart.line(_frmchart.graphics, ((var_ichartleft == "") ? 0 : (int)(double.Parse(var_ichartleft, cul))), ((lineposition == "") ? 0 : (int)(double.Parse(lineposition, cul))), (int)(Screen.PrimaryScreen.Bounds.Width), ((lineposition == "") ? 0 : (int)(double.Parse(lineposition, cul))), Color.Red, false, false);
+                lineposition = _convertresulttoyvalue(var_prefstargetlow);
+                _frmchart.line(_frmchart.graphics, ((var_ichartleft == "") ? 0 : (int)(double.Parse(var_ichartleft, cul))), ((lineposition == "") ? 0 : (int)(double.Parse(lineposition, cul))), Screen.PrimaryScreen.Bounds.Width, ((lineposition == "") ? 0 : (int)(double.Parse(lineposition, cul))), Color.FromArgb(-16743936), false, false);
+                lineposition = _convertresulttoyvalue(var_prefstargethigh);
+                _frmchart.line(_frmchart.graphics, ((var_ichartleft == "") ? 0 : (int)(double.Parse(var_ichartleft, cul))), ((lineposition == "") ? 0 : (int)(double.Parse(lineposition, cul))), Screen.PrimaryScreen.Bounds.Width, ((lineposition == "") ? 0 : (int)(double.Parse(lineposition, cul))), Color.Red, false, false);
                 return functionReturnValue;
             }
             catch(Exception __ex__) {
@@ -239,7 +239,7 @@ namespace Dbasic {
                    
                 // Rows are read into the hidden tblTestTimesH grid first, ordered by start time.
                 // They are then copied column by column into the visible table.
-                _cmddiary.ExecuteTable((DataGrid)(object)CEnhancedObject.GetControlStringOrRef("tblTestTimesH"), 0);
+                _cmddiary.ExecuteTable((DataGrid)CEnhancedObject.GetControlStringOrRef("tblTestTimesH"), 0);
                    
 
                 // The loop counter is held as text. With no rows the count minus one is -1 and
@@ -393,7 +393,7 @@ namespace Dbasic {
                 // matching row index as text, or "-1".
                 for (irow = "0"; (double.Parse(irow, cul) <= ((string[,])var_amedtypes).GetUpperBound(0)); irow = (double.Parse(irow, cul) + 1).ToString(cul)) {
                     smedid = ((string[,])var_amedtypes)[(irow == "" ? 0 : (int)(double.Parse(irow, cul))), 1];
-                    if (CompareEqual(((object)(smedid) == null ? "" : smedid), var_iidtofind)) {
+                    if (CompareEqual((smedid == null ? "" : smedid), var_iidtofind)) {
                         
                         return irow;
                     }
@@ -430,7 +430,7 @@ namespace Dbasic {
                 // being updated.
                 if (CompareEqual(var_inewtestid, (-1).ToString(cul))) {
                     idbdate = _dtptest.Value.ToString(cul);
-                    idbdate = _tickstodbdateformat((string)(idbdate));
+                    idbdate = _tickstodbdateformat(idbdate);
                     // TestType stores the combo's SelectedIndex, so the combo order must stay in
                     // step with the test-type order used elsewhere.
                     strinsert = "Insert into Diary (TestDateTime, Result, Notes, TestType) values ('" + idbdate + "', " + double.Parse(_txttestresult.Text, cul).ToString(cul) + ", 'A note', " + _cbotesttesttype.SelectedIndex.ToString(cul) + ")";
@@ -438,7 +438,7 @@ namespace Dbasic {
                 }
                 else {
                     idbdate = _dtptest.Value.ToString(cul);
-                    idbdate = _tickstodbdateformat((string)(idbdate));
+                    idbdate = _tickstodbdateformat(idbdate);
                     strinsert = "Update Diary SET TestDateTime='" + idbdate + "', Result=" + double.Parse(_txttestresult.Text, cul).ToString(cul) + ", Notes='A test', TestType=" + _cbotesttesttype.SelectedIndex.ToString(cul) + "  WHERE ID=" + var_inewtestid;
                     
                 }
@@ -493,7 +493,7 @@ namespace Dbasic {
                             // empty string.
                             medtype = ((string[,])var_amedtypes)[(medtype == "" ? 0 : (int)(double.Parse(medtype, cul))), 1];
                                
-                            strmed = ((object)(medtype) == null ? "" : medtype);
+                            strmed = (medtype == null ? "" : medtype);
                             strinsert = "INSERT INTO MEDSTAKEN (DIARYID, MEDID, DOSE) VALUES (" + var_inewtestid + ", " + strmed + ", " + double.Parse(strdose, cul).ToString(cul) + ")";
                             
                             _cmddiary.CommandText = strinsert;
@@ -536,9 +536,9 @@ namespace Dbasic {
                    
                 // The registration key and name are kept in the registry under
                 // Software\DiabeticDiary, not in the database.
-                _reg.SetStringValue((string)(strkeyname), "Key", var_gregkey);
+                _reg.SetStringValue(strkeyname, "Key", var_gregkey);
                    
-                _reg.SetStringValue((string)(strkeyname), "Name", var_gregname);
+                _reg.SetStringValue(strkeyname, "Name", var_gregname);
                    
                 return functionReturnValue;
             }
@@ -702,15 +702,15 @@ namespace Dbasic {
                 //'Draw the page
                 _drawchartpage();
                 //'Position the page label and buttons
-                _lblchartpage.Top = ((int)(Screen.PrimaryScreen.Bounds.Height - 52 - 23));
+                _lblchartpage.Top = Screen.PrimaryScreen.Bounds.Height - 52 - 23;
                    
-                _lblchartpressedpoint.Top = ((int)(Screen.PrimaryScreen.Bounds.Height - 52 - 23));
+                _lblchartpressedpoint.Top = Screen.PrimaryScreen.Bounds.Height - 52 - 23;
                    
-                _lblchartpage.Top = ((int)(Screen.PrimaryScreen.Bounds.Height - 52 - 23));
+                _lblchartpage.Top = Screen.PrimaryScreen.Bounds.Height - 52 - 23;
                 
-                _btnchartprev.Top = ((int)(Screen.PrimaryScreen.Bounds.Height - 52 - 24));
+                _btnchartprev.Top = Screen.PrimaryScreen.Bounds.Height - 52 - 24;
                    
-                _bntchartnext.Top = ((int)(Screen.PrimaryScreen.Bounds.Height - 52 - 24));
+                _bntchartnext.Top = Screen.PrimaryScreen.Bounds.Height - 52 - 24;
                    
                 return functionReturnValue;
             }
@@ -720,12 +720,11 @@ namespace Dbasic {
         }
         
         private string _cbotestmedtype2_selectionchanged(string var_index, string var_value) { string functionReturnValue = "";
-            string strdoseforme = "";
             try { 
                 // The medicine's default dose from column 2 is filled in only when the dose box is
                 // empty, so a dose the user typed is never overwritten.
-                if (((Dbasic.EnhancedControls.CEnhancedTextBox)_txttestdose2).Text.Length == 0) {
-                    ((Dbasic.EnhancedControls.CEnhancedTextBox)_txttestdose2).Text = ((strdoseforme = ((string[,])var_amedtypes)[(var_index == "" ? 0 : (int)(double.Parse(var_index, cul))), 2]) == null ? "" : strdoseforme);
+                if (_txttestdose2.Text.Length == 0) {
+                    _txttestdose2.Text = ((string[,])var_amedtypes)[(var_index == "" ? 0 : (int)(double.Parse(var_index, cul))), 2] ?? "";
                        
                 }
                 return functionReturnValue;

@@ -100,19 +100,19 @@ namespace Dbasic {
 				// Only starts editing when not already editing, so further selection changes while
 				// the edit fields show do not reload them.
 				if (CompareEqual(var_itesttimeseditmode, "0")) {
-					var_itesttimeediting = (string)this._tbltesttimes.GetCell("Hdn", this._tbltesttimes.CurrentCell.RowNumber, true);
+					var_itesttimeediting = this._tbltesttimes.GetCell("Hdn", this._tbltesttimes.CurrentCell.RowNumber, true);
 					var_itesttimeseditmode = "1";
-					this._txttesttimesname.Text = (string)this._tbltesttimes.GetCell("Type", this._tbltesttimes.CurrentCell.RowNumber, true);
-					var_sdate = (string)this._tbltesttimes.GetCell("From", this._tbltesttimes.CurrentCell.RowNumber, true);
+					this._txttesttimesname.Text = this._tbltesttimes.GetCell("Type", this._tbltesttimes.CurrentCell.RowNumber, true);
+					var_sdate = this._tbltesttimes.GetCell("From", this._tbltesttimes.CurrentCell.RowNumber, true);
 					// The seconds format is needed to read the stored From and To cells; it is put
 					// back to HH:mm below so other code that reads timeFormat still sees hours and
 					// minutes.
 					this.timeFormat = "HH:mm:ss";
 					var_sdatestring = Other.DateTimeParse(var_sdate, timeFormat).ToString(cul);
-					this._dtptesttimefrom.Value = (double)((var_sdatestring == "") ? 0 : double.Parse(var_sdatestring, cul));
-					var_sdate = (string)this._tbltesttimes.GetCell("To", this._tbltesttimes.CurrentCell.RowNumber, true);
+					this._dtptesttimefrom.Value = ((var_sdatestring == "") ? 0 : double.Parse(var_sdatestring, cul));
+					var_sdate = this._tbltesttimes.GetCell("To", this._tbltesttimes.CurrentCell.RowNumber, true);
 					var_sdatestring = Other.DateTimeParse(var_sdate, timeFormat).ToString(cul);
-					this._dtptesttimeto.Value = (double)((var_sdatestring == "") ? 0 : double.Parse(var_sdatestring, cul));
+					this._dtptesttimeto.Value = ((var_sdatestring == "") ? 0 : double.Parse(var_sdatestring, cul));
 					this.timeFormat = "HH:mm";
 					// Moves the current cell back to row 0 after the row's values have been copied
 					// into the edit fields.

@@ -215,7 +215,7 @@ namespace Dbasic
         {
             try
             {
-                _frmchart.BackColor = Color.FromArgb((Int32)_frmchart.BackColor.ToArgb());
+                _frmchart.BackColor = Color.FromArgb(_frmchart.BackColor.ToArgb());
                 _frmchart.Text = "DiabeticDiary";
                 _setupchartdata();
                 _showchart();
@@ -268,10 +268,10 @@ namespace Dbasic
                 var_currentform = "Test";
                 // The first character of the combo's propName is dropped before the name is passed
                 // on. The same applies to the three medication combos.
-                _filltesttesttypes(((String)_cbotesttesttype.propName).Substring(1, ((String)_cbotesttesttype.propName).Length - 1), "");
-                _fillmedtypes(((String)_cbotestmedtype1.propName).Substring(1, ((String)_cbotestmedtype1.propName).Length - 1));
-                _fillmedtypes(((String)_cbotestmedtype2.propName).Substring(1, ((String)_cbotestmedtype2.propName).Length - 1));
-                _fillmedtypes(((String)_cbotestmedtype3.propName).Substring(1, ((String)_cbotestmedtype3.propName).Length - 1));
+                _filltesttesttypes(_cbotesttesttype.propName.Substring(1, _cbotesttesttype.propName.Length - 1), "");
+                _fillmedtypes(_cbotestmedtype1.propName.Substring(1, _cbotestmedtype1.propName.Length - 1));
+                _fillmedtypes(_cbotestmedtype2.propName.Substring(1, _cbotestmedtype2.propName.Length - 1));
+                _fillmedtypes(_cbotestmedtype3.propName.Substring(1, _cbotestmedtype3.propName.Length - 1));
                 _tabtest.SelectedIndex = 0;
                 if (CompareEqual(var_inewtestid, (-1d).ToString(cul)))
                 {
@@ -279,7 +279,7 @@ namespace Dbasic
                     // The guessed value is used directly as the combo index. The value "-1",
                     // meaning no window matched, leaves the current selection unchanged.
                     var_sguessedtype = _guesstesttype();
-                    if ((Double)(var_sguessedtype == "" ? 0 : double.Parse(var_sguessedtype, cul)) > -1d)
+                    if ((var_sguessedtype == "" ? 0 : double.Parse(var_sguessedtype, cul)) > -1d)
                     {
                         _cbotesttesttype.SelectedIndex = (Int32)(var_sguessedtype == "" ? 0 : double.Parse(var_sguessedtype, cul));
                     }
@@ -501,14 +501,14 @@ namespace Dbasic
             try
             {
                 // This rearranges the date into MM/dd/yyyy for parsing with dateFormat.
-                var_sdate0 = this.Other.SubString((String)var_sdate, 5, 2) + "/" + this.Other.SubString((String)var_sdate, 8, 2) + "/" + this.Other.SubString((String)var_sdate, 0, 4);
-                var_sdate0 = this.Other.DateTimeParse((String)var_sdate0, dateFormat).ToString(cul);
-                var_timestr = this.Other.SubString((String)var_sdate, 11, 5);
+                var_sdate0 = this.Other.SubString(var_sdate, 5, 2) + "/" + this.Other.SubString(var_sdate, 8, 2) + "/" + this.Other.SubString(var_sdate, 0, 4);
+                var_sdate0 = this.Other.DateTimeParse(var_sdate0, dateFormat).ToString(cul);
+                var_timestr = this.Other.SubString(var_sdate, 11, 5);
                 var_today = this.Other.DateTimeParse(System.DateTime.Now.Month.ToString("d2", cul) + "/" + System.DateTime.Now.Day.ToString("d2", cul) + "/" + System.DateTime.Now.Year.ToString("d4", cul), dateFormat).ToString(cul);
                 // Parsing a bare time yields that time on today's date. Subtracting today's
                 // midnight in the next step leaves only the time-of-day ticks, which are then
                 // added to the stored date's midnight ticks.
-                var_timestrholder = this.Other.DateTimeParse((String)var_timestr, timeFormat).ToString(cul);
+                var_timestrholder = this.Other.DateTimeParse(var_timestr, timeFormat).ToString(cul);
                 var_timestrholder = ((var_timestrholder == "" ? 0 : double.Parse(var_timestrholder, cul)) - (var_today == "" ? 0 : double.Parse(var_today, cul))).ToString(cul);
                 var_newdate = ((var_sdate0 == "" ? 0 : double.Parse(var_sdate0, cul)) + (var_timestrholder == "" ? 0 : double.Parse(var_timestrholder, cul))).ToString(cul);
                 return var_newdate;
@@ -535,7 +535,7 @@ namespace Dbasic
             string var_num = "";
             try
             {
-                var_num = System.Math.Round((double)(var_iarg == "" ? 0 : double.Parse(var_iarg, cul)), 0).ToString(cul);
+                var_num = System.Math.Round((var_iarg == "" ? 0 : double.Parse(var_iarg, cul)), 0).ToString(cul);
                 if ((var_num == "" ? 0 : double.Parse(var_num, cul)) < (var_iarg == "" ? 0 : double.Parse(var_iarg, cul)))
                 {
                     var_num = ((var_num == "" ? 0 : double.Parse(var_num, cul)) + 1d).ToString(cul);
@@ -691,11 +691,11 @@ namespace Dbasic
             {
                 if (CompareEqual(var_bandtime, "false"))
                 {
-                    var_sdate1 = this.Other.SubString((String)var_sdate, 5, 2) + "/" + this.Other.SubString((String)var_sdate, 8, 2) + "/" + this.Other.SubString((String)var_sdate, 2, 2);
+                    var_sdate1 = this.Other.SubString(var_sdate, 5, 2) + "/" + this.Other.SubString(var_sdate, 8, 2) + "/" + this.Other.SubString(var_sdate, 2, 2);
                 }
                 else
                 {
-                    var_sdate1 = this.Other.SubString((String)var_sdate, 5, 2) + "/" + this.Other.SubString((String)var_sdate, 8, 2) + "/" + this.Other.SubString((String)var_sdate, 2, 2) + " " + this.Other.SubString((String)var_sdate, 11, 2) + ":" + this.Other.SubString((String)var_sdate, 14, 2);
+                    var_sdate1 = this.Other.SubString(var_sdate, 5, 2) + "/" + this.Other.SubString(var_sdate, 8, 2) + "/" + this.Other.SubString(var_sdate, 2, 2) + " " + this.Other.SubString(var_sdate, 11, 2) + ":" + this.Other.SubString(var_sdate, 14, 2);
                 }
                 return var_sdate1;
             }
@@ -731,15 +731,15 @@ namespace Dbasic
                 // Only the time of day is kept. Reparsing it places the time on today's date, so
                 // it can be compared with the From/To values parsed the same way.
                 var_sholder1 = new System.DateTime((long)_dtptest.Value).ToString(timeFormat, cul);
-                var_thetime1 = this.Other.DateTimeParse((String)var_sholder1, timeFormat).ToString(cul);
+                var_thetime1 = this.Other.DateTimeParse(var_sholder1, timeFormat).ToString(cul);
                 _cmddiary.CommandText = "Select * from TestTypes order by datetime(TimeFrom) asc";
                 _rdrdiary.Value = _cmddiary.ExecuteReader();
                 while (_rdrdiary.ReadNextRow())
                 {
                     var_sholder1 = _rdrdiary.GetValue(2);
-                    var_sholder2 = this.Other.DateTimeParse((String)var_sholder1, timeFormat).ToString(cul);
+                    var_sholder2 = this.Other.DateTimeParse(var_sholder1, timeFormat).ToString(cul);
                     var_sholder1 = _rdrdiary.GetValue(3);
-                    var_iholder2 = this.Other.DateTimeParse((String)var_sholder1, timeFormat).ToString(cul);
+                    var_iholder2 = this.Other.DateTimeParse(var_sholder1, timeFormat).ToString(cul);
                     if (((var_sholder2 == "" ? 0 : double.Parse(var_sholder2, cul)) < (var_thetime1 == "" ? 0 : double.Parse(var_thetime1, cul))) && ((var_iholder2 == "" ? 0 : double.Parse(var_iholder2, cul)) > (var_thetime1 == "" ? 0 : double.Parse(var_thetime1, cul))))
                     {
                         var_sholder2 = _rdrdiary.GetValue(0);
@@ -776,7 +776,7 @@ namespace Dbasic
         {
             try
             {
-                if (((String)_numerickey(var_key)) == "0")
+                if (_numerickey(var_key) == "0")
                 {
                     _txttestresult.handled = true;
                 }

@@ -416,7 +416,7 @@ namespace Dbasic
 			{
 				// Reads the hidden ID cell of the current row before the column check below, so
 				// the conversion runs even when the user is about to be told to pick a test.
-				sId = (string)_tbldiary.GetCell("Hdn", (int)(double)_tbldiary.CurrentCell.RowNumber, true);
+				sId = _tbldiary.GetCell("Hdn", _tbldiary.CurrentCell.RowNumber, true);
 				// When the focus is on the hidden "Hdn" column, no real test cell is selected;
 				// this is the position the selection timers park the cursor in.
 				if (_tbldiary.TableStyles[0].GridColumnStyles[_tbldiary.CurrentCell.ColumnNumber].MappingName ==
@@ -425,7 +425,7 @@ namespace Dbasic
 					MessageBox.Show("Please select Test to Delete", "0", MessageBoxButtons.OK, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1);
 					return "";
 				}
-				sMessage = "Confirm Deletion of Test on " + (string)_tbldiary.GetCell("Date/Time", (int)(double)_tbldiary.CurrentCell.RowNumber, true);
+				sMessage = "Confirm Deletion of Test on " + _tbldiary.GetCell("Date/Time", _tbldiary.CurrentCell.RowNumber, true);
 				// Only a Yes answer deletes the row.
 				if (MessageBox.Show(sMessage, "4", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == DialogResult.Yes)
 				{
@@ -453,7 +453,7 @@ namespace Dbasic
 		{
 			try
 			{
-				((Control)_btnnewtest).Focus();
+				_btnnewtest.Focus();
 				var_currentform = "Main";
 				var_ifmcurcontrol = "1";
 				_fmsetcontrol();
@@ -487,7 +487,7 @@ namespace Dbasic
 				_tmrtesttimesselcell.Enabled = true;
 				Application.DoEvents();
 				
-				((Control)_frmmain).Text = "";
+				_frmmain.Text = "";
 				Cursor.Current = Cursors.Default;
 				return "";
 			}
@@ -509,7 +509,7 @@ namespace Dbasic
 				var_imedscreeneditmode = "0";
 				
 				Cursor.Current = Cursors.Default;
-				((Control)_frmmain).Text = "";
+				_frmmain.Text = "";
 				return "";
 			}
 			catch (Exception ex)
@@ -544,7 +544,7 @@ namespace Dbasic
 			try
 			{
 				Cursor.Current = Cursors.WaitCursor;
-				((Control)_frmprefs).Text = "DiabeticDiary";
+				_frmprefs.Text = "DiabeticDiary";
 				var_currentform = "Prefs";
 				var_ifmcurcontrol = "7";
 				
@@ -566,32 +566,32 @@ namespace Dbasic
 			{
 				// Shows the wait cursor while the diary table is refilled for the chosen period.
 				Cursor.Current = Cursors.WaitCursor;
-				((Control)_btntestday).BackColor = Color.FromArgb(212, 208, 200);
-				((Control)_btntestweek).BackColor = Color.FromArgb(212, 208, 200);
-				((Control)_btntestmonth).BackColor = Color.FromArgb(212, 208, 200);
-				((Control)_btntestall).BackColor = Color.FromArgb(212, 208, 200);
+				_btntestday.BackColor = Color.FromArgb(212, 208, 200);
+				_btntestweek.BackColor = Color.FromArgb(212, 208, 200);
+				_btntestmonth.BackColor = Color.FromArgb(212, 208, 200);
+				_btntestall.BackColor = Color.FromArgb(212, 208, 200);
 				bool bPeriodDone = false;
 				string sPeriod = var_prefitestperiod;
 				while (true)
 				{
 					if (sPeriod == "0")
 					{
-						((Control)_btntestday).BackColor = Color.FromArgb(170, 170, 170);
+						_btntestday.BackColor = Color.FromArgb(170, 170, 170);
 						bPeriodDone = true;
 					}
 					else if (sPeriod == "1")
 					{
-						((Control)_btntestweek).BackColor = Color.FromArgb(170, 170, 170);
+						_btntestweek.BackColor = Color.FromArgb(170, 170, 170);
 						bPeriodDone = true;
 					}
 					else if (sPeriod == "2")
 					{
-						((Control)_btntestmonth).BackColor = Color.FromArgb(170, 170, 170);
+						_btntestmonth.BackColor = Color.FromArgb(170, 170, 170);
 						bPeriodDone = true;
 					}
 					else if (sPeriod == "3")
 					{
-						((Control)_btntestall).BackColor = Color.FromArgb(170, 170, 170);
+						_btntestall.BackColor = Color.FromArgb(170, 170, 170);
 						bPeriodDone = true;
 					}
 					// Leaves the loop after one pass whenever the period is set, even to an
@@ -634,11 +634,11 @@ namespace Dbasic
 				// Date ranges are set before the saved selections are applied.
 				_setchartdateranges();
 				
-				((ListControl)_cbostatstesttype).SelectedIndex = (int)((var_prefcharttesttype == "") ? 0 : double.Parse(var_prefcharttesttype, cul));
-				((ListControl)_cbocharttypes).SelectedIndex = (int)((var_prefchartcharttype == "") ? 0 : double.Parse(var_prefchartcharttype, cul));
+				_cbostatstesttype.SelectedIndex = (int)((var_prefcharttesttype == "") ? 0 : double.Parse(var_prefcharttesttype, cul));
+				_cbocharttypes.SelectedIndex = (int)((var_prefchartcharttype == "") ? 0 : double.Parse(var_prefchartcharttype, cul));
 				
 				Cursor.Current = Cursors.Default;
-				((Control)_frmmain).Text = "";
+				_frmmain.Text = "";
 				// "0" clears the forced-close flag each time the stats form opens.
 				var_bforceformclose = "0";
 				
