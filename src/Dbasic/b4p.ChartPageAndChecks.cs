@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Drawing;
 using System.Globalization;
-using System.Resources;
 using System.Windows.Forms;
 using B4PSQL;
 using ControlsExDevice;

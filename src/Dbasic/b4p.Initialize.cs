@@ -2,9 +2,6 @@ using System;
 using System.Windows.Forms;
 using Microsoft.WindowsCE.Forms;
 using System.Drawing;
-using System.Data.OleDb;
-using System.CodeDom.Compiler;
-using Microsoft.VisualBasic;
 using System.Data.SQLite;
 using Dbasic.EnhancedControls;
 

@@ -2,8 +2,6 @@ namespace Dbasic
 {
     using System;
     using System.Data;
-    using System.Drawing.Drawing2D;
-    using System.Runtime.InteropServices;
     using System.Windows.Forms;
     using Dbasic;
     using Dbasic.EnhancedControls;

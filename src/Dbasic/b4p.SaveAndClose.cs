@@ -1,7 +1,5 @@
 using System;
-using Microsoft.VisualBasic;
 using System.Drawing;
-using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using System.Data;
 using System.Data.Common;

@@ -2,7 +2,6 @@ namespace Dbasic
 {
     using System;
     using System.Data;
-    using Microsoft.VisualBasic;
     using System.Windows.Forms;
     using System.Drawing;
     using Dbasic.EnhancedControls;
