@@ -84,7 +84,7 @@ namespace Dbasic
             try {
                 Cursor.Current = Cursors.WaitCursor;
                 // -1 is passed as the new test id for the test times form.
-                var_inewtestid = (-1).ToString(cul);
+                var_inewtestid = "-1";
                 var_ifmcurcontrol = "4";
                 var_ifrommainform = "1";
                 var_currentform = "TestTimes";

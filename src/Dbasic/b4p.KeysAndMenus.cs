@@ -48,7 +48,7 @@ namespace Dbasic
             try
             {
                 System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.WaitCursor;
-                var_inewtestid = (-1).ToString(cul);
+                var_inewtestid = "-1";
                 var_ifrommainform = "0";
                 _frmmain.Text = "";
                 _frmtest.Text = "DiabeticDiary";
@@ -523,7 +523,7 @@ namespace Dbasic
                                 var_ifmcurcontrol = "7";
                             }
 
-                            else if (CompareEqual(var_ifmcurcontrol, (-1).ToString(cul)))
+                            else if (CompareEqual(var_ifmcurcontrol, "-1"))
                             {
                                 var_ifmcurcontrol = "6";
                             }

@@ -397,7 +397,7 @@ namespace Dbasic {
                     }
                     
                 }
-                functionReturnValue = (-1).ToString(cul);
+                functionReturnValue = "-1";
                 return functionReturnValue;
             }
             catch(Exception __ex__) {
@@ -426,7 +426,7 @@ namespace Dbasic {
             try { 
                 // An id of "-1" means a new diary entry; any other value is the ID of the row
                 // being updated.
-                if (CompareEqual(var_inewtestid, (-1).ToString(cul))) {
+                if (CompareEqual(var_inewtestid, "-1")) {
                     idbdate = _dtptest.Value.ToString(cul);
                     idbdate = _tickstodbdateformat(idbdate);
                     // TestType stores the combo's SelectedIndex, so the combo order must stay in
@@ -446,7 +446,7 @@ namespace Dbasic {
                    
                 // When updating, every medication row for this entry is removed. The doses
                 // currently on screen are then written back, so cleared doses disappear.
-                if (!(CompareEqual(var_inewtestid, (-1).ToString(cul)))) {
+                if (!(CompareEqual(var_inewtestid, "-1"))) {
                     strinsert = "DELETE FROM MEDSTAKEN WHERE DIARYID=" + var_inewtestid;
                     
                     _cmddiary.CommandText = strinsert;
@@ -456,7 +456,7 @@ namespace Dbasic {
                 }
                 // Medication rows are written only when at least one dose box holds text.
                 if ((_txttestdose1.Text != "" || _txttestdose2.Text != "" || _txttestdose3.Text != "")) {
-                    if (CompareEqual(var_inewtestid, (-1).ToString(cul))) {
+                    if (CompareEqual(var_inewtestid, "-1")) {
                         // A new entry's ID is taken as the highest ID in Diary after the insert.
                         // The reader loop keeps the last value read.
                         strinsert = "SELECT MAX(ID) FROM DIARY";
@@ -631,7 +631,7 @@ namespace Dbasic {
                 //':Show the new results entry frm
                 Cursor.Current = Cursors.WaitCursor;
                    
-                var_inewtestid = (-1).ToString(cul);
+                var_inewtestid = "-1";
                 var_ifrommainform = "1";
                 var_ifmcurcontrol = "1";
                 

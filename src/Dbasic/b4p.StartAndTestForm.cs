@@ -272,7 +272,7 @@ namespace Dbasic
                 _fillmedtypes(_cbotestmedtype2.propName.Substring(1, _cbotestmedtype2.propName.Length - 1));
                 _fillmedtypes(_cbotestmedtype3.propName.Substring(1, _cbotestmedtype3.propName.Length - 1));
                 _tabtest.SelectedIndex = 0;
-                if (CompareEqual(var_inewtestid, (-1d).ToString(cul)))
+                if (CompareEqual(var_inewtestid, "-1"))
                 {
                     _dtptest.Value = System.DateTime.Now.Ticks;
                     // The guessed value is used directly as the combo index. The value "-1",
@@ -751,7 +751,7 @@ namespace Dbasic
                 }
                 timeFormat = "HH:mm";
                 _rdrdiary.Close();
-                return (-1d).ToString(cul);
+                return "-1";
             }
 
             catch (System.Exception __ex)

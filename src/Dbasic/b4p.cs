@@ -479,7 +479,7 @@ namespace Dbasic
 				_filltesttimestable();
 				var_itesttimeseditmode = "0";
 				// -1 marks that no test period row is being edited.
-				var_itesttimeediting = (-1d).ToString(cul);
+				var_itesttimeediting = "-1";
 				
 				// Fires once after 200 ms, once the grid is laid out, to move the selection onto
 				// the hidden column.
