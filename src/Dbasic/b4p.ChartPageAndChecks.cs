@@ -227,27 +227,27 @@ namespace Dbasic
         /// <summary>Local function drawchartpage.</summary>
         private string _drawchartpage()
         {
-            string intalt = "";
-            string varpendownvalue = "";
+            string varpagfirst = "";
+            string varprevx = "";
             string varresult = "";
-            string varmedconversion = "";
+            string varstrokey = "";
             string varyvalue = "";
             string varxvalue = "";
             string varpagtop = "";
             string varcount = "";
-            string varpagbtm = "";
+            string varprevy = "";
             string varintresult = "";
             string varintcount = "";
             try {
                 _frmchart.BackColor = Color.FromArgb(_frmchart.BackColor.ToArgb());
                 _drawaxis();
-                varpagbtm = "0";
-                varpendownvalue = "0";
-                // intalt is the index of the first series on this page, and varpagtop the last.
-                // With 20 plots per page on page 3, intalt is 20 * (3 - 1) = 40 and varpagtop is
-                // 40 + 20 - 1 = 59.
-                intalt = ((var_iplotsperpage == "" ? 0 : double.Parse(var_iplotsperpage, cul)) * ((var_chartpage == "" ? 0 : double.Parse(var_chartpage, cul)) - 1)).ToString(cul);
-                varpagtop = ((intalt == "" ? 0 : double.Parse(intalt, cul)) + (var_iplotsperpage == "" ? 0 : double.Parse(var_iplotsperpage, cul)) - 1).ToString(cul);
+                varprevy = "0";
+                varprevx = "0";
+                // varpagfirst is the index of the first series on this page, and varpagtop the
+                // last. With 20 plots per page on page 3, varpagfirst is 20 * (3 - 1) = 40 and
+                // varpagtop is 40 + 20 - 1 = 59.
+                varpagfirst = ((var_iplotsperpage == "" ? 0 : double.Parse(var_iplotsperpage, cul)) * ((var_chartpage == "" ? 0 : double.Parse(var_chartpage, cul)) - 1)).ToString(cul);
+                varpagtop = ((varpagfirst == "" ? 0 : double.Parse(varpagfirst, cul)) + (var_iplotsperpage == "" ? 0 : double.Parse(var_iplotsperpage, cul)) - 1).ToString(cul);
                 // On the last page varpagtop is clamped to the final series index so the loop
                 // never reads past the data. With 45 series, 59 becomes 44 and page 3 shows only
                 // series 40 to 44.
@@ -257,7 +257,7 @@ namespace Dbasic
                 // Chart types "0" and "1" join successive averages with a line. Every other type
                 // instead draws vertical strokes from each point.
                 if ((CompareEqual(var_prefchartcharttype, "0") | CompareEqual(var_prefchartcharttype, "1"))) {
-                    varcount = intalt;
+                    varcount = varpagfirst;
                     for (double index = double.Parse(varcount, cul); index <= (varpagtop == "" ? 0 : double.Parse(varpagtop, cul)); index++) {
                         varcount = index.ToString(cul);
                         varintresult = ((string[,])var_chartdata)[3, (int)index] ?? "";
@@ -281,9 +281,9 @@ namespace Dbasic
                         // entirely.
                         if ((CompareEqual(var_prefsshowemptyseriesonchart, "1") | !CompareEqual(varresult, "0"))) {
                             // Each slot on the page is 6 pixels wide and the marker is centred 3
-                            // pixels in. With intalt 40, series 41 sits at var_ichartleft + 1 * 6
-                            // + 3 = var_ichartleft + 9.
-                            varxvalue = ((var_ichartleft == "" ? 0 : double.Parse(var_ichartleft, cul)) + (index - double.Parse(intalt, cul)) * 6 + 3).ToString(cul);
+                            // pixels in. With varpagfirst 40, series 41 sits at var_ichartleft +
+                            // 1 * 6 + 3 = var_ichartleft + 9.
+                            varxvalue = ((var_ichartleft == "" ? 0 : double.Parse(var_ichartleft, cul)) + (index - double.Parse(varpagfirst, cul)) * 6 + 3).ToString(cul);
                             // Results within the target range, including values equal to either
                             // limit, are drawn in black, and anything outside is drawn in red.
                             // When empty series are shown, their result of 0 is drawn red whenever
@@ -300,22 +300,22 @@ namespace Dbasic
                             // A joining line is drawn only when both the previous remembered point
                             // and this one are real values. Neither may be "0" or the chart
                             // bottom, so empty series are never linked.
-                            if ((!CompareEqual(varpagbtm, var_ichartbottom) & !CompareEqual(varpagbtm, "0") & !CompareEqual(varyvalue, "0") & !CompareEqual(varyvalue, var_ichartbottom))) {
-                                _frmchart.line(_frmchart.graphics, (int)(varpendownvalue == "" ? 0 : double.Parse(varpendownvalue, cul)), (int)(varpagbtm == "" ? 0 : double.Parse(varpagbtm, cul)), (int)double.Parse(varxvalue, cul), (int)(varyvalue == "" ? 0 : double.Parse(varyvalue, cul)), Color.Black, false, false);
+                            if ((!CompareEqual(varprevy, var_ichartbottom) & !CompareEqual(varprevy, "0") & !CompareEqual(varyvalue, "0") & !CompareEqual(varyvalue, var_ichartbottom))) {
+                                _frmchart.line(_frmchart.graphics, (int)(varprevx == "" ? 0 : double.Parse(varprevx, cul)), (int)(varprevy == "" ? 0 : double.Parse(varprevy, cul)), (int)double.Parse(varxvalue, cul), (int)(varyvalue == "" ? 0 : double.Parse(varyvalue, cul)), Color.Black, false, false);
                             };
                             // Only real points become the previous point. An empty series
                             // therefore leaves a gap, and the line resumes from the last real
                             // point to the next one.
                             if (!(CompareEqual(varyvalue, "0") | CompareEqual(varyvalue, var_ichartbottom))) {
-                                varpendownvalue = varxvalue;
-                                varpagbtm = varyvalue;
+                                varprevx = varxvalue;
+                                varprevy = varyvalue;
                             };
                         };
                     };
                 }
                 else
                 {
-                    varcount = intalt;
+                    varcount = varpagfirst;
                     for (double index = double.Parse(varcount, cul); index <= (varpagtop == "" ? 0 : double.Parse(varpagtop, cul)); index++) {
                         varcount = index.ToString(cul);
                         varintresult = ((string[,])var_chartdata)[3, (int)index] ?? "";
@@ -330,7 +330,7 @@ namespace Dbasic
                             varyvalue = _convertresulttoyvalue(varresult);
                         };
                         if ((CompareEqual(var_prefsshowemptyseriesonchart, "1") | !CompareEqual(varresult, "0"))) {
-                            varxvalue = ((var_ichartleft == "" ? 0 : double.Parse(var_ichartleft, cul)) + (index - double.Parse(intalt, cul)) * 6 + 3).ToString(cul);
+                            varxvalue = ((var_ichartleft == "" ? 0 : double.Parse(var_ichartleft, cul)) + (index - double.Parse(varpagfirst, cul)) * 6 + 3).ToString(cul);
                             if ((!((varresult == "" ? 0 : double.Parse(varresult, cul)) > (var_prefstargethigh == "" ? 0 : double.Parse(var_prefstargethigh, cul))) & !((varresult == "" ? 0 : double.Parse(varresult, cul)) < (var_prefstargetlow == "" ? 0 : double.Parse(var_prefstargetlow, cul))))) {
                                 _frmchart.line(_frmchart.graphics, (int)(double.Parse(varxvalue, cul) - 2), (int)((varyvalue == "" ? 0 : double.Parse(varyvalue, cul)) - 2), (int)(double.Parse(varxvalue, cul) + 2), (int)((varyvalue == "" ? 0 : double.Parse(varyvalue, cul)) + 2), Color.Black, true, true);
                             }
@@ -342,10 +342,10 @@ namespace Dbasic
                             // y positions of rows 0 and 1 of var_chartdata, after the same
                             // conversion as the result.
                             if ((!(CompareEqual(varresult, "0")))) {
-                                varmedconversion = _convertresulttoyvalue(((string[,])var_chartdata)[0, (int)index] ?? "");
-                                _frmchart.line(_frmchart.graphics, (int)double.Parse(varxvalue, cul), (int)(varyvalue == "" ? 0 : double.Parse(varyvalue, cul)), (int)double.Parse(varxvalue, cul), (int)(varmedconversion == "" ? 0 : double.Parse(varmedconversion, cul)), Color.Black, false, false);
-                                varmedconversion = _convertresulttoyvalue(((string[,])var_chartdata)[1, (int)index] ?? "");
-                                _frmchart.line(_frmchart.graphics, (int)double.Parse(varxvalue, cul), (int)(varyvalue == "" ? 0 : double.Parse(varyvalue, cul)), (int)double.Parse(varxvalue, cul), (int)(varmedconversion == "" ? 0 : double.Parse(varmedconversion, cul)), Color.Black, false, false);
+                                varstrokey = _convertresulttoyvalue(((string[,])var_chartdata)[0, (int)index] ?? "");
+                                _frmchart.line(_frmchart.graphics, (int)double.Parse(varxvalue, cul), (int)(varyvalue == "" ? 0 : double.Parse(varyvalue, cul)), (int)double.Parse(varxvalue, cul), (int)(varstrokey == "" ? 0 : double.Parse(varstrokey, cul)), Color.Black, false, false);
+                                varstrokey = _convertresulttoyvalue(((string[,])var_chartdata)[1, (int)index] ?? "");
+                                _frmchart.line(_frmchart.graphics, (int)double.Parse(varxvalue, cul), (int)(varyvalue == "" ? 0 : double.Parse(varyvalue, cul)), (int)double.Parse(varxvalue, cul), (int)(varstrokey == "" ? 0 : double.Parse(varstrokey, cul)), Color.Black, false, false);
                             };
                             ((string[,])var_pendowndata)[0, (int)index] = varxvalue;
                             ((string[,])var_pendowndata)[1, (int)index] = varyvalue;

@@ -111,7 +111,6 @@ namespace Dbasic
         /// </summary>
         string _filltestfields()
         {
-            string sMType = "";
             string sMedIndex = "";
             string sTestType = "";
             string ifieldloop = "";
@@ -124,8 +123,7 @@ namespace Dbasic
                     // The stored date text goes through _dbdateformattoticks, and the resulting
                     // tick count is what the date picker takes.
                     _dtptest.Value = System.Double.Parse(_dbdateformattoticks(_rdrdiary.GetValue(1)), cul);
-                    sMType = _rdrdiary.GetValue(2);
-                    _txttestresult.Text = sMType;
+                    _txttestresult.Text = _rdrdiary.GetValue(2);
                     sTestType = _rdrdiary.GetValue(4);
                     _txttestnotes.Text = _rdrdiary.GetValue(3);
                 }

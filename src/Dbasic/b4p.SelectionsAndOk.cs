@@ -221,13 +221,13 @@ namespace Dbasic {
 		private string _frmchart_mouseup(string var_x, string var_y) {
 			try {
 				// Page numbers start at 1, so page 1 starts at index 0.
-				double var_ichartpage = ParseNumber(var_iplotsperpage) * (ParseNumber(var_chartpage) - 1d);
-				double var_ichartonscreen = var_ichartpage + ParseNumber(var_iplotsperpage);
-				if (var_ichartonscreen > ParseNumber(var_iseries) - 1d) {
-					var_ichartonscreen = ParseNumber(var_iseries) - 1d;
+				double var_ifirstplot = ParseNumber(var_iplotsperpage) * (ParseNumber(var_chartpage) - 1d);
+				double var_ilastplot = var_ifirstplot + ParseNumber(var_iplotsperpage);
+				if (var_ilastplot > ParseNumber(var_iseries) - 1d) {
+					var_ilastplot = ParseNumber(var_iseries) - 1d;
 				}
 				string[,] var_pendown = (string[,])var_pendowndata;
-				for (double var_iplotnumber = var_ichartpage; var_iplotnumber <= var_ichartonscreen; var_iplotnumber++) {
+				for (double var_iplotnumber = var_ifirstplot; var_iplotnumber <= var_ilastplot; var_iplotnumber++) {
 					int var_irow = (int)var_iplotnumber;
 					double var_ix = ParseCell(var_pendown[0, var_irow]);
 					double var_iy = ParseCell(var_pendown[1, var_irow]);
@@ -236,13 +236,13 @@ namespace Dbasic {
 					if (ParseNumber(var_x) >= var_ix - 3d && ParseNumber(var_x) <= var_ix + 3d) {
 						if (ParseNumber(var_y) >= var_iy - 6d && ParseNumber(var_y) <= var_iy + 6d) {
 							string[,] var_data = (string[,])var_chartdata;
-							string var_fbhit = var_data[2, var_irow];
+							string var_scount = var_data[2, var_irow];
 							// Row 4 of the chart data holds the date as ticks, stored as a number
 							// string.
 							string var_sdate = new DateTime((long)ParseCell(var_data[4, var_irow])).ToString(dateFormat, cul);
 							// Row 2 holds the count of readings for the point; a count of "0"
 							// means nothing to average and avoids dividing by zero.
-							if (CompareEqual(var_fbhit ?? "", "0")) {
+							if (CompareEqual(var_scount ?? "", "0")) {
 								this._lblchartpressedpoint.Text = var_sdate + ": No Data";
 							} else {
 								// Average is total (row 3) over count (row 2), shown with one
